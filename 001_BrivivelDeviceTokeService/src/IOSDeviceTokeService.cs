@@ -1,0 +1,31 @@
+namespace Brivivel.DeviceTokeService
+{
+    public class IOSDeviceTokeService : IDeviceTokeService
+    {
+        /// <summary>
+        /// Helper key shared by every call, so all iOS tokens go to one cached helper and one file,
+        /// "Sqlite_IOS".
+        /// </summary>
+        private const string helperKey = "IOS";
+
+        public bool AddTokeService(long userId, string token)
+        {
+            return SqliteHelper.DefaultHelper(helperKey).AddTokeService(userId, token);
+        }
+
+        public string GetUserToken(long userId)
+        {
+            return SqliteHelper.DefaultHelper(helperKey).GetUserToken(userId);
+        }
+
+        public bool DelegateUserDeviceToken(long userId)
+        {
+            return SqliteHelper.DefaultHelper(helperKey).DelegateUserDeviceToken(userId);
+        }
+
+        public bool UpdateUserDeviceToken(long userId, string token)
+        {
+            return SqliteHelper.DefaultHelper(helperKey).UpdateUserDeviceToken(userId, token);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Brivivel.CommunicationServer.Model
+{
+    public enum LoginStatus
+    {
+        Login,
+        LoginOtherClient,
+        Logout,
+        TimeOutLogout
+    }
+}

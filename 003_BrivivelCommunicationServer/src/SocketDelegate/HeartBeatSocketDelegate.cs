@@ -1,0 +1,29 @@
+using Brivivel.CommunicationService;
+
+namespace Brivivel.CommunicationServer.SocketDelegate
+{
+    class HeartBeatSocketDelegate:ISocketDelegate
+    {
+        public byte SocketType()
+        {
+            return 2;
+        }
+
+        public bool Handle(Brivivel.CommunicationService.SocketData data, System.Net.Sockets.Socket socket, SocketHelper helper)
+        {
+            return false;
+        }
+
+        public bool Handle(Brivivel.CommunicationService.SocketData data, TSocket socket, SocketHelper helper)
+        {
+            if (data.SocketDataType != SocketType())
+            {
+                return false;
+            }
+
+            SocketHelper.SocketSendData(socket.Socket, data);
+
+            return true;
+        }
+    }
+}

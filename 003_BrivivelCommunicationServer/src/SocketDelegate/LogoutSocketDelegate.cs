@@ -1,0 +1,94 @@
+using Brivivel.CommunicationService;
+using Brivivel.CommunicationServer.Model;
+using System.Linq;
+using System.Net.Sockets;
+using System.Text;
+
+namespace Brivivel.CommunicationServer.SocketDelegate
+{
+    /// <summary>
+    /// Handles message type 3: passes a login status change to the user's and admins' connections,
+    /// then closes and removes the matching connection.
+    /// </summary>
+    public class LogoutSocketDelegate : ISocketDelegate
+    {
+        public byte SocketType()
+        {
+            return 3;
+        }
+
+        public bool Handle(SocketData data, Socket socket, SocketHelper helper)
+        {
+            return false;
+        }
+
+
+        public bool Handle(SocketData data, TSocket socket, SocketHelper helper)
+        {
+            if (data.SocketDataType != ((ISocketDelegate)this).SocketType())
+            {
+                return false;
+            }
+             LoginStatusChangeModel lscModel = JsonHelper.ParseFromJson<LoginStatusChangeModel>(data.Body);
+
+            if (lscModel == null)
+            {
+                return false;
+            }
+
+            SocketData lscData = new SocketData(6, lscModel);
+
+            // Non-admin clients may only log out their own item; a mismatched ItemId is rejected.
+            if (socket.ClientType != ClientType.Admin && socket.ClientType != ClientType.AdminClient)
+            {
+                if (lscModel.ItemId.ToString() != socket.Key)
+                {
+                    return false;
+                }
+            }
+
+            // The status change (type 6) goes to every connection of the item first, then to all
+            // admin connections, before anything is closed.
+            TSocket[] dataSocket = helper.GetSockets(lscModel.ItemId.ToString()).ToArray();
+            foreach (TSocket socket2 in dataSocket)
+            {
+                SocketHelper.SocketSendData(socket2.Socket, lscData);
+            }
+
+            TSocket[] bbsSocket = helper.GetSockets(ClientType.Admin).ToArray();
+            foreach (TSocket socket2 in bbsSocket)
+            {
+                SocketHelper.SocketSendData(socket2.Socket, lscData);
+            }
+            HBConsole.WriteLine(3, Encoding.UTF8.GetString(data.Body));
+
+            // Admins and single-client connections close the connection matching ItemId and
+            // ClientType; the sender only gets the echo if that connection exists.
+            if (socket.ClientType == ClientType.Admin || (!socket.IsMultiClient))
+            {
+                TSocket lsocket = helper.GetSocket(lscModel.ItemId.ToString(), lscModel.ClientType);
+                if (lsocket != null)
+                {
+                    SocketHelper.SocketSendData(socket.Socket, data);
+                    lsocket.Socket.Close();
+                }
+                helper.RemoveSocket(lscModel.ItemId.ToString(), lscModel.ClientType);
+            }
+            else
+            {
+                // The echo is sent before removal and closing, otherwise it could not reach the
+                // sender.
+                SocketHelper.SocketSendData(socket.Socket, data);
+                helper.RemoveMultiSocket(socket);
+                if (socket!=null &&socket.Socket!=null)
+                {
+                    socket.Socket.Close();
+                }
+            }
+
+            return true;
+        }
+
+
+    }
+}

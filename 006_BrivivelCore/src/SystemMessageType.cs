@@ -1,0 +1,15 @@
+namespace Brivivel.Core
+{
+    /// <summary>系统公告类型</summary>
+    public enum SystemMessageType
+    {
+        /// <summary>提示</summary>
+        Hint = 0,
+        /// <summary>成功</summary>
+        Success = 1,
+        /// <summary>错误</summary>
+        Error = -1,
+        /// <summary>消息</summary>
+        Info = 2
+    }
+}

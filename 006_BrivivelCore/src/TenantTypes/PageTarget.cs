@@ -1,0 +1,16 @@
+namespace Brivivel.Core.TenantTypes
+{
+    /// <summary>
+    /// Values 0 to 3; None means no target is given.
+    /// </summary>
+    public enum PageTarget
+    {
+        None = 0,
+
+        Self = 1,
+
+        Blank = 2,
+
+        Slide = 3
+    }
+}

@@ -1,0 +1,13 @@
+namespace Brivivel.Microblog.Models
+{
+    /// <summary>
+    /// Member order fixes the values 0, 1 and 2. Reordering changes the meaning of any stored
+    /// number.
+    /// </summary>
+    public enum ShareRange
+    {
+        Followers,
+        AtUsers,
+        AllUsers
+    }
+}

@@ -1,0 +1,18 @@
+using Brivivel.Events;
+using System;
+namespace Brivivel.Task.EventModules
+{
+    /// <summary>
+    /// Carries the start date from before an update.
+    /// </summary>
+    public class TaskUpdateDateToStartEventArgs : CommonEventArgs
+    {
+        public TaskUpdateDateToStartEventArgs(DateTime outdateDateToStart)
+            : base(EventOperationType.Instance().Update())
+        {
+            OutdateDateToStart = outdateDateToStart;
+        }
+ 
+        public DateTime OutdateDateToStart { get; protected set; }
+    }
+}
