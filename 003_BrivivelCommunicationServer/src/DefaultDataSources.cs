@@ -1,3 +1,4 @@
+using Brivivel.CommunicationService;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -27,6 +27,10 @@ namespace Brivivel.CommunicationService
         Web,
         PC,
         DataServer,
-        BulletinBoard
+        BulletinBoard,
+        Admin,
+        AdminClient,
+        // The site logs in to the communication server as its data server.
+        SERVICE = DataServer
     }
 }
