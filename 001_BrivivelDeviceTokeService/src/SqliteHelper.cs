@@ -41,6 +41,7 @@ namespace Brivivel.DeviceTokeService
                     // gives "Sqlite_IOS".
                     connStringBuilder.DataSource = sqliteHelper.DatasourceFile;
                     sqliteHelper.conn.ConnectionString = connStringBuilder.ToString();
+                    sqliteHelper.CreatTable();
                 }
 
                 return _sqliteHelperDic[key];
@@ -144,7 +145,7 @@ namespace Brivivel.DeviceTokeService
             OpenShareConn();
             using (SQLiteCommand cmd = conn.CreateCommand())
             {
-                cmd.CommandText = "CREAT TABLE DeviceToke (UserId INTEGER,Token TEXT)";
+                cmd.CommandText = "CREATE TABLE IF NOT EXISTS DeviceToke (UserId INTEGER,Token TEXT)";
                 result = cmd.ExecuteNonQuery() > 0;
             }
             CloseShareConn();
@@ -157,8 +158,10 @@ namespace Brivivel.DeviceTokeService
             // it.
             lock (_lock)
             {
-                openCount++;
-                conn.Open();
+                if (openCount++ == 0)
+                {
+                    conn.Open();
+                }
             }
         }
 

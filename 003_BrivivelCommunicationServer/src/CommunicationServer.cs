@@ -59,6 +59,7 @@ namespace Brivivel.CommunicationServer
             socketServer.SocketHelper.AddSocketDelegat(new Brivivel.CommunicationServer.SocketDelegate.MessageSocketDelegate());
             socketServer.SocketHelper.AddSocketDelegat(new Brivivel.CommunicationServer.SocketDelegate.MembersChangeSocketDelegate());
             socketServer.SocketHelper.AddSocketDelegat(new Brivivel.CommunicationServer.SocketDelegate.HeartBeatSocketDelegate());
+            socketServer.SocketHelper.AddSocketDelegat(new Brivivel.CommunicationServer.SocketDelegate.DeviceTokenCollectionSocketDelegate());
         }
 
         public void Start()

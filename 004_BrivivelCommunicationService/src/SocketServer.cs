@@ -127,17 +127,10 @@ namespace Brivivel.CommunicationService
                                     }
 
 
-                                    // A false result ends the handshake loop. A true result keeps
-                                    // reading on this thread until the window runs out.
-                                    bool shakeHands = d.Handle(d1, s, this.SocketHelper);
-                                    if (!shakeHands)
-                                    {
-                                        break;
-                                    }
-                                    else
-                                    {
-                                        continue;
-                                    }
+                                    // Either result ends the handshake loop: a client that logged
+                                    // in is read by the polling thread from now on.
+                                    d.Handle(d1, s, this.SocketHelper);
+                                    break;
                                 }
                                 else
                                 {
