@@ -6,6 +6,7 @@ export MONO_IOMAP=all
 mkdir -p .data
 . scripts/mariadb.sh
 start_mariadb test-mariadb "${BRIVIVEL_TEST_DB_PORT:-3317}" brivivel_test fresh
+trap 'mariadb-admin --socket="$MARIADB_SOCKET" -uroot shutdown >/dev/null 2>&1' EXIT
 export BRIVIVEL_TEST_CONNECTION="Server=127.0.0.1;Port=${BRIVIVEL_TEST_DB_PORT:-3317};Database=brivivel_test;User ID=brivivel;Password=brivivel;CharSet=utf8mb4"
 
 dotnet build Brivivel.sln -nologo -v q -clp:ErrorsOnly
