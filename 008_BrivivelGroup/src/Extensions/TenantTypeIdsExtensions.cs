@@ -1,6 +1,5 @@
 using Brivivel.Core.TenantTypes;
 using Brivivel.Core.Logging;
-using Brivivel.Mvc.Cache;
 
 namespace Brivivel.Group.Extensions
 {

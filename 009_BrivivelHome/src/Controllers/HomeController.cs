@@ -14,10 +14,8 @@ using Brivivel.Core.Security.Authorize;
 using Brivivel.Core.UI;
 using Brivivel.Home.Extensions;
 using Brivivel.Home.ViewModels;
-using Brivivel.Mvc.Controllers;
 using Brivivel.Mvc.Page;
 using Brivivel.UI.Navigations;
-using Brivivel.Mvc.Response;
 
 namespace Brivivel.Home.Controllers
 {

@@ -1,8 +1,6 @@
-using Brivivel.UI.Modules;
 using System;
 using Brivivel.Mvc.Routes;
 using Brivivel.Mvc;
-using Brivivel.Mvc.Extensions;
 using Brivivel.Core;
 
 namespace Brivivel.KB.Extensions

@@ -20,7 +20,6 @@ using Brivivel.Utils.Web.Extensions;
 using System.Linq;
 using Brivivel.Utils.Extensions;
 using System.Collections.Generic;
-using Brivivel.UI.FormItem;
 
 namespace Brivivel.Task.Controllers
 {
