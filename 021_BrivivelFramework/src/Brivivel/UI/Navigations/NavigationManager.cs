@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
+using System.Web.Mvc;
 using System.Web.Routing;
 
 namespace Brivivel.UI.Navigations
@@ -13,7 +14,7 @@ namespace Brivivel.UI.Navigations
     public class NavigationManager
     {
         /// <summary>
-        /// Every registered navigation provider (injected).
+        /// Every registered navigation provider (injected; when not set, taken from MVC's resolver).
         /// </summary>
         public IEnumerable<INavigationProvider> navigationProviders { get; set; }
 
@@ -23,7 +24,8 @@ namespace Brivivel.UI.Navigations
         public IEnumerable<MenuItem> BuildMenu(string menuName, RouteValueDictionary routeValues)
         {
             NavigationBuilder builder = new NavigationBuilder();
-            foreach (INavigationProvider provider in navigationProviders ?? Enumerable.Empty<INavigationProvider>())
+            IEnumerable<INavigationProvider> providers = navigationProviders ?? DependencyResolver.Current.GetServices<INavigationProvider>();
+            foreach (INavigationProvider provider in providers)
             {
                 if (string.Equals(provider.MenuName, menuName, StringComparison.OrdinalIgnoreCase))
                 {
