@@ -24,7 +24,6 @@ using Brivivel.Core.Components.Tags;
 using Brivivel.Core.Configuration;
 using Brivivel.Core.Extensions;
 using Brivivel.Core.TenantTypes;
-using Brivivel.Database.Exceptions;
 using Brivivel.Database.Paging;
 using Brivivel.FileSystem;
 using Brivivel.Imaging;

@@ -2,7 +2,6 @@ using System;
 using Brivivel.Caching;
 using Brivivel.Database.Entities;
 using Brivivel.Database.PetaPoco;
-using Brivivel.Database.Serialization;
 
 namespace Brivivel.Core.Components.Categories
 {

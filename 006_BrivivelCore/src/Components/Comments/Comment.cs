@@ -7,7 +7,6 @@ using Brivivel.Database.Entities;
 using Brivivel.Database.Paging;
 using Brivivel.Database.PetaPoco;
 using Brivivel.Database.Repositories;
-using Brivivel.Database.Serialization;
 using Brivivel.Environment;
 using Brivivel.Events;
 using Brivivel.Search;

@@ -1,6 +1,4 @@
 using Brivivel.Caching;
-using Brivivel.Caching.CacheOptionBuilder;
-using Brivivel.Caching.CacheScavengingRoutines;
 using Brivivel.Core.Components.Comments.Repositories;
 using Brivivel.Core.Components.Counting;
 using Brivivel.Core.Components.Users;

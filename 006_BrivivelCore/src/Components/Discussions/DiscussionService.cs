@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Brivivel.Core.Data;
-using Brivivel.Database.EntityServices;
 using Brivivel.Core.Components.Teams;
 using Brivivel.Core.Components.Users;
 using Brivivel.Utilities;

@@ -4,8 +4,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using Brivivel.Environment;
 using Brivivel.Core.Configuration;
-using Brivivel.Database.Caching;
-using Brivivel.Database.Identities;
 using Brivivel.Events;
 using Brivivel.Database.Paging;
 using Brivivel.Core.Components.Following.Repositories;

@@ -1,6 +1,5 @@
 using System.Linq;
 using Brivivel.Database.Repositories;
-using Brivivel.Database.Repositories.Settings;
 using Brivivel.Database.PetaPoco;
 
 namespace Brivivel.Core.Components.ParsedMedia.Repositories

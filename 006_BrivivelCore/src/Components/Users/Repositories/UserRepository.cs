@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Brivivel.Core.Components.Points.Repositories;
+using Brivivel.Caching;
 using Brivivel.Database.Paging;
 using Brivivel.Database.PetaPoco;
 using Brivivel.Database.Repositories;

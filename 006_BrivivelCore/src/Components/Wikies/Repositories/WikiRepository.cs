@@ -8,8 +8,6 @@ using Brivivel.Core.Components.Users;
 using Brivivel.Core.TenantTypes;
 using Brivivel.Database.Paging;
 using Brivivel.Database.PetaPoco;
-using Brivivel.Database.Queries.SqlQuery;
-using Brivivel.Database.Queries.WhereClause;
 using Brivivel.Database.Repositories;
 using Brivivel.Search;
 
