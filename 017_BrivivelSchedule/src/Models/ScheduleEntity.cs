@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using NHibernate.Mapping.Attributes;
-using Component = NHibernate.Mapping.Attributes.Component;
 
 namespace Brivivel.Schedule.Models
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Configuration;
 using System.Data;
 using System.Dynamic;
 using System.Globalization;
@@ -20,39 +19,20 @@ namespace Brivivel.Database.PetaPoco
     /// </summary>
     public class PetaPocoDatabase : IDisposable
     {
-        /// <summary>The name of the connection string in the application's configuration.</summary>
-        public const string DefaultConnectionStringName = "DefaultConnectionString";
-
         private readonly string connectionString;
         private MySqlConnection sharedConnection;
         private int sharedConnectionDepth;
         private MySqlTransaction transaction;
-
-        /// <summary>
-        /// The connection string that CreateInstance uses; when null, the "DefaultConnectionString"
-        /// entry of the configuration's connectionStrings. Set it to point the code at a database.
-        /// </summary>
-        public static string ConnectionString { get; set; }
 
         public PetaPocoDatabase(string connectionString)
         {
             this.connectionString = connectionString;
         }
 
-        /// <summary>A database object on the configured connection string.</summary>
+        /// <summary>A database object on the configured connection string (DatabaseSettings).</summary>
         public static PetaPocoDatabase CreateInstance()
         {
-            string value = ConnectionString;
-            if (string.IsNullOrEmpty(value))
-            {
-                ConnectionStringSettings settings = ConfigurationManager.ConnectionStrings[DefaultConnectionStringName];
-                if (settings == null || string.IsNullOrEmpty(settings.ConnectionString))
-                {
-                    throw new InvalidOperationException("No connection string named '" + DefaultConnectionStringName + "' is configured.");
-                }
-                value = settings.ConnectionString;
-            }
-            return new PetaPocoDatabase(value);
+            return new PetaPocoDatabase(DatabaseSettings.ConnectionString);
         }
 
         #region Connection
