@@ -1,6 +1,7 @@
 using System.Data.Common;
 using MySqlConnector;
 using NHibernate.Driver;
+using NHibernate.Engine;
 
 namespace Brivivel.Database.NHibernate
 {
@@ -44,6 +45,12 @@ namespace Brivivel.Database.NHibernate
         public override bool SupportsMultipleQueries
         {
             get { return true; }
+        }
+
+        /// <summary>Batched queries (futures) go in one command, as MySQL allows.</summary>
+        public override IResultSetsCommand GetResultSetsCommand(ISessionImplementor session)
+        {
+            return new BasicResultSetsCommand(session);
         }
 
         public override bool RequiresTimeSpanForTime

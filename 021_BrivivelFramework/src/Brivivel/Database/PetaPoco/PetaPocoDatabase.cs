@@ -102,13 +102,12 @@ namespace Brivivel.Database.PetaPoco
 
         public int Execute(Sql sql)
         {
-            return Execute(sql.SQL, sql.Arguments);
+            return ExecuteProcessed(sql.SQL, sql.Arguments);
         }
 
         public int Execute(string sql, params object[] args)
         {
-            Sql statement = new Sql(sql, args);
-            return ExecuteProcessed(statement.SQL, statement.Arguments);
+            return Execute(new Sql(sql, args));
         }
 
         /// <summary>Runs the statements in one transaction; returns the rows they affected.</summary>
@@ -181,14 +180,12 @@ namespace Brivivel.Database.PetaPoco
 
         public T ExecuteScalar<T>(Sql sql)
         {
-            return ExecuteScalar<T>(sql.SQL, sql.Arguments);
+            return (T)ConvertValue(ExecuteScalarProcessed(sql.SQL, sql.Arguments), typeof(T));
         }
 
         public T ExecuteScalar<T>(string sql, params object[] args)
         {
-            Sql statement = new Sql(sql, args);
-            object value = ExecuteScalarProcessed(statement.SQL, statement.Arguments);
-            return (T)ConvertValue(value, typeof(T));
+            return ExecuteScalar<T>(new Sql(sql, args));
         }
 
         private object ExecuteScalarProcessed(string sql, object[] args)
