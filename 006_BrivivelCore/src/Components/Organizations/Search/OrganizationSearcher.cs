@@ -20,7 +20,7 @@ namespace Brivivel.Core.Components.Organizations.Search
             Name = "组织机构搜索";
             string indexFilePath = "~/App_Data/IndexFiles/Organization";
             this.IndexPath = WebUtility.GetPhysicalFilePath(indexFilePath);
-            searchEngine = SearcherFactory.GetSearchEngine(indexFilePath);
+            searchEngine = Brivivel.Search.SearcherFactory.GetSearchEngine(indexFilePath);
         }
 
         public string Name { get; private set; }
@@ -114,7 +114,7 @@ namespace Brivivel.Core.Components.Organizations.Search
                 d.Add(OrganizationIndexDocument.OrganizationName, BoostLevel.L5);
                 d.Add(OrganizationIndexDocument.PinyinName, BoostLevel.L3);
                 d.Add(OrganizationIndexDocument.ShortPinyinName, BoostLevel.L3);
-                sb.WithPhrases(d, keyword, BooleanClause.Occur.SHOULD, false);
+                sb.WithPhrases(d, keyword, Occur.SHOULD, false);
             }
 
             // The id from GetLeavedId is always excluded from results.

@@ -28,7 +28,7 @@ namespace Brivivel.Core.Components.Tags.Search
             var indexRelativePath = "~/App_Data/IndexFiles/Tag";
             IndexPath = WebUtility.GetPhysicalFilePath(indexRelativePath);
 
-            searchEngine = SearcherFactory.GetSearchEngine(indexRelativePath);
+            searchEngine = Brivivel.Search.SearcherFactory.GetSearchEngine(indexRelativePath);
         }
 
         public string Name { get; private set; }

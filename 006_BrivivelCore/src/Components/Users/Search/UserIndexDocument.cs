@@ -81,7 +81,7 @@ namespace Brivivel.Core.Components.Users.Search
                     // The boost is 3^(2·depth): depth 0 gives 1, depth 1 gives 9, depth 2 gives
                     // 81, so deeper, more specific areas weigh much more.
                     var boost = (float)System.Math.Pow(3, area.Depth * 2);
-                    field.SetBoost(boost); //值越大，在搜索中的相关性 Relevance 越高
+                    field.Boost = boost; //值越大，在搜索中的相关性 Relevance 越高
                     document.Add(field);
                 }
             }

@@ -165,11 +165,11 @@ namespace Brivivel.Core.Components.Users.Search
                 // terms first.
                 if (serchRange == UserSearchRange.Tag)
                 {
-                    builder.WithPhrases(fieldBoosts, keyword, Lucene.Net.Search.BooleanClause.Occur.SHOULD, false);
+                    builder.WithPhrases(fieldBoosts, keyword, Lucene.Net.Search.Occur.SHOULD, false);
                 }
                 else
                 {
-                    builder.WithPhrases(fieldBoosts, ClauseScrubber.SegmentForPhraseQuery(keyword), Lucene.Net.Search.BooleanClause.Occur.SHOULD, false);
+                    builder.WithPhrases(fieldBoosts, ClauseScrubber.SegmentForPhraseQuery(keyword), Lucene.Net.Search.Occur.SHOULD, false);
                 }
 
                 if (organizationId.HasValue)
