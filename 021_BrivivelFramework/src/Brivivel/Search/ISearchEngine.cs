@@ -1,10 +1,12 @@
 using System.Collections.Generic;
 using Brivivel.Database.Paging;
-using Lucene.Net.Documents;
 using Lucene.Net.Search;
 
 namespace Brivivel.Search
 {
+    // Inside the namespace, so that a Brivivel.Document namespace compiled beside it cannot hide it.
+    using Document = Lucene.Net.Documents.Document;
+
     /// <summary>
     /// Writes Lucene documents to one index and searches it.
     /// </summary>

@@ -3,13 +3,15 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using Brivivel.Database.Paging;
-using Lucene.Net.Documents;
 using Lucene.Net.Index;
 using Lucene.Net.Search;
 using Lucene.Net.Store;
 
 namespace Brivivel.Search
 {
+    // Inside the namespace, so that a Brivivel.Document namespace compiled beside it cannot hide it.
+    using Document = Lucene.Net.Documents.Document;
+
     /// <summary>
     /// A Lucene index in one folder: a single writer, and searchers that see its changes at once
     /// (near real time). Changes not committed by their caller are written to disk by Commit
