@@ -31,14 +31,6 @@ namespace Brivivel.Search
             this.indexPath = indexPath;
         }
 
-        /// <summary>
-        /// Physical folder of the index.
-        /// </summary>
-        public string IndexPath
-        {
-            get { return indexPath; }
-        }
-
         public void Insert(IEnumerable<Document> documents, bool commit)
         {
             lock (syncRoot)
