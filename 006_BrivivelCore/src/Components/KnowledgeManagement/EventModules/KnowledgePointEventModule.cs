@@ -7,7 +7,6 @@ using Brivivel.Core.Components.Wikies;
 using Brivivel.Core.TenantTypes;
 using Brivivel.Environment;
 using Brivivel.Events;
-using Brivivel.Events.EventModules;
 
 namespace Brivivel.Core.Components.KnowledgeManagement.EventModules
 {

@@ -6,7 +6,6 @@ using Brivivel.Core.Components.OwnerDatas;
 using Brivivel.Core.Components.Wikies;
 using Brivivel.Environment;
 using Brivivel.Events;
-using Brivivel.Events.EventModules;
 
 namespace Brivivel.Core.Components.KnowledgeManagement.EventModules
 {
