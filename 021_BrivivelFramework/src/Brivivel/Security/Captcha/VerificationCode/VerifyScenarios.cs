@@ -1,0 +1,28 @@
+namespace Brivivel.Security.Captcha.VerificationCode
+{
+    /// <summary>
+    /// Where a captcha is asked for; attempts are counted for each scenario apart.
+    /// </summary>
+    public enum VerifyScenarios
+    {
+        /// <summary>
+        /// 一般场景
+        /// </summary>
+        Normal,
+
+        /// <summary>
+        /// 用户操作(发帖、评论等)
+        /// </summary>
+        User,
+
+        /// <summary>
+        /// 用户登录
+        /// </summary>
+        Login,
+
+        /// <summary>
+        /// 后台管理登录
+        /// </summary>
+        AdminLogin
+    }
+}
