@@ -14,7 +14,6 @@ using Brivivel.Core.Components.Reminder;
 using Brivivel.Core.Components.Users;
 using Brivivel.Core.Security.Authorize;
 using Brivivel.Core.Security;
-using Brivivel.Framework;
 using Brivivel.Core.TenantTypes;
 using Brivivel.Core.Components.Activities;
 using Brivivel.Environment;

@@ -18,7 +18,6 @@ using Brivivel.Exceptions;
 using Brivivel.Mvc;
 using Brivivel.Mvc.Page;
 using Brivivel.Search;
-using Brivivel.Utility;
 
 namespace Brivivel.ControlPanel.Controllers
 {

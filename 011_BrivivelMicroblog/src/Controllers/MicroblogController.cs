@@ -16,7 +16,6 @@ using Brivivel.Core.TenantTypes;
 using Brivivel.Microblog.Extensions;
 using Brivivel.Microblog.Models;
 using Brivivel.Microblog.Services;
-using Brivivel.Miscellaneous;
 using Brivivel.UI.Widgets;
 using Brivivel.Utilities;
 using System;

@@ -4,7 +4,6 @@ using Brivivel.Core.TenantTypes;
 using Brivivel.Events;
 using Brivivel.Microblog.Models;
 using Brivivel.Microblog.Services;
-using Brivivel.Miscellaneous;
 
 namespace Brivivel.Microblog.EventModules
 {

@@ -9,7 +9,6 @@ using Brivivel.Database.Entities;
 using Brivivel.Database.PetaPoco;
 using Brivivel.Microblog.Services;
 using Brivivel.Environment;
-using Brivivel.Miscellaneous;
 using TenantTypeIdsExtensions = Brivivel.Microblog.Extensions.TenantTypeIdsExtensions;
 
 namespace Brivivel.Microblog.Models

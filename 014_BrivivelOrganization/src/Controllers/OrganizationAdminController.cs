@@ -8,7 +8,6 @@ using Brivivel.Core.Security.Authorize;
 using Brivivel.Core.Security.License;
 using Brivivel.Core.ViewModels;
 using Brivivel.Database.Paging;
-using Brivivel.Framework;
 using Brivivel.Mvc.Page;
 using System;
 using System.Linq;

@@ -10,15 +10,11 @@ using Brivivel.Task.Models;
 using Brivivel.Task.Services;
 using Brivivel.Task.ViewModels;
 using Brivivel.UI.Widgets;
-using Brivivel.Utils;
-using Brivivel.Utils.Consts;
 using Brivivel.Core.TenantTypes;
 using System;
 using System.Web.Mvc;
 using Brivivel.Core.Components.Organizations;
-using Brivivel.Utils.Web.Extensions;
 using System.Linq;
-using Brivivel.Utils.Extensions;
 using System.Collections.Generic;
 using Brivivel.UI.FormItem;
 

@@ -1,6 +1,5 @@
 using Brivivel.Events;
 using System;
-using Brivivel.Events.Extensions;
 using Brivivel.Vote.Models;
 using Brivivel.Core.Components.Notices;
 using Brivivel.Core.Data;
@@ -10,7 +9,6 @@ using Brivivel.Environment;
 using Brivivel.Vote.Services;
 using System.Collections.Generic;
 using Brivivel.Vote.Extensions;
-using Brivivel.ComponentModel.DisplayAttributes;
 using Brivivel.Core.Components.Settings;
 using Brivivel.Core.Components.Projects;
 using System.ComponentModel;

@@ -10,7 +10,6 @@ using Brivivel.Core.TenantTypes;
 using Brivivel.Core.Components.Users;
 using Brivivel.Core.Components.Users.Extensions;
 using Brivivel.Core.Components.Organizations;
-using Brivivel.Extension.Extensions;
 using Brivivel.Vote.Services;
 
 namespace Brivivel.Vote.Extensions

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
-using Brivivel.Configurations.Parameters;
 using Brivivel.Core;
 using Brivivel.Core.Components.AccessControl;
 using Brivivel.Core.Components.Attachments;

@@ -3,7 +3,6 @@ using Brivivel.Core.Components.Users;
 using Brivivel.Core.Data;
 using Brivivel.Core.TenantTypes;
 using Brivivel.Database.Paging;
-using Brivivel.Error;
 using Brivivel.Events;
 using System;
 using System.Collections.Generic;

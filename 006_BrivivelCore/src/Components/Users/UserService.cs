@@ -26,8 +26,6 @@ namespace Brivivel.Core.Components.Users
     using Brivivel.Events;
     using Brivivel.CommunicationServer;
     using Brivivel.CommunicationService;
-    using Brivivel.Resource;
-    using Brivivel.Notifications;
     using Brivivel.Core.TenantTypes;
 
     public class UserService

@@ -1,5 +1,4 @@
 using Brivivel.Core.UI;
-using Brivivel.Ioc;
 using Brivivel.UI.Navigations;
 using System.Web.Routing;
 

@@ -1,6 +1,5 @@
 using Brivivel.Core.Components.Points;
 using Brivivel.Events;
-using Brivivel.Specifications;
 
 namespace Brivivel.Core.Components.Attitudes.EventModules
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Brivivel.Caching;
-using Brivivel.Data;
 using Brivivel.Database.PetaPoco;
 using Brivivel.Database.Repositories;
 

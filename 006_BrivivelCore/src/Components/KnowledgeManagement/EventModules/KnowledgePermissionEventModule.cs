@@ -5,7 +5,6 @@ using Brivivel.Core.Components.Permissions;
 using Brivivel.Core.Components.Wikies;
 using Brivivel.Core.TenantTypes;
 using Brivivel.Events;
-using Brivivel.Storage;
 
 namespace Brivivel.Core.Components.KnowledgeManagement.EventModules
 {
