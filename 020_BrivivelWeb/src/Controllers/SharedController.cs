@@ -1,8 +1,6 @@
 using Brivivel.Core;
 using Brivivel.Core.Components.SiteSetting;
 using Brivivel.Security.Captcha;
-using Brivivel.Security.Captcha.VerificationCode;
-using Brivivel.Security.Captcha.VerificationCode.ImageModel;
 using Brivivel.UI.Widgets;
 using System;
 using System.Drawing;

@@ -1,5 +1,4 @@
 using System.Web;
-using Brivivel.Security.Captcha.VerificationCode;
 
 namespace Brivivel.Security.Captcha
 {
@@ -13,7 +12,7 @@ namespace Brivivel.Security.Captcha
         /// has made CaptchaLimitCount attempts in this scenario. addCount counts this call as an
         /// attempt (after the answer is decided).
         /// </summary>
-        public static bool UseCaptcha(VerifyScenarios scenario, bool isLimitCount, bool addCount)
+        public static bool UseCaptcha(VerificationCode.VerifyScenarios scenario, bool isLimitCount, bool addCount)
         {
             if (!CaptchaSettings.Instance().EnableCaptcha)
                 return false;

@@ -1,7 +1,6 @@
 using System;
 using System.Web.Mvc;
 using Brivivel.Environment;
-using Brivivel.Security.Captcha.VerificationCode;
 
 namespace Brivivel.Security.Captcha
 {
@@ -12,7 +11,7 @@ namespace Brivivel.Security.Captcha
     [AttributeUsage(AttributeTargets.Method | AttributeTargets.Class, AllowMultiple = false)]
     public class CaptchaVerifyAttribute : ActionFilterAttribute
     {
-        public CaptchaVerifyAttribute(VerifyScenarios scenario)
+        public CaptchaVerifyAttribute(VerificationCode.VerifyScenarios scenario)
         {
             Scenario = scenario;
         }
@@ -20,7 +19,7 @@ namespace Brivivel.Security.Captcha
         /// <summary>
         /// 验证场景
         /// </summary>
-        public VerifyScenarios Scenario { get; private set; }
+        public VerificationCode.VerifyScenarios Scenario { get; private set; }
 
         /// <summary>
         /// 是否只在尝试次数达到限制后才验证(as the form's Captcha helper was told)

@@ -1,7 +1,6 @@
 using System;
 using System.Web;
 using System.Web.Mvc;
-using Brivivel.Security.Captcha.VerificationCode;
 
 namespace Brivivel.Security.Captcha
 {

@@ -7,9 +7,8 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Web;
 using System.Web.Caching;
-using Brivivel.Security.Captcha.VerificationCode.ImageModel;
 
-namespace Brivivel.Security.Captcha.VerificationCode
+namespace Brivivel.Security.Captcha
 {
     /// <summary>
     /// Makes captcha images; keeps each image in the web cache and its code in the session, both

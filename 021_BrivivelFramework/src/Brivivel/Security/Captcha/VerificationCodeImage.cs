@@ -1,6 +1,6 @@
 using System.Drawing;
 
-namespace Brivivel.Security.Captcha.VerificationCode.ImageModel
+namespace Brivivel.Security.Captcha
 {
     /// <summary>
     /// A generated captcha image: its code and its JPEG bytes.
