@@ -1,9 +1,6 @@
 using Brivivel.Core.Components.Activities;
-using Brivivel.Core.Components.Permissions.Base;
 using Brivivel.Core.Components.Requests;
-using Brivivel.Core.Components.RowFilters;
 using Brivivel.Core.Components.Users;
-using Brivivel.Core.Models;
 using Microsoft.AspNet.SignalR;
 using System.Collections.Generic;
 using System.Web;

@@ -1,10 +1,7 @@
 using Brivivel.Core.Components.Notices;
-using Brivivel.Core.Components.Notices.Board;
 using Brivivel.Core.Components.Reminder;
 using Brivivel.Core.Components.Requests;
 using Brivivel.Core.Components.Users;
-using Brivivel.Core.DependencyInjection;
-using Brivivel.Core.Models;
 using Brivivel.Logging;
 using Microsoft.AspNet.SignalR;
 using Microsoft.AspNet.SignalR.Hubs;

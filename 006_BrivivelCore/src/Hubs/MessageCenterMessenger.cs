@@ -2,7 +2,6 @@ using Brivivel.Core.Components.Notices;
 using Brivivel.Core.Components.Reminder;
 using Brivivel.Core.Components.Requests;
 using Brivivel.Core.Components.Users;
-using Brivivel.Core.Models;
 using Microsoft.AspNet.SignalR;
 using System.Collections.Generic;
 using System.Linq;

@@ -16,6 +16,14 @@ namespace Brivivel.Core.Components.Requests
         /// <summary>
         /// 拒绝
         /// </summary>
-        Refuse = 2
+        Refuse = 2,
+        /// <summary>
+        /// 接受（同 Accept）
+        /// </summary>
+        Accepted = Accept,
+        /// <summary>
+        /// 拒绝（同 Refuse）
+        /// </summary>
+        Refused = Refuse
     }
 }
