@@ -291,7 +291,7 @@ namespace Brivivel.Core.Components.KnowledgeManagement.Search
                 // them as one group.
                 if (knowledge.MediaType == MediaType.Office || knowledge.MediaType == MediaType.PDF || knowledge.MediaType == MediaType.Text)
                 {
-                    document.Add(new Field(MediaTypes, ((int)MediaType.Documents).ToString(), Field.Store.YES, Field.Index.NOT_ANALYZED));
+                    document.Add(new Field(MediaTypes, ((int)MediaType.Document).ToString(), Field.Store.YES, Field.Index.NOT_ANALYZED));
                 }
                 
             }
@@ -300,8 +300,8 @@ namespace Brivivel.Core.Components.KnowledgeManagement.Search
             document.Add(new Field(UserCreated, knowledge.UserCreated.ToString(), Field.Store.YES, Field.Index.NOT_ANALYZED));
             // Dates at second resolution as fixed-width strings, so string order equals time order
             // for range queries and sorting.
-            document.Add(new Field(DateCreated, DateTools.DateToString(knowledge.DateCreated, DateTools.Resolution.SECOND), Field.Store.YES, Field.Index.NOT_ANALYZED));
-            document.Add(new Field(DateModified, DateTools.DateToString(knowledge.DateModified, DateTools.Resolution.SECOND), Field.Store.YES, Field.Index.NOT_ANALYZED));
+            document.Add(new Field(DateCreated, DateTools.DateToString(knowledge.DateCreated, DateResolution.SECOND), Field.Store.YES, Field.Index.NOT_ANALYZED));
+            document.Add(new Field(DateModified, DateTools.DateToString(knowledge.DateModified, DateResolution.SECOND), Field.Store.YES, Field.Index.NOT_ANALYZED));
             document.Add(new Field(HitCount, kib.HitCount.ToString(), Field.Store.YES, Field.Index.NOT_ANALYZED));
             {
                 TagService tagService = DIContainer.Resolve<TagService>();

@@ -16,6 +16,18 @@ namespace Brivivel.Core.Components.KnowledgeManagement.Search
         /// <summary>
         /// 标签
         /// </summary>
-        Tag = 2
+        Tag = 2,
+        /// <summary>
+        /// 当前知识库
+        /// </summary>
+        KB = 3,
+        /// <summary>
+        /// 当前知识库及其所有子知识库
+        /// </summary>
+        CurrentAndAllChildren = 4,
+        /// <summary>
+        /// 未指定（同全部）
+        /// </summary>
+        Undefined = -1
     }
 }
