@@ -1,0 +1,13 @@
+// Replacement written for this project for Aspose (Words, Cells, Slides), a paid library whose licence
+// is never used and which no registry here serves. Text out of .docx, .xlsx and .pptx is read with
+// DocumentFormat.OpenXml; the old binary formats (.doc, .xls, .ppt) and .rtf/.odt/.ods are not read.
+
+namespace Aspose.Slides
+{
+    /// <summary>
+    /// A placeholder of the slide's layout that a shape fills.
+    /// </summary>
+    public class Placeholder
+    {
+    }
+}
