@@ -11,6 +11,11 @@ namespace Brivivel.Core.Components.OwnerDatas
         LongValue_DESC = 0,
 
         /// <summary>
+        /// 同 LongValue_DESC
+        /// </summary>
+        LongValue = LongValue_DESC,
+
+        /// <summary>
         /// 小数型数据降序排序
         /// </summary>
         DecimalValue_DESC = 1

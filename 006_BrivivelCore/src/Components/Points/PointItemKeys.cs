@@ -1,5 +1,3 @@
-using Brivivel.Core.Managers;
-
 namespace Brivivel.Core.Components.Points
 {
     public class PointItemKeys
