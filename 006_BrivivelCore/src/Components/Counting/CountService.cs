@@ -98,14 +98,6 @@ namespace Brivivel.Core.Components.Counting
             return countRepository.Get(tenantTypeId, countType, objectId);
         }
 
-        /// <summary>
-        /// 获取对象某种计数最近 stageDay 天的和。
-        /// </summary>
-        public int GetStageCount(string tenantTypeId, string countType, long objectId, int stageDay)
-        {
-            return countRepository.GetStageCount(tenantTypeId, countType, objectId, stageDay);
-        }
-
         private static string GetStageKey(string tenantTypeId, string countType)
         {
             return tenantTypeId + ":" + (countType ?? string.Empty);

@@ -72,13 +72,6 @@ namespace Brivivel.Core.Components.Favorites
             return favoriteRepository.GetFavoritedUserIds(objectId, tenantTypeId);
         }
 
-        /// <summary>
-        /// 收藏了对象的用户数。
-        /// </summary>
-        public int GetFavoritedUserCount(long objectId, string tenantTypeId)
-        {
-            return favoriteRepository.GetFavoritedUserCount(objectId, tenantTypeId);
-        }
 
         /// <summary>
         /// 用户的收藏，新的在前；tenantTypeId 为空时是所有类型的收藏。

@@ -16,14 +16,6 @@ namespace Brivivel.Core.Components.Counting.Repositories
             return CreateDAO().FirstOrDefault<int>(sql);
         }
 
-        public int GetStageCount(string tenantTypeId, string countType, long objectId, int days)
-        {
-            DateTime from = DateTime.UtcNow.Date.AddDays(1 - days);
-            var sql = Sql.Builder.Select("coalesce(sum(StatisticsCount), 0)").From("CountsPerDay")
-                .Where("TenantTypeId = @0 and CountType = @1 and ObjectId = @2 and ReferenceDate >= @3", tenantTypeId, countType ?? string.Empty, objectId, from);
-            return CreateDAO().ExecuteScalar<int>(sql);
-        }
-
         public void ChangeCount(string tenantTypeId, string countType, long objectId, int changeCount, bool perDay)
         {
             countType = countType ?? string.Empty;

@@ -11,9 +11,6 @@ namespace Brivivel.Core.Components.Counting.Repositories
         /// <summary>对象某种计数的总数，没有记录时为 0。</summary>
         int Get(string tenantTypeId, string countType, long objectId);
 
-        /// <summary>对象某种计数最近 days 天（含今天）的和。</summary>
-        int GetStageCount(string tenantTypeId, string countType, long objectId, int days);
-
         /// <summary>改变总数；perDay 时同时改变当天的计数。</summary>
         void ChangeCount(string tenantTypeId, string countType, long objectId, int changeCount, bool perDay);
 
