@@ -6,10 +6,7 @@ using System.Web.Routing;
 using Brivivel.Core.Components;
 using Brivivel.Core.Components.Attachments;
 using Brivivel.Core.Components.Comments;
-using Brivivel.Core.Components.Messages;
 using Brivivel.Core.Components.Organizations;
-using Brivivel.Core.Components.Recommends;
-using Brivivel.Core.Components.Messages.Models;
 using Brivivel.Core.Components.Reminder;
 using Brivivel.Core.Components.Users;
 using Brivivel.Core.Security.Authorize;
@@ -17,7 +14,6 @@ using Brivivel.Core.Security;
 using Brivivel.Core.TenantTypes;
 using Brivivel.Core.Components.Activities;
 using Brivivel.Environment;
-using Brivivel.Core.Models;
 using Brivivel.FileSystem;
 
 namespace Brivivel.Core

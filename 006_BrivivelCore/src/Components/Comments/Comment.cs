@@ -1,7 +1,6 @@
 using Brivivel.Caching;
 using Brivivel.Core.Components.Users;
 using Brivivel.Core.Data;
-using Brivivel.Core.Paging;
 using Brivivel.Database;
 using Brivivel.Database.Entities;
 using Brivivel.Database.Paging;

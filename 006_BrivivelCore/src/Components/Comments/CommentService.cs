@@ -3,7 +3,6 @@ using Brivivel.Core.Components.Comments.Repositories;
 using Brivivel.Core.Components.Counting;
 using Brivivel.Core.Components.Users;
 using Brivivel.Core.Data;
-using Brivivel.Core.Paging;
 using Brivivel.Core.TenantTypes;
 using Brivivel.Database;
 using Brivivel.Database.Paging;

@@ -8,7 +8,6 @@ using Brivivel.Core.Components.Discussions.Repositories;
 using Brivivel.Core.Components.Messaging;
 using Brivivel.Core.TenantTypes;
 using Brivivel.Core.Communication;
-using Brivivel.Core.Files;
 
 namespace Brivivel.Core.Components.Discussions
 {

@@ -72,7 +72,6 @@ namespace Brivivel.Core.Components.Favorites
             return favoriteRepository.GetFavoritedUserIds(objectId, tenantTypeId);
         }
 
-
         /// <summary>
         /// 用户的收藏，新的在前；tenantTypeId 为空时是所有类型的收藏。
         /// </summary>

@@ -1,6 +1,3 @@
-using Brivivel.Core.Cache.Settings;
-using Brivivel.Core.Caching;
-using Brivivel.Core.ConfigurationSections;
 
 namespace Brivivel.Core.Components.Wikies {
     public static class WikiSetting {

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Web;
 using Brivivel.Events;
-using Brivivel.Core.Extensions;
 using Brivivel.Core.Components.Points;
 
 namespace Brivivel.Core.Components.Attachments.Modules

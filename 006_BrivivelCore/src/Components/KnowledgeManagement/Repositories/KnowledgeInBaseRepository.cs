@@ -1,6 +1,4 @@
 using Brivivel.Core.Components.KnowledgeManagement.Models;
-using Brivivel.Core.Components.ModelStatistics.Repositories;
-using Brivivel.Core.Components.ModelStatistics.Statistics;
 using Brivivel.Database.PetaPoco;
 using Brivivel.Database.Repositories;
 using System;

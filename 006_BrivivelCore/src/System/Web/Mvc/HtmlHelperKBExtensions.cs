@@ -6,15 +6,11 @@ using Brivivel.Core;
 using Brivivel.Core.Components.Attachments;
 using Brivivel.Core.Components.KnowledgeManagement;
 using Brivivel.Core.Components.KnowledgeManagement.Models;
-using Brivivel.Core.Components.Things;
-using Brivivel.Core.Components.Workflows;
 using Brivivel.Core.Components.Wikies;
-using Brivivel.Core.ExtensionMethods;
 using Brivivel.Core.Security.Authorize;
 using Brivivel.Core.TenantTypes;
 using Brivivel.Environment;
 using System.Text.RegularExpressions;
-using Brivivel.Core.Components.Globalization;
 using Brivivel.Utilities;
 namespace System.Web.Mvc
 {

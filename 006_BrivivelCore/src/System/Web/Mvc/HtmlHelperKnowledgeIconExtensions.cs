@@ -1,7 +1,6 @@
 using System.Web;
 using System.Web.Mvc;
 using Brivivel.Core.Components.KnowledgeManagement.Models;
-using Brivivel.Core.ExtensionMethods;
 
 namespace System.Web.Mvc
 {

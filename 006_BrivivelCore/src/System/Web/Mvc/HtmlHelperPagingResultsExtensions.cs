@@ -2,7 +2,6 @@ using System.Web;
 using System.Web.Mvc;
 using System.Web.Mvc.Html;
 using System.Web.Routing;
-using Brivivel.Core.Components.Globalization;
 using Brivivel.Database.Paging;
 using Brivivel.Environment;
 

@@ -1,10 +1,7 @@
-using Brivivel.Core.Components.Forum;
 using Brivivel.Core.Components.KnowledgeManagement;
 using Brivivel.Core.Components.KnowledgeManagement.Models;
 using Brivivel.Core.Components.Tags;
-using Brivivel.Core.Components.Workflows;
 using Brivivel.Core.Components.Wikies;
-using Brivivel.Core.ExtensionMethods;
 using Brivivel.Core.Security.Authorize;
 using Brivivel.Environment;
 using Brivivel.Mvc;
@@ -15,7 +12,6 @@ using System.Web;
 using System.Web.Mvc;
 using System.Web.Mvc.Html;
 using System.Web.Routing;
-using Brivivel.Core.Components.Globalization;
 using Brivivel.Core.Components.Users;
 
 namespace System.Web.Mvc

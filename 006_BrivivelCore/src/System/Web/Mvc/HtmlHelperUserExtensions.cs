@@ -4,10 +4,7 @@ using System.Web.Mvc;
 using System.Web.Mvc.Html;
 using System.Web.Routing;
 using Brivivel.Core.Components.KnowledgeManagement.Models;
-using Brivivel.Core.Components.Things;
-using Brivivel.Core.Components.Tweets;
 using Brivivel.Core.Components.Users;
-using Brivivel.Core.ExtensionMethods;
 using Brivivel.Environment;
 using Brivivel.Utilities;
 
