@@ -1,5 +1,4 @@
 using Brivivel.Core.Components.Activities;
-using Brivivel.Core.Components.Permissions.Base;
 using Brivivel.Core.Components.Requests;
 using Brivivel.Core.Components.RowFilters;
 using Brivivel.Core.Components.Users;
