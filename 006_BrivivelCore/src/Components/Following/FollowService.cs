@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using Brivivel.Environment;
-using Brivivel.Core.Configuration;
 using Brivivel.Events;
 using Brivivel.Database.Paging;
 using Brivivel.Core.Components.Following.Repositories;

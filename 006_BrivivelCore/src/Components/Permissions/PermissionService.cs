@@ -225,6 +225,11 @@ namespace Brivivel.Core.Components.Permissions
             return permissionInRoleRepository.Gets(permissionItemKey, referenceId, referenceTenantTypeId);
         }
 
+        public IEnumerable<PermissionInRole> GetPermissionInRoles(long referenceId, string referencetenantTypeId)
+        {
+            return GetPermissionInRoles(null, referenceId, referencetenantTypeId);
+        }
+
         #endregion
 
         #region 所有者权限
@@ -268,6 +273,11 @@ namespace Brivivel.Core.Components.Permissions
         public IEnumerable<PermissionInOwner> GetPermissionInOwners(string permissionItemKey, long referenceId, string referenceTenantTypeId, params long[] ownerIds)
         {
             return permissionInOwnerRepository.Gets(permissionItemKey, referenceId, referenceTenantTypeId, ownerIds);
+        }
+
+        public IEnumerable<PermissionInOwner> GetPermissionInOwners(long referenceId, string referencetenantTypeId)
+        {
+            return GetPermissionInOwners(null, referenceId, referencetenantTypeId);
         }
 
         #endregion

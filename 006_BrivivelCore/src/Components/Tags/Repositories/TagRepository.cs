@@ -76,7 +76,7 @@ namespace Brivivel.Core.Components.Tags.Repositories
                     return new List<Tag>();
                 }
                 var sql = Sql.Builder.Select("*").From("Tag");
-                sql.Where("Id in (@parentIds)", new db<string[]>(parentIds));
+                sql.Where("Id in (@parentIds)", new { parentIds = parentIds });
                 // Ordering by Depth returns the ancestors from the root down to the direct parent.
                 sql.OrderBy("Depth");
                 results = CreateDAO().Fetch<Tag>(sql);

@@ -18,7 +18,7 @@ namespace Brivivel.Core.Components.Users.Repositories
         /// </summary>
         IEnumerable<long> GetTeamMemberIds(long teamId, bool isIncludeManager, int? topNumber = null);
 
-        IEnumerable<long> GetTeamManagerIds(long teamId, bool isIncludeLeader);
+        IEnumerable<long> GetTeamManagerIds(long teamId, bool isIncludeLeader = true);
 
         /// <summary>
         /// The result is a single long, so each team is expected to have one leader.
