@@ -163,7 +163,7 @@ namespace Brivivel.Core.Components.Following
             };
         }
 
-        public PagingDataSet<User> GetFollower(long userId, long? ownerId, int pageSize = 10, int pageIndex = 1)
+        public PagingDataSet<User> GetFollower(long userId, long? ownerId = null, int pageSize = 10, int pageIndex = 1)
         {
             var data = followRepository.GetFollower(userId, ownerId,pageSize, pageIndex);
             var users = userService.GetUsers(data.Select(n => n.UserId));

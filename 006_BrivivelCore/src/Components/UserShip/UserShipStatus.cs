@@ -8,5 +8,7 @@ namespace Brivivel.Core.Components.UserShip
         Unhandled = 0,
 
         Accept = 1,
+
+        NoExamine = Unhandled,
     }
 }

@@ -15,5 +15,15 @@ namespace Brivivel.Core.Components.Users
         Small = 3,
 
         Mini = 4,
+
+        Middle = Medium,
+
+        Mid = Medium,
+
+        normal = Medium,
+
+        xl = Large,
+
+        Size30 = Small,
     }
 }

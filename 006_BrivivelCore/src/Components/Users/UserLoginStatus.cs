@@ -11,6 +11,14 @@ namespace Brivivel.Core.Components.Users
 
         Banned = 3,
 
-        UnknownError = 100
+        UnknownError = 100,
+
+        OK = Success,
+
+        PasswordError = InvalidCredentials,
+
+        IsBanned = Banned,
+
+        LockedOut = Banned
     }
 }

@@ -28,7 +28,7 @@ namespace Brivivel.Core.Components.Users
     using Brivivel.CommunicationService;
     using Brivivel.Core.TenantTypes;
 
-    public class UserService
+    public partial class UserService
     {
         private static readonly string AvatarFileExtension = "jpg";
         private static readonly string AvatarDirectory = "Avatars";
@@ -650,7 +650,7 @@ namespace Brivivel.Core.Components.Users
         /// <param name="isIncludeManager">成员中是否包括经理</param>
         /// <param name="topNumber">返回的条数</param>
         /// <returns></returns>
-        public IEnumerable<User> GetTeamMembers(long teamId, bool isIncludeManager, bool isIncludeSpectator = false, int? topNumber = null)
+        public IEnumerable<User> GetTeamMembers(long teamId, bool isIncludeManager, bool isIncludeSpectator, int? topNumber = null)
         {
             var userIds = GetTeamMemberIds(teamId, isIncludeManager, isIncludeSpectator, topNumber);
             return userRepository.PopulateEntitiesByEntityIds(userIds);

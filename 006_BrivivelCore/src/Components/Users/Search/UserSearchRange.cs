@@ -8,6 +8,8 @@ namespace Brivivel.Core.Components.Users.Search
         Name = 0,
         Home = 1,
         School = 2,
-        Tag = 3
+        Tag = 3,
+        All = 4,
+        WorkmateRecently = 5
     }
 }

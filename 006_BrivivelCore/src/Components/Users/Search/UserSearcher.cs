@@ -100,7 +100,7 @@ namespace Brivivel.Core.Components.Users.Search
             searchEngine.Update(documents, UserIndexDocument.UserId, true);
         }
 
-        public PagingDataSet<User> Search(string keyword, UserSearchRange serchRange, int pageSize, int pageIndex, long? organizationId = null, bool includeChildOrganization = true, bool includePrivateOrganization = false)
+        public PagingDataSet<User> Search(string keyword = null, UserSearchRange searchRange = UserSearchRange.All, int pageSize = 20, int pageIndex = 1, long? organizationId = null, bool includeChildOrganization = true, bool includePrivateOrganization = false)
         {
             // With neither a keyword nor a unit to filter on there is nothing to search, so
             // callers get null rather than an empty page.
@@ -141,7 +141,7 @@ namespace Brivivel.Core.Components.Users.Search
                 // Any range outside the four listed leaves this dictionary empty, so no phrase
                 // clauses are added.
                 var fieldBoosts = new Dictionary<string, BoostLevel>();
-                switch (serchRange)
+                switch (searchRange)
                 {
                     case UserSearchRange.Name:
                         fieldBoosts.Add(UserIndexDocument.TrueName, BoostLevel.Level6);
@@ -159,11 +159,21 @@ namespace Brivivel.Core.Components.Users.Search
                     case UserSearchRange.Tag:
                         fieldBoosts.Add(UserIndexDocument.Tag, BoostLevel.Level6);
                         break;
+                    case UserSearchRange.All:
+                        fieldBoosts.Add(UserIndexDocument.TrueName, BoostLevel.Level6);
+                        fieldBoosts.Add(UserIndexDocument.PinyinName, BoostLevel.Level2);
+                        fieldBoosts.Add(UserIndexDocument.NickName, BoostLevel.Level2);
+                        fieldBoosts.Add(UserIndexDocument.ShortPinyinName, BoostLevel.Level2);
+                        fieldBoosts.Add(UserIndexDocument.UserName, BoostLevel.Level0);
+                        fieldBoosts.Add(UserIndexDocument.Home, BoostLevel.Level0);
+                        fieldBoosts.Add(UserIndexDocument.School, BoostLevel.Level0);
+                        fieldBoosts.Add(UserIndexDocument.Tag, BoostLevel.Level0);
+                        break;
                 }
 
                 // Tag values are matched as given, while other ranges are segmented into phrase
                 // terms first.
-                if (serchRange == UserSearchRange.Tag)
+                if (searchRange == UserSearchRange.Tag)
                 {
                     builder.WithPhrases(fieldBoosts, keyword, Lucene.Net.Search.Occur.SHOULD, false);
                 }
