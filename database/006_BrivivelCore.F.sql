@@ -1,209 +1,94 @@
--- Core (006): organizations, users, teams, permissions, positions, areas, categories, tags,
--- following and user ship. MariaDB, lower_case_table_names=1.
+-- Core (006_BrivivelCore), part F: organizations, users, teams, permissions.
+-- The Organization table (the entity is new), and the seed: the company (root of the
+-- organization tree), the organization of departed staff, the roles of RoleNames, the permission
+-- items of the PermissionItemKeys extensions and the first administrator. The other tables of
+-- these components are in 006_BrivivelCore.sql; the seeded ones are repeated here as they stand
+-- there, so that this file loads before or after it.
 
-DROP TABLE IF EXISTS `Organization`;
-CREATE TABLE `Organization` (
+CREATE TABLE IF NOT EXISTS `Organization` (
   `Id` bigint NOT NULL AUTO_INCREMENT,
   `Name` varchar(255) NULL,
   `Logo` bigint NULL,
   `Description` text NULL,
-  `IsPublic` tinyint(1) NOT NULL,
-  `ParentId` bigint NOT NULL,
-  `Depth` int NOT NULL,
+  `IsPublic` tinyint(1) NOT NULL DEFAULT 0,
+  `ParentId` bigint NOT NULL DEFAULT 0,
+  `Depth` int NOT NULL DEFAULT 0,
   `Path` varchar(1024) NULL,
   `UserInCharge` bigint NULL,
-  `IsLeaved` tinyint(1) NOT NULL,
-  PRIMARY KEY (`Id`)
+  `IsLeaved` tinyint(1) NOT NULL DEFAULT 0,
+  PRIMARY KEY (`Id`),
+  KEY `IX_Organization_ParentId` (`ParentId`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
-DROP TABLE IF EXISTS `Users`;
-CREATE TABLE `Users` (
+CREATE TABLE IF NOT EXISTS `Users` (
   `UserId` bigint NOT NULL,
-  `UserName` varchar(255) NULL,
+  `UserName` varchar(64) NULL,
   `Password` varchar(255) NULL,
   `Email` varchar(255) NULL,
-  `Mobile` varchar(255) NULL,
-  `TrueName` varchar(255) NULL,
-  `NickName` varchar(255) NULL,
-  `IsBanned` tinyint(1) NOT NULL,
-  `HasAvatar` tinyint(1) NOT NULL,
-  `ExtNumber` varchar(255) NULL,
+  `Mobile` varchar(32) NULL,
+  `TrueName` varchar(64) NULL,
+  `NickName` varchar(64) NULL,
+  `IsBanned` tinyint(1) NOT NULL DEFAULT 0,
+  `HasAvatar` tinyint(1) NOT NULL DEFAULT 0,
+  `ExtNumber` varchar(32) NULL,
   `PositionId` bigint NULL,
   `Gender` tinyint(1) NULL,
   `Birthday` datetime NULL,
   `Home` varchar(255) NULL,
   `School` varchar(255) NULL,
-  `QQ` varchar(255) NULL,
+  `QQ` varchar(32) NULL,
   `Introduction` text NULL,
-  `FeaturedImageId` bigint NOT NULL,
-  `Integrity` int NOT NULL,
-  `DateCreated` datetime NOT NULL,
+  `FeaturedImageId` bigint NOT NULL DEFAULT 0,
+  `Integrity` int NOT NULL DEFAULT 0,
+  `DateCreated` datetime NOT NULL DEFAULT CURRENT_TIMESTAMP,
   `JoinDate` datetime NULL,
-  PRIMARY KEY (`UserId`)
+  PRIMARY KEY (`UserId`),
+  KEY `IX_Users_UserName` (`UserName`),
+  KEY `IX_Users_Email` (`Email`),
+  KEY `IX_Users_Mobile` (`Mobile`),
+  KEY `IX_Users_PositionId` (`PositionId`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
-DROP TABLE IF EXISTS `UserInTeam`;
-CREATE TABLE `UserInTeam` (
+CREATE TABLE IF NOT EXISTS `UserInTeam` (
   `Id` bigint NOT NULL AUTO_INCREMENT,
-  `UserId` bigint NOT NULL,
-  `OwnerId` bigint NOT NULL,
-  `TenantTypeId` varchar(255) NULL,
-  `IsLeader` tinyint(1) NOT NULL,
-  `IsManager` tinyint(1) NOT NULL,
-  `IsSpectator` tinyint(1) NOT NULL,
+  `UserId` bigint NOT NULL DEFAULT 0,
+  `OwnerId` bigint NOT NULL DEFAULT 0,
+  `TenantTypeId` varchar(64) NULL,
+  `IsLeader` tinyint(1) NOT NULL DEFAULT 0,
+  `IsManager` tinyint(1) NOT NULL DEFAULT 0,
+  `IsSpectator` tinyint(1) NOT NULL DEFAULT 0,
   `JoinDate` datetime NULL,
-  PRIMARY KEY (`Id`)
+  PRIMARY KEY (`Id`),
+  KEY `IX_UserInTeam_UserId` (`UserId`, `TenantTypeId`),
+  KEY `IX_UserInTeam_OwnerId` (`OwnerId`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
-DROP TABLE IF EXISTS `PermissionInOwner`;
-CREATE TABLE `PermissionInOwner` (
-  `Id` int NOT NULL AUTO_INCREMENT,
-  `PermissionItemKey` varchar(255) NULL,
-  `OwnerId` bigint NOT NULL,
-  `OwnerTenantTypeId` varchar(255) NULL,
-  `ReferenceId` bigint NOT NULL,
-  `ReferenceTenantTypeId` varchar(255) NULL,
-  PRIMARY KEY (`Id`)
-) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
-DROP TABLE IF EXISTS `UserInRole`;
-CREATE TABLE `UserInRole` (
-  `Id` bigint NOT NULL AUTO_INCREMENT,
-  `UserId` bigint NOT NULL,
-  `RoleName` varchar(255) NULL,
-  PRIMARY KEY (`Id`)
-) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
-DROP TABLE IF EXISTS `PermissionInRole`;
-CREATE TABLE `PermissionInRole` (
-  `Id` int NOT NULL AUTO_INCREMENT,
-  `PermissionItemKey` varchar(255) NULL,
-  `RoleName` varchar(255) NULL,
-  `ReferenceId` bigint NOT NULL,
-  `ReferenceTenantTypeId` varchar(255) NULL,
-  PRIMARY KEY (`Id`)
-) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
-DROP TABLE IF EXISTS `Roles`;
-CREATE TABLE `Roles` (
-  `RoleName` varchar(128) NOT NULL,
-  `DisplayName` varchar(255) NULL,
-  `IsBuiltIn` tinyint(1) NOT NULL,
-  `ConnectToUser` tinyint(1) NOT NULL,
-  `ApplicationId` int NOT NULL,
+CREATE TABLE IF NOT EXISTS `Roles` (
+  `RoleName` varchar(64) NOT NULL,
+  `DisplayName` varchar(128) NULL,
+  `IsBuiltIn` tinyint(1) NOT NULL DEFAULT 0,
+  `ConnectToUser` tinyint(1) NOT NULL DEFAULT 0,
+  `ApplicationId` int NOT NULL DEFAULT 0,
   PRIMARY KEY (`RoleName`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
-DROP TABLE IF EXISTS `PermissionItem`;
-CREATE TABLE `PermissionItem` (
-  `PermissionItemKey` varchar(128) NOT NULL,
-  `ApplicationId` int NOT NULL,
-  `Name` varchar(255) NULL,
-  `Category` varchar(255) NULL,
+CREATE TABLE IF NOT EXISTS `UserInRole` (
+  `Id` bigint NOT NULL AUTO_INCREMENT,
+  `UserId` bigint NOT NULL DEFAULT 0,
+  `RoleName` varchar(64) NULL,
+  PRIMARY KEY (`Id`),
+  KEY `IX_UserInRole_UserId` (`UserId`),
+  KEY `IX_UserInRole_RoleName` (`RoleName`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `PermissionItem` (
+  `PermissionItemKey` varchar(64) NOT NULL,
+  `ApplicationId` int NOT NULL DEFAULT 0,
+  `Name` varchar(128) NULL,
+  `Category` varchar(64) NULL,
   `Description` text NULL,
-  `DisplayOrder` int NOT NULL,
+  `DisplayOrder` int NOT NULL DEFAULT 0,
   PRIMARY KEY (`PermissionItemKey`)
-) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
-DROP TABLE IF EXISTS `Position`;
-CREATE TABLE `Position` (
-  `Id` bigint NOT NULL AUTO_INCREMENT,
-  `Name` varchar(255) NULL,
-  PRIMARY KEY (`Id`)
-) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
-DROP TABLE IF EXISTS `Area`;
-CREATE TABLE `Area` (
-  `Code` varchar(128) NOT NULL,
-  `ParentCode` varchar(255) NULL,
-  `Depth` int NOT NULL,
-  `Path` varchar(1024) NULL,
-  `Name` varchar(255) NULL,
-  `PostCode` varchar(255) NULL,
-  `DisplayOrder` int NOT NULL,
-  PRIMARY KEY (`Code`)
-) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
-DROP TABLE IF EXISTS `Category`;
-CREATE TABLE `Category` (
-  `Id` bigint NOT NULL AUTO_INCREMENT,
-  `ParentId` bigint NOT NULL,
-  `Path` varchar(1024) NULL,
-  `Depth` int NOT NULL,
-  `UserId` bigint NOT NULL,
-  `TenantTypeId` varchar(255) NULL,
-  `Name` varchar(255) NULL,
-  `Description` text NULL,
-  `DisplayOrder` bigint NOT NULL,
-  `PropertyNames` varchar(255) NULL,
-  `PropertyValues` text NULL,
-  PRIMARY KEY (`Id`)
-) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
-DROP TABLE IF EXISTS `ItemInCategory`;
-CREATE TABLE `ItemInCategory` (
-  `Id` bigint NOT NULL AUTO_INCREMENT,
-  `CategoryId` bigint NOT NULL,
-  `ItemId` bigint NOT NULL,
-  PRIMARY KEY (`Id`)
-) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
-DROP TABLE IF EXISTS `Tag`;
-CREATE TABLE `Tag` (
-  `Id` bigint NOT NULL AUTO_INCREMENT,
-  `TagName` varchar(255) NULL,
-  `ParentId` bigint NOT NULL,
-  `Path` varchar(1024) NULL,
-  `Depth` int NOT NULL,
-  `Logo` bigint NULL,
-  `DisplayOrder` bigint NOT NULL,
-  `Description` text NULL,
-  `UserCreated` bigint NOT NULL,
-  `DateCreated` datetime NOT NULL,
-  `OwnerId` bigint NULL,
-  `TenantTypeId` varchar(255) NULL,
-  PRIMARY KEY (`Id`)
-) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
-DROP TABLE IF EXISTS `TagReference`;
-CREATE TABLE `TagReference` (
-  `Id` bigint NOT NULL AUTO_INCREMENT,
-  `TagId` bigint NOT NULL,
-  `TagName` varchar(255) NULL,
-  `ReferenceId` bigint NOT NULL,
-  `ReferenceTenantTypeId` varchar(255) NULL,
-  `ReferenceCount` bigint NOT NULL,
-  PRIMARY KEY (`Id`)
-) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
-DROP TABLE IF EXISTS `TagReferenceRecord`;
-CREATE TABLE `TagReferenceRecord` (
-  `Id` bigint NOT NULL AUTO_INCREMENT,
-  `TagId` bigint NOT NULL,
-  `ReferenceId` bigint NOT NULL,
-  `ReferenceTenantTypeId` varchar(255) NULL,
-  `UserId` bigint NOT NULL,
-  PRIMARY KEY (`Id`)
-) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
-DROP TABLE IF EXISTS `Follow`;
-CREATE TABLE `Follow` (
-  `Id` bigint NOT NULL AUTO_INCREMENT,
-  `UserId` bigint NOT NULL,
-  `FollowedUserId` bigint NOT NULL,
-  `IsMutual` tinyint(1) NOT NULL,
-  `DateCreated` datetime NOT NULL,
-  PRIMARY KEY (`Id`)
-) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
-DROP TABLE IF EXISTS `UserShip`;
-CREATE TABLE `UserShip` (
-  `Id` bigint NOT NULL AUTO_INCREMENT,
-  `ParentUserId` bigint NOT NULL,
-  `ChildUserId` bigint NOT NULL,
-  `Status` int NOT NULL,
-  `DateCreated` datetime NOT NULL,
-  PRIMARY KEY (`Id`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
 -- Seed: the company (root of the organization tree) and the organization of departed staff.
