@@ -147,25 +147,25 @@ namespace Brivivel.Core
             {
                 if (!string.IsNullOrEmpty(callBack))
                     routeValues.Add("callBack", callBack);
-                return Mvc.Routes.CachedUrlHelper.Action("_Login", "Account", routeValues);
+                return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_Login", "Account", routeValues);
             }
-            return Mvc.Routes.CachedUrlHelper.Action("Login", "Account", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("Login", "Account", routeValues);
         }
 
         public string Logout()
         {
-            return Mvc.Routes.CachedUrlHelper.Action("Logout", "Account",string.Empty);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("Logout", "Account",string.Empty);
         }
 
         public string EmailConfirm()
         {
-            return Mvc.Routes.CachedUrlHelper.Action("EmailConfirm", "Account", string.Empty);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("EmailConfirm", "Account", string.Empty);
         }
 
 
         public string CaptchaImage()
         {
-            return Mvc.Routes.CachedUrlHelper.Action("CaptchaImage", "Shared", string.Empty);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("CaptchaImage", "Shared", string.Empty);
         }
 
         #region 自动登录
@@ -180,7 +180,7 @@ namespace Brivivel.Core
 
             var routeValues = new RouteValueDictionary();
             routeValues.Add("token", token);
-            return Mvc.Routes.CachedUrlHelper.Action("AutoLogin", "Account", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("AutoLogin", "Account", routeValues);
         }
         #endregion
 
@@ -193,7 +193,7 @@ namespace Brivivel.Core
             var routeValues = new RouteValueDictionary();
             if (!string.IsNullOrEmpty(accountEmail))
                 routeValues.Add("LoginName", accountEmail);
-            return Mvc.Routes.CachedUrlHelper.Action("FindPassword", "Account", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("FindPassword", "Account", routeValues);
         }
 
         public string SendFindPasswordEmail(string emailAddress)
@@ -202,7 +202,7 @@ namespace Brivivel.Core
             if (!string.IsNullOrEmpty(emailAddress))
                 routeValues.Add("emailAddress", emailAddress);
 
-            return Mvc.Routes.CachedUrlHelper.Action("SendFindPasswordEmail", "Account", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("SendFindPasswordEmail", "Account", routeValues);
         }
         #endregion
 
@@ -212,7 +212,7 @@ namespace Brivivel.Core
 
         public string _ShowLicense()
         {
-            return Mvc.Routes.CachedUrlHelper.Action("_ShowLicense", "Common", string.Empty);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_ShowLicense", "Common", string.Empty);
         }
 
         #endregion
@@ -232,14 +232,14 @@ namespace Brivivel.Core
             }
 
             if (inModel)
-                return Mvc.Routes.CachedUrlHelper.Action("_SystemMessage", "Shared", string.Empty);
+                return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_SystemMessage", "Shared", string.Empty);
 
-            return Mvc.Routes.CachedUrlHelper.Action("SystemMessage", "Shared", string.Empty);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("SystemMessage", "Shared", string.Empty);
         }
 
         public string Error404()
         {
-            return Mvc.Routes.CachedUrlHelper.Action("Error404", "Shared", string.Empty);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("Error404", "Shared", string.Empty);
         }
 
         #endregion
@@ -250,20 +250,20 @@ namespace Brivivel.Core
         {
             var routeValues = new RouteValueDictionary();
             routeValues.Add("parentCode", parentCode);
-            return Mvc.Routes.CachedUrlHelper.Action("_ChildrenArea", "Common", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_ChildrenArea", "Common", routeValues);
         }
 
         #region 表情
         public string _EmotionSelector()
         {
-            return Mvc.Routes.CachedUrlHelper.Action("_EmotionSelector", "Common", string.Empty);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_EmotionSelector", "Common", string.Empty);
         }
         #endregion
 
         #region 标签
         public string SearchTags()
         {
-            return Mvc.Routes.CachedUrlHelper.Action("SearchTags", "Common", string.Empty);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("SearchTags", "Common", string.Empty);
         }
         #endregion
 
@@ -284,7 +284,7 @@ namespace Brivivel.Core
                 routeValues.Add("includeAll", includeAll.Value);
             if (topNumber.HasValue)
                 routeValues.Add("topNumber", topNumber);
-            return Mvc.Routes.CachedUrlHelper.Action("SearchUsers", "Common", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("SearchUsers", "Common", routeValues);
         }
 
         /// <summary>
@@ -292,7 +292,7 @@ namespace Brivivel.Core
         /// </summary>
         public string UserAndTeamSelector(string callback = null, bool showTeam = true)
         {
-            return Mvc.Routes.CachedUrlHelper.Action("UserAndTeamSelector", "Common", new RouteValueDictionary { { "callback", callback }, { "showTeam", showTeam } });
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("UserAndTeamSelector", "Common", new RouteValueDictionary { { "callback", callback }, { "showTeam", showTeam } });
         }
         
         /// <summary>
@@ -316,7 +316,7 @@ namespace Brivivel.Core
             routeValues.Add("isAll", isAll);
             routeValues.Add("isShowAlp", isShowAlp);
 
-            return Mvc.Routes.CachedUrlHelper.Action("InviteContacts", "Common", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("InviteContacts", "Common", routeValues);
         }
 
         public string InviteContact(long objectId, string tenantTypeId = null, bool isTeam = false)
@@ -327,12 +327,12 @@ namespace Brivivel.Core
 
             routeValues.Add("objectId", objectId);
             routeValues.Add("isTeam", isTeam);
-            return Mvc.Routes.CachedUrlHelper.Action("InviteContact", "Common", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("InviteContact", "Common", routeValues);
         }
 
         public string FrequentContacts()
         {
-            return Mvc.Routes.CachedUrlHelper.Action("FrequentContacts", "Common", string.Empty);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("FrequentContacts", "Common", string.Empty);
         }
 
         #endregion
@@ -341,7 +341,7 @@ namespace Brivivel.Core
 
         public string SearchAtUsers()
         {
-            return Mvc.Routes.CachedUrlHelper.Action("SearchAtUsers", "Common", string.Empty);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("SearchAtUsers", "Common", string.Empty);
         }
 
         #endregion
@@ -362,7 +362,7 @@ namespace Brivivel.Core
                 routeValues.Add("callback", callback);
             routeValues.Add("mediaType", mediaType);
 
-            return Mvc.Routes.CachedUrlHelper.Action("_FileSelector", "Attachment", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_FileSelector", "Attachment", routeValues);
         }
         #endregion
 
@@ -390,12 +390,12 @@ namespace Brivivel.Core
 
             routeValues.Add("showSelector", showSelector);
 
-            return Mvc.Routes.CachedUrlHelper.Action("_FileUploader", "Attachment", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_FileUploader", "Attachment", routeValues);
         }
 
         public string UploadAttachment()
         {
-            return Mvc.Routes.CachedUrlHelper.Action("Upload", "Attachment");
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("Upload", "Attachment");
         }
 
         #endregion
@@ -403,12 +403,12 @@ namespace Brivivel.Core
         #region 关注用户
         public string _FollowUser(long followedUserId)
         {
-            return Mvc.Routes.CachedUrlHelper.Action("_FollowUser", "Common", new RouteValueDictionary { { "followedUserId", followedUserId } });
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_FollowUser", "Common", new RouteValueDictionary { { "followedUserId", followedUserId } });
         }
 
         public string _CancelFollowUser(long followedUserId)
         {
-            return Mvc.Routes.CachedUrlHelper.Action("_CancelFollowUser", "Common", new RouteValueDictionary { { "followedUserId", followedUserId } });
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_CancelFollowUser", "Common", new RouteValueDictionary { { "followedUserId", followedUserId } });
         }
         #endregion
 
@@ -430,7 +430,7 @@ namespace Brivivel.Core
             if (pageIndex > 1)
                 routeValues.Add("pageIndex", pageIndex);
             routeValues.Add("listStyle", listStyle);
-            return Mvc.Routes.CachedUrlHelper.Action("List", "Comment", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("List", "Comment", routeValues);
         }
 
         /// <summary>
@@ -443,14 +443,14 @@ namespace Brivivel.Core
             routeValues.Add("ReferenceId", objectId);
             routeValues.Add("ReferenceTenantTypeId",tenantTypeId);
             routeValues.Add("ReferenceOwnerId",ownerId);
-            return Mvc.Routes.CachedUrlHelper.Action("Comment", "Comment", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("Comment", "Comment", routeValues);
         }
 
         public string _ReplyComment(long commentId)
         {
             var routeValues = new RouteValueDictionary();
             routeValues.Add("commentId", commentId);
-            return Mvc.Routes.CachedUrlHelper.Action("Reply", "Comment", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("Reply", "Comment", routeValues);
         }
 
         /// <summary>
@@ -469,7 +469,7 @@ namespace Brivivel.Core
                 routeValues.Add("id", id);
             }
 
-            return Mvc.Routes.CachedUrlHelper.Action("Delete", "Comment", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("Delete", "Comment", routeValues);
         }
 
         #endregion
@@ -487,7 +487,7 @@ namespace Brivivel.Core
                 routeValues.Add("objectId", objectId);
             if (tenantTypeId != null)
                 routeValues.Add("tenantTypeId", tenantTypeId);
-            return Mvc.Routes.CachedUrlHelper.Action("Rating", "Common", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("Rating", "Common", routeValues);
         }
 
         /// <summary>
@@ -505,7 +505,7 @@ namespace Brivivel.Core
             if (support != null)
                 routeValues.Add("operation", support.Value);
 
-            return Mvc.Routes.CachedUrlHelper.Action("_SupportOppose", "Common", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_SupportOppose", "Common", routeValues);
 
         }
 
@@ -524,7 +524,7 @@ namespace Brivivel.Core
                 routeValues.Add("tenantTypeId", tenantTypeId);
             if (!string.IsNullOrEmpty(favoriteItemKey))
                 routeValues.Add("favoriteItemKey", favoriteItemKey);
-            return Mvc.Routes.CachedUrlHelper.Action("_Favorite", "Favorite", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_Favorite", "Favorite", routeValues);
         }
 
         public string _FavoriteList(int pageIndex = 1)
@@ -532,7 +532,7 @@ namespace Brivivel.Core
             var routeValues = new RouteValueDictionary();
             routeValues.Add("pageIndex", pageIndex);
 
-            return Mvc.Routes.CachedUrlHelper.Action("_FavoriteList", "Favorite", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_FavoriteList", "Favorite", routeValues);
         }
 
         #endregion
@@ -569,7 +569,7 @@ namespace Brivivel.Core
             if (userId != 0)
                 routeValues.Add("userId", userId);
 
-            return Mvc.Routes.CachedUrlHelper.Action("_EditRecommendItem", "Recommend", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_EditRecommendItem", "Recommend", routeValues);
         }
 
         public string _ManageRecommendItems(string recommendTypeId = null, int count = 10, bool showButton = true)
@@ -580,7 +580,7 @@ namespace Brivivel.Core
             routeValues.Add("count", count);
             routeValues.Add("showButton", showButton);
 
-            return Mvc.Routes.CachedUrlHelper.Action("_ManageRecommendItems", "Recommend", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_ManageRecommendItems", "Recommend", routeValues);
         }
 
         public string _recommendItemPartial(string recommendTypeId = null)
@@ -589,7 +589,7 @@ namespace Brivivel.Core
             if (!string.IsNullOrEmpty(recommendTypeId))
                 routeValues.Add("recommendTypeId", recommendTypeId);
 
-            return Mvc.Routes.CachedUrlHelper.Action("_RecommendItemPartial", "Recommend", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_RecommendItemPartial", "Recommend", routeValues);
         }
 
         public string _GetRecommendItem(long itemId, string itemName)
@@ -598,7 +598,7 @@ namespace Brivivel.Core
             routeValues.Add("itemId", itemId);
             routeValues.Add("itemName", itemName);
 
-            return Mvc.Routes.CachedUrlHelper.Action("GetRecommendItem", "Recommend", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("GetRecommendItem", "Recommend", routeValues);
         }
 
         public string _DeleteRecommendItem(long recommendId = 0)
@@ -607,12 +607,12 @@ namespace Brivivel.Core
             if (recommendId > 0)
                 routeValues.Add("recommendId", recommendId);
 
-            return Mvc.Routes.CachedUrlHelper.Action("_DeleteRecommendItem", "Recommend", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_DeleteRecommendItem", "Recommend", routeValues);
         }
 
         public string _ChangeRecommendDisplayOrder()
         {
-            return Mvc.Routes.CachedUrlHelper.Action("_ChangeRecommendDisplayOrder", "Recommend");
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_ChangeRecommendDisplayOrder", "Recommend");
         }
 
         #endregion
@@ -621,12 +621,12 @@ namespace Brivivel.Core
 
         public string AnnouncementDetail(long? announcementId)
         {
-            return Mvc.Routes.CachedUrlHelper.Action("AnnouncementDetail", "Announcement", new RouteValueDictionary { { "announcementId", announcementId } });
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("AnnouncementDetail", "Announcement", new RouteValueDictionary { { "announcementId", announcementId } });
         }
 
         public string AnnouncementList()
         {
-            return Mvc.Routes.CachedUrlHelper.Action("AnnouncementList", "Announcement");
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("AnnouncementList", "Announcement");
         }
 
         #endregion
@@ -645,21 +645,21 @@ namespace Brivivel.Core
         {
             var routeValues = new RouteValueDictionary();
             routeValues.Add("userId", userId);
-            return Mvc.Routes.CachedUrlHelper.Action("_Profile", "User", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_Profile", "User", routeValues);
         }
 
         public string _UserDetail(long userId)
         {
             var routeValues = new RouteValueDictionary();
             routeValues.Add("userId", userId);
-            return Mvc.Routes.CachedUrlHelper.Action("_UserDetail", "User", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_UserDetail", "User", routeValues);
         }
 
         public string _ChangeSkin(long userId)
         {
             var routeValues = new RouteValueDictionary();
             routeValues.Add("userId", userId);
-            return Mvc.Routes.CachedUrlHelper.Action("_ChangeSkin", "User", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_ChangeSkin", "User", routeValues);
         }
 
         /// <summary>
@@ -678,12 +678,12 @@ namespace Brivivel.Core
             var routeValues = new RouteValueDictionary();
             if (userId.HasValue)
                 routeValues.Add("userId", userId.Value);
-            return Mvc.Routes.CachedUrlHelper.Action("_UserCard", "User", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_UserCard", "User", routeValues);
         }
 
         public string _UserWikis(long userId)
         {
-            return Mvc.Routes.CachedUrlHelper.Action("_Wikis", "User", new RouteValueDictionary { { "userId", userId} });
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_Wikis", "User", new RouteValueDictionary { { "userId", userId} });
         }
 
         #endregion
@@ -697,35 +697,35 @@ namespace Brivivel.Core
         {
             var routeValues = new RouteValueDictionary();
             routeValues.Add("initMenu", initMenu);
-            return Mvc.Routes.CachedUrlHelper.Action("_MessageCenter", "MessageCenter", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_MessageCenter", "MessageCenter", routeValues);
         }
 
         public string _MessageSettings()
         {
-            return Mvc.Routes.CachedUrlHelper.Action("_MessageSettings", "MessageCenter");
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_MessageSettings", "MessageCenter");
         }
 
         public string ResetNewMessageCount()
         {
-            return Mvc.Routes.CachedUrlHelper.Action("ResetNewMessageCount", "MessageCenter");
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("ResetNewMessageCount", "MessageCenter");
         }
 
 
         public string _NoticePanel()
         {
-            return Mvc.Routes.CachedUrlHelper.Action("_NoticePanel", "MessageCenter");
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_NoticePanel", "MessageCenter");
         }
 
         public string _NoticeList(int pageIndex)
         {
             var routeValues = new RouteValueDictionary();
             routeValues.Add("pageIndex", pageIndex);
-            return Mvc.Routes.CachedUrlHelper.Action("_NoticeList", "MessageCenter", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_NoticeList", "MessageCenter", routeValues);
         }
 
         public string _DeleteHandledNotices()
         {
-            return Mvc.Routes.CachedUrlHelper.Action("_DeleteHandledNotices", "MessageCenter");
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_DeleteHandledNotices", "MessageCenter");
         }
 
         /// <summary>
@@ -739,25 +739,25 @@ namespace Brivivel.Core
                 routeValues.Add("noticeId", noticeId);
             }
 
-            return Mvc.Routes.CachedUrlHelper.Action("_SetNoticeHandled", "MessageCenter", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_SetNoticeHandled", "MessageCenter", routeValues);
         }
 
         public string _BatchSetNoticesHandled()
         {
-            return Mvc.Routes.CachedUrlHelper.Action("_BatchSetNoticesHandled", "MessageCenter");
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_BatchSetNoticesHandled", "MessageCenter");
         }
 
 
         public string _RequestPanel()
         {
-            return Mvc.Routes.CachedUrlHelper.Action("_RequestPanel", "MessageCenter");
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_RequestPanel", "MessageCenter");
         }
 
         public string _RequestList(int pageIndex)
         {
             var routeValues = new RouteValueDictionary();
             routeValues.Add("pageIndex", pageIndex);
-            return Mvc.Routes.CachedUrlHelper.Action("_RequestList", "MessageCenter", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_RequestList", "MessageCenter", routeValues);
         }
 
         /// <summary>
@@ -771,7 +771,7 @@ namespace Brivivel.Core
                 routeValues.Add("requestId", requestId);
             }
 
-            return Mvc.Routes.CachedUrlHelper.Action("_AcceptRequest", "MessageCenter", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_AcceptRequest", "MessageCenter", routeValues);
         }
 
         public string _RefuseRequest(long? requestId = null)
@@ -781,17 +781,17 @@ namespace Brivivel.Core
             {
                 routeValues.Add("requestId", requestId);
             }
-            return Mvc.Routes.CachedUrlHelper.Action("_RefuseRequest", "MessageCenter", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_RefuseRequest", "MessageCenter", routeValues);
         }
 
         public string _AcceptAllRequests()
         {
-            return Mvc.Routes.CachedUrlHelper.Action("_AcceptAllRequests", "MessageCenter");
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_AcceptAllRequests", "MessageCenter");
         }
 
         public string _DeleteHandledRequests()
         {
-            return Mvc.Routes.CachedUrlHelper.Action("_DeleteHandledRequests", "MessageCenter");
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_DeleteHandledRequests", "MessageCenter");
         }
             
 
@@ -802,14 +802,14 @@ namespace Brivivel.Core
         {
             var routeValues = new RouteValueDictionary();
             routeValues.Add("toUserId", toUserId);
-            return Mvc.Routes.CachedUrlHelper.Action("_SendMessage", "MessageCenter", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_SendMessage", "MessageCenter", routeValues);
         }
 
         public string _DeleteSession(long sessionId)
         {
             var routeValues = new RouteValueDictionary();
             routeValues.Add("sessionId", sessionId);
-            return Mvc.Routes.CachedUrlHelper.Action("_DeleteSession", "MessageCenter", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_DeleteSession", "MessageCenter", routeValues);
         }
                 
         public string _DeleteMessage(long messageId, long sessionId)
@@ -817,12 +817,12 @@ namespace Brivivel.Core
             var routeValues = new RouteValueDictionary();
             routeValues.Add("messageId", messageId);
             routeValues.Add("sessionId", sessionId);
-            return Mvc.Routes.CachedUrlHelper.Action("_DeleteMessage", "MessageCenter", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_DeleteMessage", "MessageCenter", routeValues);
         }
 
         public string _UnReadSessionList()
         {
-            return Mvc.Routes.CachedUrlHelper.Action("_UnReadSessionList", "MessageCenter");
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_UnReadSessionList", "MessageCenter");
         }
 
         public string SessionList(long userId, int pageIndex = 1)
@@ -830,7 +830,7 @@ namespace Brivivel.Core
             var routeValues = new RouteValueDictionary();
             routeValues.Add("pageIndex", pageIndex);
             routeValues.Add("userId", userId);
-            return Mvc.Routes.CachedUrlHelper.Action("SessionList", "MessageCenter", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("SessionList", "MessageCenter", routeValues);
         }
 
         public string _MessageList(long userId, long sessionId, int pageIndex)
@@ -840,7 +840,7 @@ namespace Brivivel.Core
             routeValues.Add("sessionId", sessionId);
             routeValues.Add("pageIndex", pageIndex);
             routeValues.Add("userId", userId);
-            return Mvc.Routes.CachedUrlHelper.Action("_MessageList", "MessageCenter", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_MessageList", "MessageCenter", routeValues);
         }
 
         public string MessageList(long userId, long sessionId)
@@ -849,19 +849,19 @@ namespace Brivivel.Core
 
             routeValues.Add("sessionId", sessionId);
             routeValues.Add("userId", userId);
-            return Mvc.Routes.CachedUrlHelper.Action("MessageList", "MessageCenter", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("MessageList", "MessageCenter", routeValues);
         }
 
         public string _ReminderPanel()
         {
-            return Mvc.Routes.CachedUrlHelper.Action("_ReminderPanel", "MessageCenter");
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_ReminderPanel", "MessageCenter");
         }
 
         public string _ReminderList(int pageIndex)
         {
             var routeValues = new RouteValueDictionary();
             routeValues.Add("pageIndex", pageIndex);
-            return Mvc.Routes.CachedUrlHelper.Action("_ReminderList", "MessageCenter", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_ReminderList", "MessageCenter", routeValues);
         }
 
         /// <summary>
@@ -875,19 +875,19 @@ namespace Brivivel.Core
             routeValues.Add("tenantTypeId", tenantTypeId);
             routeValues.Add("dateTime", dateTime);
             routeValues.Add("period", period);
-            return Mvc.Routes.CachedUrlHelper.Action("Reminder", "MessageCenter", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("Reminder", "MessageCenter", routeValues);
         }
 
         public string DeleteReminder(long reminderId)
         {
             var routeValues = new RouteValueDictionary();
             routeValues.Add("reminderId", reminderId);
-            return Mvc.Routes.CachedUrlHelper.Action("DeleteReminder", "MessageCenter", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("DeleteReminder", "MessageCenter", routeValues);
         }
 
         public string DeleteReminders()
         {
-            return Mvc.Routes.CachedUrlHelper.Action("DeleteReminders", "MessageCenter");
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("DeleteReminders", "MessageCenter");
         }
         
         #endregion
@@ -896,7 +896,7 @@ namespace Brivivel.Core
 
         public string _QuickSearch()
         {
-            return Mvc.Routes.CachedUrlHelper.Action("_QuickSearch", "Search");
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_QuickSearch", "Search");
         }
 
         public string _UserQuickSearch(string keyword = null)
@@ -904,7 +904,7 @@ namespace Brivivel.Core
             var routeValues = new RouteValueDictionary();
             if (!string.IsNullOrEmpty(keyword))
                 routeValues.Add("keyword", keyword);
-            return Mvc.Routes.CachedUrlHelper.Action("_UserQuickSearch", "Search", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_UserQuickSearch", "Search", routeValues);
         }
         #endregion
 
@@ -931,7 +931,7 @@ namespace Brivivel.Core
             if (selectedKBId.HasValue)
                 routeValues.Add("selectedKBId", selectedKBId);
 
-            return Mvc.Routes.CachedUrlHelper.Action("Home", "Organization", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("Home", "Organization", routeValues);
         }
 
         #endregion
@@ -954,7 +954,7 @@ namespace Brivivel.Core
             if (!string.IsNullOrEmpty(activityItemKey))
                 routeValues.Add("activityItemKey", activityItemKey);
 
-            return Mvc.Routes.CachedUrlHelper.Action("_NewActivities", "Activity", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_NewActivities", "Activity", routeValues);
         }
 
         /// <summary>
@@ -973,7 +973,7 @@ namespace Brivivel.Core
             if (!string.IsNullOrEmpty(activityItemKey))
                 routeValues.Add("activityItemKey", activityItemKey);
 
-            return Mvc.Routes.CachedUrlHelper.Action("_MoreActivities", "Activity", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_MoreActivities", "Activity", routeValues);
         }
         #endregion
 
@@ -1002,50 +1002,50 @@ namespace Brivivel.Core
         /// overload.
         /// </summary>
         public string ImageUrl(long attachmentId, string imageSizeTypeKey,
-                                bool enableClientCaching = true, string defaultImgUrl = DefaultImageVirtualUrl)
+                                bool enableClientCaching = true, string defaultImageUrl = DefaultImageVirtualUrl)
         {
             if (attachmentId <= 0)
-                return Utilities.WebUtility.ResolveUrl(defaultImgUrl);
+                return Utilities.WebUtility.ResolveUrl(defaultImageUrl);
 
             var attachment = attachmentService.Get(attachmentId);
-            return ImageUrl(attachment, imageSizeTypeKey, enableClientCaching, defaultImgUrl);
+            return ImageUrl(attachment, imageSizeTypeKey, enableClientCaching, defaultImageUrl);
         }
 
         public string ImageUrl(Attachment attachment, string imageSizeTypeKey,
-                                bool enableClientCaching = true, string defaultImgUrl = DefaultImageVirtualUrl)
+                                bool enableClientCaching = true, string defaultImageUrl = DefaultImageVirtualUrl)
         {
 
             if (attachment == null)
-                return Utilities.WebUtility.ResolveUrl(defaultImgUrl);
+                return Utilities.WebUtility.ResolveUrl(defaultImageUrl);
 
             // The store path and the full stored file name are joined into one relative path,
             // which the string overload resizes and resolves.
             var relativeDirPath = storeProvider.JoinDirectory(attachment.StorePath,attachment.FullStoreName);
-            return ImageUrl(relativeDirPath, imageSizeTypeKey, enableClientCaching, defaultImgUrl);
+            return ImageUrl(relativeDirPath, imageSizeTypeKey, enableClientCaching, defaultImageUrl);
         }
 
         /// <summary>
         /// An attachmentId of 0 or below gives the resolved default image without a lookup.
         /// </summary>
         public string ImageUrl(long attachmentId, int imageWidth, int imageHeight,
-                                bool enableClientCaching = true, string defaultImgUrl = DefaultImageVirtualUrl)
+                                bool enableClientCaching = true, string defaultImageUrl = DefaultImageVirtualUrl)
         {
             if (attachmentId <= 0)
-                return Utilities.WebUtility.ResolveUrl(defaultImgUrl);
+                return Utilities.WebUtility.ResolveUrl(defaultImageUrl);
 
             var attachment = attachmentService.Get(attachmentId);
-            return ImageUrl(attachment, imageWidth, imageHeight, enableClientCaching, defaultImgUrl);
+            return ImageUrl(attachment, imageWidth, imageHeight, enableClientCaching, defaultImageUrl);
         }
 
         public string ImageUrl(Attachment attachment, int imageWidth, int imageHeight,
-                                bool enableClientCaching = true, string defaultImgUrl = DefaultImageVirtualUrl)
+                                bool enableClientCaching = true, string defaultImageUrl = DefaultImageVirtualUrl)
         {
 
             if (attachment == null)
-                return Utilities.WebUtility.ResolveUrl(defaultImgUrl);
+                return Utilities.WebUtility.ResolveUrl(defaultImageUrl);
 
             var relativeDirPath = storeProvider.JoinDirectory(attachment.StorePath,attachment.FullStoreName);
-            return ImageUrl(relativeDirPath, imageWidth, imageHeight, enableClientCaching, defaultImgUrl);
+            return ImageUrl(relativeDirPath, imageWidth, imageHeight, enableClientCaching, defaultImageUrl);
         }
 
         /// <summary>
@@ -1053,10 +1053,10 @@ namespace Brivivel.Core
         /// imageSizeTypeKey in the attachment configuration. A null or empty path gives the
         /// resolved default image. When imageSizeTypeKey is empty the original image is used.
         /// </summary>
-        public string ImageUrl(string relativeImageUrl, string imageSizeTypeKey, bool enableClientCaching = true, string defaultImgUrl = DefaultImageVirtualUrl)
+        public string ImageUrl(string relativeImageUrl, string imageSizeTypeKey, bool enableClientCaching = true, string defaultImageUrl = DefaultImageVirtualUrl)
         {
             if (string.IsNullOrEmpty(relativeImageUrl))
-                return Utilities.WebUtility.ResolveUrl(defaultImgUrl);
+                return Utilities.WebUtility.ResolveUrl(defaultImageUrl);
 
 
             //如果不是gif，则用指定的尺寸格式，否则图片不动画。
@@ -1091,10 +1091,10 @@ namespace Brivivel.Core
         /// example, 160 x 160 asks for a square crop whatever the aspect ratio of the source.
         /// </summary>
         public string ImageUrl(string relativeImageUrl, int imageWidth, int imageHeight,
-                                bool enableClientCaching = true, string defaultImgUrl = DefaultImageVirtualUrl)
+                                bool enableClientCaching = true, string defaultImageUrl = DefaultImageVirtualUrl)
         {
             if (string.IsNullOrEmpty(relativeImageUrl))
-                return Utilities.WebUtility.ResolveUrl(defaultImgUrl);
+                return Utilities.WebUtility.ResolveUrl(defaultImageUrl);
 
 
             //如果不是gif，则用指定的尺寸格式，否则图片不动画。
@@ -1124,8 +1124,8 @@ namespace Brivivel.Core
         /// </summary>
         public string OrganizationLogo(long? logo, bool enableClientCaching = true)
         {
-            const string defaultImgUrl = "~/Content/images/default-logo-organization.png";
-            return ImageUrl(logo??0, 160, 160, enableClientCaching, defaultImgUrl);
+            const string defaultImageUrl = "~/Content/images/default-logo-organization.png";
+            return ImageUrl(logo??0, 160, 160, enableClientCaching, defaultImageUrl);
         }
         #endregion
 
@@ -1169,8 +1169,8 @@ namespace Brivivel.Core
         /// </summary>
         public string FeaturedImage(long? featuredImageId, bool enableClientCaching = true)
         {
-            const string defaultImgUrl = "~/Content/images/userdetial-header.png";
-            return ImageUrl(featuredImageId ?? 0, 580, 190, enableClientCaching, defaultImgUrl);
+            const string defaultImageUrl = "~/Content/images/userdetial-header.png";
+            return ImageUrl(featuredImageId ?? 0, 580, 190, enableClientCaching, defaultImageUrl);
         }
 
         #endregion
@@ -1191,7 +1191,7 @@ namespace Brivivel.Core
             var routeValues = new RouteValueDictionary();
             if (rootId > 0)
                 routeValues.Add("rootId", rootId);
-            return Mvc.Routes.CachedUrlHelper.Action("_GetMyKBs", "Knowledge", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_GetMyKBs", "Knowledge", routeValues);
         }
 
         /// <summary>
@@ -1203,7 +1203,7 @@ namespace Brivivel.Core
             routeValues.Add("mediaType", mediaType);
             if (kbId > 0)
                 routeValues.Add("kbId", kbId);
-            return Mvc.Routes.CachedUrlHelper.Action("_GetMyKnowledges", "Knowledge", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_GetMyKnowledges", "Knowledge", routeValues);
         }
 
         /// <summary>
@@ -1214,7 +1214,7 @@ namespace Brivivel.Core
             var routeValues = new RouteValueDictionary();
             routeValues.Add("kbId", KbId);
             routeValues.Add("showUpload", showUpload);
-            return Mvc.Routes.CachedUrlHelper.Action("_SelectKnowledgeTemplate", "Knowledge", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_SelectKnowledgeTemplate", "Knowledge", routeValues);
         }
 
         #endregion
@@ -1228,7 +1228,7 @@ namespace Brivivel.Core
             var routeValues = new RouteValueDictionary();
             routeValues.Add("id", id);
             routeValues.Add("permissionItemKey", permissionItemKey);
-            return Mvc.Routes.CachedUrlHelper.Action("_KBSelector", "KB", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_KBSelector", "KB", routeValues);
         }
 
         public string _KBSelectorList(long id, string permissionItemKey)
@@ -1236,7 +1236,7 @@ namespace Brivivel.Core
             var routeValues = new RouteValueDictionary();
             routeValues.Add("id", id);
             routeValues.Add("permissionItemKey", permissionItemKey);
-            return Mvc.Routes.CachedUrlHelper.Action("_KBSelectorList", "Knowledge", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_KBSelectorList", "Knowledge", routeValues);
         }
         #endregion
 
@@ -1247,7 +1247,7 @@ namespace Brivivel.Core
             routeValues.Add("sourceId", sourceId);
             routeValues.Add("tenantTypeId", tenantTypeId);
 
-            return Mvc.Routes.CachedUrlHelper.Action("CreateKBCategory", "Knowledge", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("CreateKBCategory", "Knowledge", routeValues);
         }
         #endregion
 
@@ -1258,7 +1258,7 @@ namespace Brivivel.Core
             routeValues.Add("ownerId", ownerId);
             routeValues.Add("tenantTypeId", tenantTypeId);
 
-            return Mvc.Routes.CachedUrlHelper.Action("CreateKB", "Knowledge", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("CreateKB", "Knowledge", routeValues);
         }
         #endregion
 
@@ -1282,7 +1282,7 @@ namespace Brivivel.Core
             if(selectedKBId.HasValue) 
                 routeValues.Add("selectedKBId",selectedKBId.Value);
 
-            return Mvc.Routes.CachedUrlHelper.Action("_SelectKB", "Knowledge", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_SelectKB", "Knowledge", routeValues);
         }
 
         #endregion
@@ -1299,11 +1299,11 @@ namespace Brivivel.Core
             if (!string.IsNullOrEmpty(tagName))
                 routeValues.Add("tagName", tagName);
             
-            return Mvc.Routes.CachedUrlHelper.Action("My", "Wiki", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("My", "Wiki", routeValues);
         }
         public string _MyWikies()
         {
-            return Mvc.Routes.CachedUrlHelper.Action("_My", "Wiki");
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_My", "Wiki");
         }
 
         public string MyEditWikies(string keyword = null)
@@ -1313,12 +1313,12 @@ namespace Brivivel.Core
             if (!string.IsNullOrEmpty(keyword))
                 routeValues.Add("keyword", keyword);
 
-            return Mvc.Routes.CachedUrlHelper.Action("MyEdit", "Wiki", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("MyEdit", "Wiki", routeValues);
         }
 
         public string MyDrafts()
         {
-            return Mvc.Routes.CachedUrlHelper.Action("Drafts", "Wiki");
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("Drafts", "Wiki");
         }
 
         #region 编辑
@@ -1336,7 +1336,7 @@ namespace Brivivel.Core
             if (templateId > 0)
                 routeValues.Add("templateId", templateId);
 
-            return Mvc.Routes.CachedUrlHelper.Action("Edit", "Wiki", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("Edit", "Wiki", routeValues);
         }
 
         public string GetKeywordsByName(string name = null)
@@ -1345,12 +1345,12 @@ namespace Brivivel.Core
             if (!string.IsNullOrEmpty(name))
                 routeValues.Add("name", name);
 
-            return Mvc.Routes.CachedUrlHelper.Action("GetKeywordsByName", "Wiki", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("GetKeywordsByName", "Wiki", routeValues);
         }
 
         public string _SaveDraft()
         {
-            return Mvc.Routes.CachedUrlHelper.Action("_SaveDraft", "Wiki");
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_SaveDraft", "Wiki");
         }
 
         #endregion
@@ -1365,12 +1365,12 @@ namespace Brivivel.Core
             var routeValues = new RouteValueDictionary();
             if (id > 0)
                 routeValues.Add("id", id);
-            return Mvc.Routes.CachedUrlHelper.Action("Detail", "Wiki", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("Detail", "Wiki", routeValues);
         }
 
         public string WikiHistory(long id)
         {
-            return Mvc.Routes.CachedUrlHelper.Action("History", "Wiki", new RouteValueDictionary { { "id", id } });
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("History", "Wiki", new RouteValueDictionary { { "id", id } });
         }
 
         /// <summary>
@@ -1388,17 +1388,17 @@ namespace Brivivel.Core
                 routeValues.Add("id", id);
             }
 
-            return Mvc.Routes.CachedUrlHelper.Action("_Delete", "Wiki", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_Delete", "Wiki", routeValues);
         }
 
         public string _GetEditLock(long id)
         {
-            return Mvc.Routes.CachedUrlHelper.Action("_GetEditLock", "Wiki", new RouteValueDictionary { { "id", id } });
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_GetEditLock", "Wiki", new RouteValueDictionary { { "id", id } });
         }
 
         public string _WikiRollback(long id)
         {
-            return Mvc.Routes.CachedUrlHelper.Action("_Rollback", "Wiki", new RouteValueDictionary { { "id", id } });
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_Rollback", "Wiki", new RouteValueDictionary { { "id", id } });
         }
 
         #endregion
@@ -1409,25 +1409,25 @@ namespace Brivivel.Core
 
         public string _ImageShow()
         {
-            return Mvc.Routes.CachedUrlHelper.Action("_ImageShow", "Attachment");
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_ImageShow", "Attachment");
         }
 
         public string _VideoShow()
         {
-            return Mvc.Routes.CachedUrlHelper.Action("_VideoShow", "Attachment");
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_VideoShow", "Attachment");
         }
 
 
         public string _DocumentShow()
         {
-            return Mvc.Routes.CachedUrlHelper.Action("_DocumentShow", "Attachment");
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_DocumentShow", "Attachment");
         }
 
         #region 编辑
 
         public string _AttachmentEdit(long id)
         {
-            return Mvc.Routes.CachedUrlHelper.Action("_Edit", "Attachment", new RouteValueDictionary { { "id", id } });
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_Edit", "Attachment", new RouteValueDictionary { { "id", id } });
         }
         #endregion
 
@@ -1448,26 +1448,26 @@ namespace Brivivel.Core
                 routeValues.Add("id", id.Value);
             }
 
-            return Mvc.Routes.CachedUrlHelper.Action("_Delete", "Attachment", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_Delete", "Attachment", routeValues);
         }
         #endregion
 
         #region 详细信息
         public string AttachmentDetail(long id)
         {
-            return Mvc.Routes.CachedUrlHelper.Action("Detail", "Attachment", new RouteValueDictionary { { "id", id } });
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("Detail", "Attachment", new RouteValueDictionary { { "id", id } });
         }
 
         public string OtherAttachmentDetail(long attachmentId)
         {
-            return Mvc.Routes.CachedUrlHelper.Action("OtherAttachmentDetail", "Attachment", new RouteValueDictionary { { "attachmentId", attachmentId } });
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("OtherAttachmentDetail", "Attachment", new RouteValueDictionary { { "attachmentId", attachmentId } });
         }
         #endregion
 
         #region 历史信息
         public string AttachmentHistory(long id)
         {
-            return Mvc.Routes.CachedUrlHelper.Action("History", "Attachment", new RouteValueDictionary { { "id", id } });
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("History", "Attachment", new RouteValueDictionary { { "id", id } });
         }
         #endregion
 
@@ -1476,7 +1476,7 @@ namespace Brivivel.Core
         #region 附件回滚
         public string _AttachmentRollback(long id)
         {
-            return Mvc.Routes.CachedUrlHelper.Action("_Rollback", "Attachment", new RouteValueDictionary { { "id", id } });
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_Rollback", "Attachment", new RouteValueDictionary { { "id", id } });
         }
 
         #endregion
@@ -1485,7 +1485,7 @@ namespace Brivivel.Core
 
         public string _AttachmentConvert(long id)
         {
-            return Mvc.Routes.CachedUrlHelper.Action("_Convert", "Attachment", new RouteValueDictionary { { "id", id} });
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("_Convert", "Attachment", new RouteValueDictionary { { "id", id} });
         }
         #endregion
 
@@ -1515,7 +1515,7 @@ namespace Brivivel.Core
             if (attachmentId > 0)
                 routeValues.Add("attachmentIds", attachmentId);
 
-            return Mvc.Routes.CachedUrlHelper.Action("Download", "Attachment", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("Download", "Attachment", routeValues);
         }
 
         #endregion
@@ -1588,10 +1588,11 @@ namespace Brivivel.Core
         #endregion
 
         #region 附件缩略图
-        public string AttachmentThumbnailUrl(long attachmentId, bool enableClientCaching = true)
+        public string AttachmentThumbnailUrl(long attachmentId, bool enableClientCaching = true, bool setServerUrl = false)
         {
             var attachment = attachmentService.Get(attachmentId);
-            return AttachmentThumbnailUrl(attachment, enableClientCaching);
+            string url = AttachmentThumbnailUrl(attachment, enableClientCaching);
+            return setServerUrl ? FullUrl(url) : url;
         }
 
         /// <summary>
@@ -1645,7 +1646,7 @@ namespace Brivivel.Core
             var routeValues = new RouteValueDictionary();
             if (userId != null)
                 routeValues.Add("userId", userId);
-            return Mvc.Routes.CachedUrlHelper.Action("UserShip", "UserShip", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("UserShip", "UserShip", routeValues);
         }
 
         /// <summary>
@@ -1656,7 +1657,7 @@ namespace Brivivel.Core
             var routeValues = new RouteValueDictionary();
             if (userId != null)
                 routeValues.Add("userId", userId);
-            return Mvc.Routes.CachedUrlHelper.Action("GetUserShipMemberIds", "UserShip", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("GetUserShipMemberIds", "UserShip", routeValues);
         }
 
         /// <summary>
@@ -1676,7 +1677,7 @@ namespace Brivivel.Core
            //机构成员
             if (!string.IsNullOrEmpty(organizationIds))
                 routeValues.Add("organizationIds", organizationIds);
-            return Mvc.Routes.CachedUrlHelper.Action("AddUserShip", "UserShip", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("AddUserShip", "UserShip", routeValues);
         }
 
         /// <summary>
@@ -1688,7 +1689,7 @@ namespace Brivivel.Core
             //成员UserId
             if (userId != null)
                 routeValues.Add("userId", userId);
-            return Mvc.Routes.CachedUrlHelper.Action("DeleteUserShip", "UserShip", routeValues);
+            return Brivivel.Mvc.Routes.CachedUrlHelper.Action("DeleteUserShip", "UserShip", routeValues);
         }
 
         #endregion

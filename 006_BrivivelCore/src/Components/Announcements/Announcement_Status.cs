@@ -7,7 +7,7 @@ namespace Brivivel.Core.Components.Announcements
     {
         /// <summary>未过期</summary>
         [Display(Name = "未过期")]
-        Published = 0,
+        NotExpired = 0,
 
         /// <summary>已过期</summary>
         [Display(Name = "已过期")]

@@ -5,6 +5,7 @@ using Brivivel.Core.TenantTypes;
 using Brivivel.Database.PetaPoco;
 using Brivivel.Environment;
 using System;
+using System.Linq;
 
 namespace Brivivel.Core.Components.Attachments
 {

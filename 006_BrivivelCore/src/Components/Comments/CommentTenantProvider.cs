@@ -85,7 +85,7 @@ namespace Brivivel.Core.Components.Comments
         {
             // PageTarget.None with a width of zero means no special page settings apply to comment
             // data.
-            return PageTarget.None;
+            return TenantTypes.PageTarget.None;
         }
 
         /// <summary>

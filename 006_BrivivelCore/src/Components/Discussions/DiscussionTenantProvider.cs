@@ -93,7 +93,7 @@ namespace Brivivel.Core.Components.Discussions
         public PageTarget PageTarget(long objectId)
         {
             // No special page target or width is set for discussion data.
-            return PageTarget.None;
+            return TenantTypes.PageTarget.None;
         }
 
         /// <summary>

@@ -10,7 +10,7 @@ namespace Brivivel.Utilities
         /// <summary>
         /// 截取字符串,超出部分以"..."代替
         /// </summary>
-        public static string Trim(string rawString, int charLimit)
+        public static string Trim(this string rawString, int charLimit)
         {
             return Trim(rawString, charLimit, "...");
         }

@@ -17,22 +17,16 @@ namespace Brivivel.Database.PetaPoco
     /// LIMIT/OFFSET. Each call opens and closes its connection unless a shared connection is open
     /// (OpenSharedConnection ... CloseSharedConnection).
     /// </summary>
-    public class PetaPocoDatabase : IDisposable
+    public class Database : IDisposable
     {
         private readonly string connectionString;
         private MySqlConnection sharedConnection;
         private int sharedConnectionDepth;
         private MySqlTransaction transaction;
 
-        public PetaPocoDatabase(string connectionString)
+        public Database(string connectionString)
         {
             this.connectionString = connectionString;
-        }
-
-        /// <summary>A database object on the configured connection string (DatabaseSettings).</summary>
-        public static PetaPocoDatabase CreateInstance()
-        {
-            return new PetaPocoDatabase(DatabaseSettings.ConnectionString);
         }
 
         #region Connection
@@ -561,6 +555,23 @@ namespace Brivivel.Database.PetaPoco
                 return TypeDescriptor.GetConverter(target).ConvertFrom(null, CultureInfo.InvariantCulture, value);
             }
             return Convert.ChangeType(value, target, CultureInfo.InvariantCulture);
+        }
+    }
+
+    /// <summary>
+    /// The DAO that repositories create (CreateDAO): the Database on the configured connection
+    /// string (DatabaseSettings).
+    /// </summary>
+    public class PetaPocoDatabase : Database
+    {
+        public PetaPocoDatabase(string connectionString)
+            : base(connectionString)
+        {
+        }
+
+        public static PetaPocoDatabase CreateInstance()
+        {
+            return new PetaPocoDatabase(DatabaseSettings.ConnectionString);
         }
     }
 }
