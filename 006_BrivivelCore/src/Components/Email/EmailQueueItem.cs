@@ -49,27 +49,6 @@ namespace Brivivel.Core.Components.Email
         public DateTime DateCreated { get; set; }
 
         /// <summary>
-        /// 由邮件生成队列项
-        /// </summary>
-        public static EmailQueueItem New(MailMessage message)
-        {
-            return new EmailQueueItem
-            {
-                Priority = (int)message.Priority,
-                MailFrom = message.From == null ? null : message.From.ToString(),
-                MailTo = message.To.ToString(),
-                MailCc = message.CC.ToString(),
-                MailBcc = message.Bcc.ToString(),
-                Subject = message.Subject,
-                Body = message.Body,
-                IsBodyHtml = message.IsBodyHtml,
-                NumberOfTries = 0,
-                NextTryTime = DateTime.UtcNow,
-                DateCreated = DateTime.UtcNow
-            };
-        }
-
-        /// <summary>
         /// 还原为邮件
         /// </summary>
         public MailMessage AsMailMessage()

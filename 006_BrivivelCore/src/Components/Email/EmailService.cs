@@ -120,14 +120,6 @@ namespace Brivivel.Core.Components.Email
         }
 
         /// <summary>
-        /// 放入发送队列，由发送邮件任务发出
-        /// </summary>
-        public void Enqueue(MailMessage message)
-        {
-            emailQueueRepository.Insert(EmailQueueItem.New(message));
-        }
-
-        /// <summary>
         /// 取出到了发送时间的邮件，键为队列项Id
         /// </summary>
         /// <param name="maxNumber">最多取出的数量，-1表示没有限制</param>
