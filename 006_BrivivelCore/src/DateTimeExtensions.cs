@@ -51,5 +51,19 @@ namespace Brivivel.Core
             }
             return date.ToString(ResourceAccessor.GetString("Common_DefaultDateFormat"));
         }
+
+        /// <summary>
+        /// The date in the site's date format, followed by the time in its time format when
+        /// includeTime is true.
+        /// </summary>
+        public static string ToUserDateString(this DateTime date, bool includeTime)
+        {
+            string format = ResourceAccessor.GetString("Common_DefaultDateFormat");
+            if (includeTime)
+            {
+                format += " " + ResourceAccessor.GetString("Common_DefaultTimeFormat");
+            }
+            return date.ToString(format);
+        }
     }
 }

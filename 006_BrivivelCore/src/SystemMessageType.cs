@@ -10,6 +10,17 @@ namespace Brivivel.Core
         /// <summary>错误</summary>
         Error = -1,
         /// <summary>消息</summary>
-        Info = 2
+        Info = 2,
+        /// <summary>未定义</summary>
+        NotDefind = 3,
+        // The names the site's controllers use for the same types.
+        Succeed = Success,
+        SUCCESS = Success,
+        Sucess = Success,
+        Failure = Error,
+        Failed = Error,
+        Fail = Error,
+        ERROR = Error,
+        HintOrCancel = Hint
     }
 }

@@ -39,7 +39,6 @@ using Brivivel.Core.Components.SiteSetting.Repositories;
 using Brivivel.Events;
 using Brivivel.Database.Repositories;
 using Brivivel.Core.Components.Counting;
-using Brivivel.Core.Stores;
 using Brivivel.Core.Components.Teams;
 using Brivivel.Core.Components.Reminder;
 using Brivivel.Core.Components.SystemTasks;

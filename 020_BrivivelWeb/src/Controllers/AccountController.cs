@@ -5,11 +5,8 @@ using Brivivel.Core.Security;
 using Brivivel.Utilities;
 using Brivivel.Core.Components.Email;
 using Brivivel.Core.ViewModels;
-using Brivivel.Core.Components.Event.Events;
 using Brivivel.Security.Captcha;
 using System.Linq;
-using Brivivel.Core.Components.Event;
-using Brivivel.Core.Components.Logs;
 using Brivivel.Core.Components.Users;
 using System.Web;
 using System.Web.Mvc;
@@ -161,7 +158,7 @@ namespace Brivivel.Web.Controllers
 		public ActionResult AutoLogin(string token)
 		{
 			bool flag = false;
-            long loginUserId = Brivivel.Core.Security.TokenEncryptor.DecryptUserToken(Brivivel.Utilities.WebUtility.UrlDecode(token), ref flag);
+            long loginUserId = Brivivel.Core.Security.TokenEncryptor.DecryptUserToken(Brivivel.Utilities.WebUtility.UrlDecode(token), out flag);
 			if (flag)
 			{
 				return base.Redirect(SiteUrls.Instance().Login(false,true,null,null));
@@ -272,9 +269,9 @@ namespace Brivivel.Web.Controllers
 				return base.Redirect(SiteUrls.Instance().FindPassword(null));
 			}
 			bool isTimeout = true;
-            string rightVerifyCode = TokenEncryptor.DecryptUserToken(vcParts[0], ref isTimeout).ToString();
+            string rightVerifyCode = TokenEncryptor.DecryptUserToken(vcParts[0], out isTimeout).ToString();
 			bool isUserTimeout = true;
-			long verifiedUserId = TokenEncryptor.DecryptUserToken(vcParts[1], ref isUserTimeout);
+			long verifiedUserId = TokenEncryptor.DecryptUserToken(vcParts[1], out isUserTimeout);
 			if (isTimeout || isUserTimeout)
 			{
 				base.TempData["SystemMessage"] = new SystemMessage
@@ -305,7 +302,7 @@ namespace Brivivel.Web.Controllers
 				return base.RedirectToAction("FindPassword");
 			}
 			bool isTimeOut = true;
-            long loginUserId = TokenEncryptor.DecryptUserToken(WebUtility.UrlDecode(token), ref isTimeOut);
+            long loginUserId = TokenEncryptor.DecryptUserToken(WebUtility.UrlDecode(token), out isTimeOut);
 			User user = this.userService.GetUser(loginUserId);
 			if (user == null)
 			{
@@ -338,7 +335,7 @@ namespace Brivivel.Web.Controllers
 		public ActionResult ResetPassword(ResetPasswordEditVM resetPasswordEditVM)
 		{
 			bool isTimeout = true;
-            long loginUserId = TokenEncryptor.DecryptUserToken(WebUtility.UrlDecode(resetPasswordEditVM.Token), ref isTimeout);
+            long loginUserId = TokenEncryptor.DecryptUserToken(WebUtility.UrlDecode(resetPasswordEditVM.Token), out isTimeout);
 			if (isTimeout)
 			{
 				base.TempData["SystemMessage"] = new SystemMessage

@@ -29,7 +29,6 @@ using Brivivel.Core.Components.Positions;
 using Brivivel.Core.Components.ParsedMedia;
 using Brivivel.Core.Components.Teams;
 using Brivivel.Core.Components.KnowledgeManagement;
-using Brivivel.Core.Components.Themes;
 using Brivivel.Core.Components;
 
 namespace Brivivel.Web.Controllers

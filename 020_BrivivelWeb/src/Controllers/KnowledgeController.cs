@@ -7,8 +7,6 @@ using System.Web.Script.Serialization;
 using Brivivel.Core;
 using Brivivel.Core.Security.Authorize;
 using Brivivel.Utilities;
-using Brivivel.Core.WebApp.Common;
-using Brivivel.Core.WebApp.MvcHelper;
 using Brivivel.Core.ViewModels;
 using Brivivel.Core.Components.KnowledgeManagement;
 using Brivivel.Core.Components.KnowledgeManagement.Models;

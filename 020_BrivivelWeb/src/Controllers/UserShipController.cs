@@ -6,8 +6,6 @@ using System.Web.Mvc;
 using Newtonsoft.Json;
 using Brivivel.Core.Security.Authorize;
 using Brivivel.Core;
-using Brivivel.Core.WebApp.ModelBinders;
-using Brivivel.Core.WebApp.MvcHelper;
 using Brivivel.Core.Components.KnowledgeManagement.Models;
 using Brivivel.Core.Components.KnowledgeManagement;
 using Brivivel.Core.Components.Requests;

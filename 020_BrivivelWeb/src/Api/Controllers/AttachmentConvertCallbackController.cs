@@ -6,7 +6,6 @@ using System.Web;
 using System.Net.Http;
 using System.IO.Compression;
 using Ionic.Zip;
-using Brivivel.Core.ViewModels.Attachments;
 using Newtonsoft.Json;
 using System.Web.Http;
 using System.Web.Http.Description;

@@ -100,7 +100,7 @@ namespace Brivivel.Core.Components.Users.Search
             searchEngine.Update(documents, UserIndexDocument.UserId, true);
         }
 
-        public PagingDataSet<User> Search(string keyword = null, UserSearchRange searchRange = UserSearchRange.All, int pageSize = 20, int pageIndex = 1, long? organizationId = null, bool includeChildOrganization = true, bool includePrivateOrganization = false)
+        public PagingDataSet<User> Search(string keyword = null, UserSearchRange searchRange = UserSearchRange.All, int pageSize = 20, int pageIndex = 1, long? organizationId = null, bool includeChildOrganization = true, bool includePrivateOrganization = false, bool isIncludeSelf = true)
         {
             // With neither a keyword nor a unit to filter on there is nothing to search, so
             // callers get null rather than an empty page.
@@ -201,6 +201,11 @@ namespace Brivivel.Core.Components.Users.Search
                         builder.WithField(UserIndexDocument.OrganizationId, organizationId.ToString(), true, null, true);
                     }
                 }
+            }
+
+            if (!isIncludeSelf && UserContext.CurrentUser != null)
+            {
+                builder.NotWithField(UserIndexDocument.UserId, UserContext.CurrentUser.UserId.ToString());
             }
 
             builder.BuildQuery(ref searchQuery, ref searchFilter, ref sort);
