@@ -1,0 +1,1 @@
+<%@ Application Codebehind="src/MvcApplication.cs" Inherits="Brivivel.Web.MvcApplication" Language="C#" %>
