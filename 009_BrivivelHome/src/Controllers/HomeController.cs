@@ -48,7 +48,7 @@ namespace Brivivel.Home.Controllers
         {
             // This fetches page 1 of up to 20 visible announcements, with every other filter left
             // null.
-            var announcements = announcementService.GetAnnouncements(null, null, null, null, null, Announcement_Status.Visible, 20, 1);
+            var announcements = announcementService.GetAnnouncements(null, null, null, null, null, Announcement_Status.NotExpired, 20, 1);
 
             ViewBag.Announcements = announcements;
 

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using Brivivel.Core.Components.Users;
-using Brivivel.Core.Validation;
 using Brivivel.Environment;
 using Brivivel.Mvc.Validation;
 

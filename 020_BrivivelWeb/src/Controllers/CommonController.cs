@@ -553,17 +553,17 @@ namespace Brivivel.Web.Controllers
             }
 
             //如果配置支持顶支持踩
-            if (record != null && operation == record.IsSupport && mode == AttitudeMode.AllowOneAttitude)
+            if (record != null && operation == record.IsSupport && mode == AttitudeMode.Bidirection)
             {
                 return Json(new SystemMessageData(SystemMessageType.Error, "与上次操作重复"));
             }
             //如果不允许踩，但是无态度记录并且操作为踩
-            if (record == null && mode == AttitudeMode.AllowOnlySupport && !operation)
+            if (record == null && mode == AttitudeMode.Unidirection && !operation)
             {
                 return Json(new SystemMessageData(SystemMessageType.Error, "无权操作"));
             }
 
-            if (mode == AttitudeMode.AllowOnlySupport)
+            if (mode == AttitudeMode.Unidirection)
             {
                 attitudeService.Support(user.UserId, objectId, tenantTypeId,ownerId);
 

@@ -13,10 +13,6 @@ namespace Brivivel.Core.Components.Attitudes
         /// <summary>
         /// 双向模式
         /// </summary>
-        Bidirection = 1,
-        /// <summary>只允许支持（单向模式）</summary>
-        AllowOnlySupport = Unidirection,
-        /// <summary>支持与反对只能取其一（双向模式）</summary>
-        AllowOneAttitude = Bidirection
+        Bidirection = 1
     }
 }
