@@ -17,17 +17,8 @@ mono "$bin/Brivivel.CommunicationServer.Host.exe" >.data/communication-server.lo
 sleep 1
 
 port=${PORT:-8080}
-fastcgi_port=${BRIVIVEL_FASTCGI_PORT:-9000}
-mkdir -p .data/nginx 020_BrivivelWeb/App_Data
-sed -e "s|@ROOT@|$PWD|g" -e "s|@PORT@|$port|g" -e "s|@FASTCGI@|$fastcgi_port|g" 020_BrivivelWeb/nginx.conf >.data/nginx/nginx.conf
-fastcgi-mono-server4 /applications=/:"$PWD/020_BrivivelWeb/" /socket=tcp:127.0.0.1:$fastcgi_port /printlog=true >.data/site.log 2>&1 &
-nginx -c "$PWD/.data/nginx/nginx.conf" -p "$PWD/.data/nginx/" >.data/nginx/nginx.log 2>&1 &
-# The first request starts the application (Application_Start), which takes a while.
-for _ in $(seq 1 180); do
-    code=$(curl -s -o /dev/null -w '%{http_code}' "http://127.0.0.1:$port/Account/Login" || true)
-    [ "$code" = 200 ] && break
-    sleep 1
-done
+. scripts/site.sh
+start_site "$port" "${BRIVIVEL_FASTCGI_PORT:-9000}"
 
 echo "MariaDB:              127.0.0.1:${BRIVIVEL_DB_PORT:-3307} (database brivivel, user brivivel)"
 echo "Communication server: 127.0.0.1:$(grep -o 'CommunicationServerPort" value="[0-9]*' "$bin/Brivivel.CommunicationServer.Host.exe.config" | grep -o '[0-9]*$') (log: .data/communication-server.log)"

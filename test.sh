@@ -1,15 +1,19 @@
 #!/usr/bin/env bash
-# Builds everything and runs the tests under Mono against a MariaDB of its own.
+# Builds everything, starts MariaDB (making its databases anew) and the site, and runs the tests
+# under Mono.
 set -euo pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
 mkdir -p .data
 . scripts/mariadb.sh
-start_mariadb test-mariadb "${BRIVIVEL_TEST_DB_PORT:-3317}" brivivel_test fresh
-trap 'mariadb-admin --socket="$MARIADB_SOCKET" -uroot shutdown >/dev/null 2>&1' EXIT
-export BRIVIVEL_TEST_CONNECTION="Server=127.0.0.1;Port=${BRIVIVEL_TEST_DB_PORT:-3317};Database=brivivel_test;User ID=brivivel;Password=brivivel;CharSet=utf8mb4"
-
 dotnet build Brivivel.sln -nologo -v q -clp:ErrorsOnly
+# The start's MariaDB, with the site's database made anew and one for the tests of Core.
+start_mariadb mariadb "${BRIVIVEL_DB_PORT:-3307}" brivivel fresh
+start_mariadb mariadb "${BRIVIVEL_DB_PORT:-3307}" brivivel_test fresh
+trap 'kill $(jobs -p) 2>/dev/null; mariadb-admin --socket="$MARIADB_SOCKET" -uroot shutdown >/dev/null 2>&1' EXIT
+# The site as start.sh starts it, for the tests over HTTP (tests/Brivivel.Tests/App.config names the port).
+. scripts/site.sh
+start_site 8090 9010
 packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: *//')
 set +e
 mono "${packages%/}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" tests/Brivivel.Tests/bin/Brivivel.Tests.dll -noshadow 2>&1 | tee .data/test.log
