@@ -12,7 +12,7 @@ fi
 . scripts/mariadb.sh
 start_mariadb mariadb "${BRIVIVEL_DB_PORT:-3307}" brivivel
 
-trap 'kill $(jobs -p) 2>/dev/null; mariadb-admin --socket="$MARIADB_SOCKET" -uroot shutdown 2>/dev/null' EXIT
+trap 'kill $(jobs -p) 2>/dev/null || true; mariadb-admin --socket="$MARIADB_SOCKET" -uroot shutdown 2>/dev/null || true' EXIT
 mono "$bin/Brivivel.CommunicationServer.Host.exe" >.data/communication-server.log 2>&1 &
 sleep 1
 

@@ -10,7 +10,7 @@ dotnet build Brivivel.sln -nologo -v q -clp:ErrorsOnly
 # The start's MariaDB, with the site's database made anew and one for the tests of Core.
 start_mariadb mariadb "${BRIVIVEL_DB_PORT:-3307}" brivivel fresh
 start_mariadb mariadb "${BRIVIVEL_DB_PORT:-3307}" brivivel_test fresh
-trap 'kill $(jobs -p) 2>/dev/null; mariadb-admin --socket="$MARIADB_SOCKET" -uroot shutdown >/dev/null 2>&1' EXIT
+trap 'kill $(jobs -p) 2>/dev/null || true; mariadb-admin --socket="$MARIADB_SOCKET" -uroot shutdown >/dev/null 2>&1 || true' EXIT
 # The site as start.sh starts it, for the tests over HTTP (tests/Brivivel.Tests/App.config names the port).
 . scripts/site.sh
 start_site 8090 9010
