@@ -1,10 +1,458 @@
--- Core (006_BrivivelCore): tables of the entities that Core's source maps, PetaPoco
--- ([TableName]/[PrimaryKey]) and NHibernate.Mapping.Attributes ([Class(Table = ...)]), plus the
--- tables that Core's repository SQL names without an entity (ActivityInUserBox).
--- Column names are the mapped property names; the server runs with lower_case_table_names=1.
--- No seed data here.
+-- Schema and seed of Brivivel.Core (006): its tables, then what a new site needs: the company's
+-- root organization, the roles, the permission items, the administrator (admin / Admin@123, the
+-- password stored as UserService.EncodePassword stores it), point categories and items, the site
+-- settings and the system tasks.
 
--- Activities ---------------------------------------------------------------------------------
+CREATE TABLE IF NOT EXISTS `Organization` (
+  `Id` bigint NOT NULL AUTO_INCREMENT,
+  `Name` varchar(255) NULL,
+  `Logo` bigint NULL,
+  `Description` text NULL,
+  `IsPublic` tinyint(1) NOT NULL DEFAULT 0,
+  `ParentId` bigint NOT NULL DEFAULT 0,
+  `Depth` int NOT NULL DEFAULT 0,
+  `Path` varchar(1024) NULL,
+  `UserInCharge` bigint NULL,
+  `IsLeaved` tinyint(1) NOT NULL DEFAULT 0,
+  PRIMARY KEY (`Id`),
+  KEY `IX_Organization_ParentId` (`ParentId`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `Users` (
+  `UserId` bigint NOT NULL,
+  `UserName` varchar(64) NULL,
+  `Password` varchar(255) NULL,
+  `Email` varchar(255) NULL,
+  `Mobile` varchar(32) NULL,
+  `TrueName` varchar(64) NULL,
+  `NickName` varchar(64) NULL,
+  `IsBanned` tinyint(1) NOT NULL DEFAULT 0,
+  `HasAvatar` tinyint(1) NOT NULL DEFAULT 0,
+  `ExtNumber` varchar(32) NULL,
+  `PositionId` bigint NULL,
+  `Gender` tinyint(1) NULL,
+  `Birthday` datetime NULL,
+  `Home` varchar(255) NULL,
+  `School` varchar(255) NULL,
+  `QQ` varchar(32) NULL,
+  `Introduction` text NULL,
+  `FeaturedImageId` bigint NOT NULL DEFAULT 0,
+  `Integrity` int NOT NULL DEFAULT 0,
+  `DateCreated` datetime NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  `JoinDate` datetime NULL,
+  PRIMARY KEY (`UserId`),
+  KEY `IX_Users_UserName` (`UserName`),
+  KEY `IX_Users_Email` (`Email`),
+  KEY `IX_Users_Mobile` (`Mobile`),
+  KEY `IX_Users_PositionId` (`PositionId`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `UserInTeam` (
+  `Id` bigint NOT NULL AUTO_INCREMENT,
+  `UserId` bigint NOT NULL DEFAULT 0,
+  `OwnerId` bigint NOT NULL DEFAULT 0,
+  `TenantTypeId` varchar(64) NULL,
+  `IsLeader` tinyint(1) NOT NULL DEFAULT 0,
+  `IsManager` tinyint(1) NOT NULL DEFAULT 0,
+  `IsSpectator` tinyint(1) NOT NULL DEFAULT 0,
+  `JoinDate` datetime NULL,
+  PRIMARY KEY (`Id`),
+  KEY `IX_UserInTeam_UserId` (`UserId`, `TenantTypeId`),
+  KEY `IX_UserInTeam_OwnerId` (`OwnerId`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `Roles` (
+  `RoleName` varchar(64) NOT NULL,
+  `DisplayName` varchar(128) NULL,
+  `IsBuiltIn` tinyint(1) NOT NULL DEFAULT 0,
+  `ConnectToUser` tinyint(1) NOT NULL DEFAULT 0,
+  `ApplicationId` int NOT NULL DEFAULT 0,
+  PRIMARY KEY (`RoleName`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `UserInRole` (
+  `Id` bigint NOT NULL AUTO_INCREMENT,
+  `UserId` bigint NOT NULL DEFAULT 0,
+  `RoleName` varchar(64) NULL,
+  PRIMARY KEY (`Id`),
+  KEY `IX_UserInRole_UserId` (`UserId`),
+  KEY `IX_UserInRole_RoleName` (`RoleName`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `PermissionItem` (
+  `PermissionItemKey` varchar(64) NOT NULL,
+  `ApplicationId` int NOT NULL DEFAULT 0,
+  `Name` varchar(128) NULL,
+  `Category` varchar(64) NULL,
+  `Description` text NULL,
+  `DisplayOrder` int NOT NULL DEFAULT 0,
+  PRIMARY KEY (`PermissionItemKey`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `Message` (
+  `Id` bigint NOT NULL AUTO_INCREMENT,
+  `UserId` bigint NOT NULL DEFAULT 0,
+  `Body` text NULL,
+  `Attachments` text NULL,
+  `DateCreated` datetime NOT NULL,
+  `PostWay` int NOT NULL DEFAULT 0,
+  PRIMARY KEY (`Id`),
+  KEY `IX_Message_UserId` (`UserId`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `MessageSession` (
+  `Id` bigint NOT NULL AUTO_INCREMENT,
+  `UserId` bigint NOT NULL DEFAULT 0,
+  `OwnerId` bigint NOT NULL DEFAULT 0,
+  `OwnerType` varchar(64) NULL,
+  `LastMessageId` bigint NOT NULL DEFAULT 0,
+  `LastMessageDate` datetime NOT NULL,
+  PRIMARY KEY (`Id`),
+  KEY `IX_MessageSession_Owner` (`OwnerId`, `OwnerType`),
+  KEY `IX_MessageSession_UserId` (`UserId`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `MessageInSession` (
+  `Id` bigint NOT NULL AUTO_INCREMENT,
+  `SessionId` bigint NOT NULL DEFAULT 0,
+  `MessageId` bigint NOT NULL DEFAULT 0,
+  PRIMARY KEY (`Id`),
+  KEY `IX_MessageInSession_SessionId` (`SessionId`, `MessageId`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `UserInSession` (
+  `Id` bigint NOT NULL AUTO_INCREMENT,
+  `SessionId` bigint NOT NULL DEFAULT 0,
+  `UserId` bigint NOT NULL DEFAULT 0,
+  `LastReadMessageId` bigint NOT NULL DEFAULT 0,
+  PRIMARY KEY (`Id`),
+  UNIQUE KEY `UX_UserInSession` (`UserId`, `SessionId`),
+  KEY `IX_UserInSession_SessionId` (`SessionId`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `Notice` (
+  `Id` bigint NOT NULL AUTO_INCREMENT,
+  `FromUserId` bigint NOT NULL DEFAULT 0,
+  `ToUserId` bigint NOT NULL DEFAULT 0,
+  `Title` varchar(255) NULL,
+  `Content` text NULL,
+  `Url` varchar(1024) NULL,
+  `PageWidth` int NOT NULL DEFAULT 0,
+  `ObjectId` bigint NOT NULL DEFAULT 0,
+  `TenantTypeId` varchar(64) NULL,
+  `IsHandled` tinyint(1) NOT NULL DEFAULT 0,
+  `DateCreated` datetime NOT NULL,
+  PRIMARY KEY (`Id`),
+  KEY `IX_Notice_ToUserId` (`ToUserId`, `IsHandled`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `Reminder` (
+  `Id` bigint NOT NULL AUTO_INCREMENT,
+  `UserId` bigint NOT NULL DEFAULT 0,
+  `ObjectId` bigint NOT NULL DEFAULT 0,
+  `TenantTypeId` varchar(64) NULL,
+  `Body` text NULL,
+  `DateRemind` datetime NOT NULL,
+  `Ahead` int NOT NULL DEFAULT -1,
+  `DateNextRemind` datetime NULL,
+  `Period` int NOT NULL DEFAULT -1,
+  `IsEffective` tinyint(1) NOT NULL DEFAULT 0,
+  PRIMARY KEY (`Id`),
+  KEY `IX_Reminder_User` (`UserId`, `ObjectId`, `TenantTypeId`),
+  KEY `IX_Reminder_Tenant` (`ObjectId`, `TenantTypeId`),
+  KEY `IX_Reminder_DateNextRemind` (`IsEffective`, `DateNextRemind`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `Request` (
+  `Id` bigint NOT NULL AUTO_INCREMENT,
+  `UserProcessor` bigint NULL,
+  `UserSender` bigint NOT NULL DEFAULT 0,
+  `DateCreated` datetime NOT NULL,
+  `Status` int NOT NULL DEFAULT 0,
+  `Type` varchar(64) NULL,
+  `RelativeObjectName` varchar(255) NULL,
+  `RelativeObjectId` bigint NULL,
+  `RelativeObjectUrl` varchar(1024) NULL,
+  `Reason` text NULL,
+  PRIMARY KEY (`Id`),
+  KEY `IX_Request_Status` (`Status`, `Type`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `RequestReceiver` (
+  `Id` bigint NOT NULL AUTO_INCREMENT,
+  `RequestId` bigint NOT NULL DEFAULT 0,
+  `UserId` bigint NOT NULL DEFAULT 0,
+  PRIMARY KEY (`Id`),
+  KEY `IX_RequestReceiver_UserId` (`UserId`),
+  KEY `IX_RequestReceiver_RequestId` (`RequestId`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `EmailOutbox` (
+  `Id` bigint NOT NULL AUTO_INCREMENT,
+  `EmailAddress` varchar(255) NULL,
+  `UserName` varchar(255) NULL,
+  `Password` varchar(255) NULL,
+  `Host` varchar(255) NULL,
+  `Port` int NOT NULL DEFAULT 25,
+  `EnableSsl` tinyint(1) NOT NULL DEFAULT 0,
+  `RequireCredential` tinyint(1) NOT NULL DEFAULT 1,
+  `ForceAsMailFrom` tinyint(1) NOT NULL DEFAULT 1,
+  `DailyLimit` int NOT NULL DEFAULT 9999,
+  `TodaySendCount` int NOT NULL DEFAULT 0,
+  `DateLastSend` datetime NOT NULL DEFAULT '2000-01-01 00:00:00',
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `EmailQueue` (
+  `Id` int NOT NULL AUTO_INCREMENT,
+  `Priority` int NOT NULL DEFAULT 0,
+  `MailFrom` varchar(512) NULL,
+  `MailTo` text NULL,
+  `MailCc` text NULL,
+  `MailBcc` text NULL,
+  `Subject` varchar(1024) NULL,
+  `Body` mediumtext NULL,
+  `IsBodyHtml` tinyint(1) NOT NULL DEFAULT 0,
+  `NumberOfTries` int NOT NULL DEFAULT 0,
+  `NextTryTime` datetime NOT NULL,
+  `DateCreated` datetime NOT NULL,
+  PRIMARY KEY (`Id`),
+  KEY `IX_EmailQueue_NextTryTime` (`NextTryTime`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS Counts (
+    Id bigint NOT NULL AUTO_INCREMENT,
+    TenantTypeId varchar(64) NOT NULL,
+    CountType varchar(64) NOT NULL DEFAULT '',
+    ObjectId bigint NOT NULL,
+    StatisticsCount int NOT NULL DEFAULT 0,
+    PRIMARY KEY (Id),
+    UNIQUE KEY UK_Counts (TenantTypeId, CountType, ObjectId)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS CountsPerDay (
+    Id bigint NOT NULL AUTO_INCREMENT,
+    TenantTypeId varchar(64) NOT NULL,
+    CountType varchar(64) NOT NULL DEFAULT '',
+    ObjectId bigint NOT NULL,
+    ReferenceDate datetime NOT NULL,
+    StatisticsCount int NOT NULL DEFAULT 0,
+    PRIMARY KEY (Id),
+    UNIQUE KEY UK_CountsPerDay (TenantTypeId, CountType, ObjectId, ReferenceDate)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS Favorite (
+    Id bigint NOT NULL AUTO_INCREMENT,
+    UserId bigint NOT NULL,
+    ReferenceId bigint NOT NULL,
+    ReferenceTenantTypeId varchar(64) NOT NULL,
+    FavoriteItemKey varchar(64) NULL,
+    DateCreated datetime NOT NULL,
+    PRIMARY KEY (Id),
+    KEY IX_Favorite_User (UserId, ReferenceTenantTypeId),
+    KEY IX_Favorite_Reference (ReferenceId, ReferenceTenantTypeId)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS PointCategory (
+    CategoryKey varchar(64) NOT NULL,
+    CategoryName varchar(64) NOT NULL,
+    Unit varchar(16) NULL,
+    QuotaPerDay int NOT NULL DEFAULT 0,
+    Description varchar(255) NULL,
+    DisplayOrder int NOT NULL DEFAULT 0,
+    PRIMARY KEY (CategoryKey)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS PointItem (
+    ItemKey varchar(64) NOT NULL,
+    ApplicationId int NOT NULL DEFAULT 0,
+    ItemName varchar(64) NOT NULL,
+    DisplayOrder int NOT NULL DEFAULT 0,
+    ExperiencePoints int NOT NULL DEFAULT 0,
+    ReputationPoints int NOT NULL DEFAULT 0,
+    TradePoints int NOT NULL DEFAULT 0,
+    Description varchar(255) NULL,
+    PRIMARY KEY (ItemKey)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS PointRecord (
+    Id bigint NOT NULL AUTO_INCREMENT,
+    UserId bigint NOT NULL,
+    PointItemName varchar(64) NOT NULL,
+    Description varchar(512) NULL,
+    ExperiencePoints int NOT NULL DEFAULT 0,
+    ReputationPoints int NOT NULL DEFAULT 0,
+    TradePoints int NOT NULL DEFAULT 0,
+    IsIncome tinyint(1) NOT NULL DEFAULT 0,
+    DateCreated datetime NOT NULL,
+    PRIMARY KEY (Id),
+    KEY IX_PointRecord_User (UserId, DateCreated)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS OwnerData (
+    Id bigint NOT NULL AUTO_INCREMENT,
+    OwnerId bigint NOT NULL,
+    TenantTypeId varchar(64) NOT NULL,
+    DataKey varchar(64) NOT NULL,
+    LongValue bigint NOT NULL DEFAULT 0,
+    DecimalValue decimal(18,4) NOT NULL DEFAULT 0,
+    PRIMARY KEY (Id),
+    UNIQUE KEY UK_OwnerData (OwnerId, TenantTypeId, DataKey),
+    KEY IX_OwnerData_Key (TenantTypeId, DataKey)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS SystemData (
+    DataKey varchar(64) NOT NULL,
+    LongValue bigint NOT NULL DEFAULT 0,
+    DecimalValue decimal(18,4) NOT NULL DEFAULT 0,
+    PRIMARY KEY (DataKey)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS RecommendType (
+    Id varchar(64) NOT NULL,
+    TenantTypeId varchar(64) NULL,
+    Name varchar(64) NOT NULL,
+    Description varchar(255) NULL,
+    HasFeaturedImage tinyint(1) NOT NULL DEFAULT 0,
+    DateCreated datetime NOT NULL,
+    PRIMARY KEY (Id)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS RecommendItem (
+    Id bigint NOT NULL AUTO_INCREMENT,
+    TenantTypeId varchar(64) NULL,
+    RecommendTypeId varchar(64) NOT NULL,
+    ItemId bigint NOT NULL DEFAULT 0,
+    ItemName varchar(255) NULL,
+    FeaturedImage bigint NULL,
+    ReferrerId bigint NOT NULL DEFAULT 0,
+    ReferrerName varchar(64) NULL,
+    UserId bigint NOT NULL DEFAULT 0,
+    ExpiredDate datetime NULL,
+    IsLink tinyint(1) NOT NULL DEFAULT 0,
+    LinkAddress varchar(1024) NULL,
+    DisplayOrder bigint NOT NULL DEFAULT 0,
+    DateCreated datetime NOT NULL,
+    PRIMARY KEY (Id),
+    KEY IX_RecommendItem_Type (RecommendTypeId, DisplayOrder),
+    KEY IX_RecommendItem_Item (ItemId, TenantTypeId)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS AdvertisingPosition (
+    Id varchar(64) NOT NULL,
+    Description varchar(255) NULL,
+    FeaturedImage varchar(512) NULL,
+    Width int NOT NULL DEFAULT 0,
+    Height int NOT NULL DEFAULT 0,
+    IsEnable tinyint(1) NOT NULL DEFAULT 0,
+    PRIMARY KEY (Id)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS Advertising (
+    Id bigint NOT NULL AUTO_INCREMENT,
+    Name varchar(255) NOT NULL,
+    AdvertisingType int NOT NULL DEFAULT 0,
+    Body text NULL,
+    TextStyle varchar(255) NULL,
+    StartDate datetime NULL,
+    EndDate datetime NULL,
+    IsEnable tinyint(1) NOT NULL DEFAULT 1,
+    DisplayOrder bigint NOT NULL DEFAULT 0,
+    DateCreated datetime NOT NULL,
+    LastModified datetime NOT NULL,
+    PRIMARY KEY (Id)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS AdvertisingsInPositions (
+    Id bigint NOT NULL AUTO_INCREMENT,
+    AdvertisingId bigint NOT NULL,
+    PositionId varchar(64) NOT NULL,
+    PRIMARY KEY (Id),
+    KEY IX_AdvertisingsInPositions_Advertising (AdvertisingId),
+    KEY IX_AdvertisingsInPositions_Position (PositionId)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS StarRatingRecord (
+    Id bigint NOT NULL AUTO_INCREMENT,
+    UserId bigint NOT NULL,
+    ObjectId bigint NOT NULL,
+    TenantTypeId varchar(64) NOT NULL,
+    OwnerId bigint NOT NULL DEFAULT 0,
+    Rating int NOT NULL,
+    DateCreated datetime NOT NULL,
+    PRIMARY KEY (Id),
+    UNIQUE KEY UK_StarRatingRecord (UserId, ObjectId, TenantTypeId)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS StarRatingResult (
+    Id bigint NOT NULL AUTO_INCREMENT,
+    ObjectId bigint NOT NULL,
+    TenantTypeId varchar(64) NOT NULL,
+    OwnerId bigint NOT NULL DEFAULT 0,
+    RatingCount int NOT NULL DEFAULT 0,
+    RatingSum bigint NOT NULL DEFAULT 0,
+    PRIMARY KEY (Id),
+    UNIQUE KEY UK_StarRatingResult (ObjectId, TenantTypeId)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS ShortUrl (
+    Alias varchar(16) NOT NULL,
+    Url varchar(1024) NOT NULL,
+    DateCreated datetime NOT NULL,
+    PRIMARY KEY (Alias),
+    KEY IX_ShortUrl_Url (Url(255))
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS ParsedMedia (
+    Alias varchar(16) NOT NULL,
+    Url varchar(1024) NOT NULL,
+    MediaType int NOT NULL DEFAULT 0,
+    Name varchar(255) NULL,
+    Description text NULL,
+    ThumbnailUrl varchar(1024) NULL,
+    PlayerUrl varchar(1024) NULL,
+    SourceFileUrl varchar(1024) NULL,
+    DateCreated datetime NOT NULL,
+    PRIMARY KEY (Alias)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS OperationLog (
+    Id bigint NOT NULL AUTO_INCREMENT,
+    ApplicationId int NOT NULL DEFAULT 0,
+    Source varchar(64) NULL,
+    OperationType varchar(64) NULL,
+    OperationObjectName varchar(255) NULL,
+    OperationObjectId bigint NOT NULL DEFAULT 0,
+    Description text NULL,
+    OperatorUserId bigint NOT NULL DEFAULT 0,
+    Operator varchar(64) NULL,
+    OperatorIP varchar(64) NULL,
+    AccessUrl varchar(1024) NULL,
+    DateCreated datetime NOT NULL,
+    PRIMARY KEY (Id),
+    KEY IX_OperationLog_Date (DateCreated)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `Settings` (
+  `ClassType` varchar(190) NOT NULL,
+  `Settings` longtext NULL,
+  PRIMARY KEY (`ClassType`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `SystemTask` (
+  `Id` int NOT NULL AUTO_INCREMENT,
+  `Name` varchar(255) NULL,
+  `TaskRule` varchar(255) NULL,
+  `ClassType` varchar(512) NULL,
+  `Enabled` tinyint(1) NOT NULL DEFAULT 1,
+  `RunAtRestart` tinyint(1) NOT NULL DEFAULT 0,
+  `RunAtServer` int NOT NULL DEFAULT 0,
+  `IsRunning` tinyint(1) NOT NULL DEFAULT 0,
+  `LastStart` datetime NULL,
+  `LastEnd` datetime NULL,
+  `NextStart` datetime NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
 CREATE TABLE IF NOT EXISTS `Activity` (
   `Id` bigint NOT NULL AUTO_INCREMENT,
@@ -26,7 +474,6 @@ CREATE TABLE IF NOT EXISTS `Activity` (
   KEY `IX_Activity_LastModified` (`LastModified`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
--- A user's activity inbox: ActivityRepository inserts (UserId, ActivityId) rows; no entity.
 CREATE TABLE IF NOT EXISTS `ActivityInUserBox` (
   `Id` bigint NOT NULL AUTO_INCREMENT,
   `UserId` bigint NOT NULL DEFAULT 0,
@@ -35,20 +482,6 @@ CREATE TABLE IF NOT EXISTS `ActivityInUserBox` (
   KEY `IX_ActivityInUserBox_User` (`UserId`, `ActivityId`),
   KEY `IX_ActivityInUserBox_ActivityId` (`ActivityId`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
--- Advertisements -----------------------------------------------------------------------------
-
-CREATE TABLE IF NOT EXISTS `AdvertisingPosition` (
-  `Id` varchar(64) NOT NULL,
-  `Description` text NULL,
-  `FeaturedImage` varchar(512) NULL,
-  `Width` int NOT NULL DEFAULT 0,
-  `Height` int NOT NULL DEFAULT 0,
-  `IsEnable` tinyint(1) NOT NULL DEFAULT 0,
-  PRIMARY KEY (`Id`)
-) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
--- Announcements ------------------------------------------------------------------------------
 
 CREATE TABLE IF NOT EXISTS `Announcement` (
   `Id` bigint NOT NULL AUTO_INCREMENT,
@@ -66,8 +499,6 @@ CREATE TABLE IF NOT EXISTS `Announcement` (
   KEY `IX_Announcement_Owner` (`OwnerId`, `TenantTypeId`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
--- Areas --------------------------------------------------------------------------------------
-
 CREATE TABLE IF NOT EXISTS `Area` (
   `Code` varchar(64) NOT NULL,
   `ParentCode` varchar(64) NULL,
@@ -79,8 +510,6 @@ CREATE TABLE IF NOT EXISTS `Area` (
   PRIMARY KEY (`Code`),
   KEY `IX_Area_ParentCode` (`ParentCode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
--- Attachments (Knowledge's columns, then the attachment's own) --------------------------------
 
 CREATE TABLE IF NOT EXISTS `Attachment` (
   `Id` bigint NOT NULL,
@@ -108,8 +537,6 @@ CREATE TABLE IF NOT EXISTS `Attachment` (
   KEY `IX_Attachment_ReferenceId` (`ReferenceId`),
   KEY `IX_Attachment_UserCreated` (`UserCreated`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
--- Attitudes ----------------------------------------------------------------------------------
 
 CREATE TABLE IF NOT EXISTS `Attitude` (
   `Id` bigint NOT NULL AUTO_INCREMENT,
@@ -143,8 +570,6 @@ CREATE TABLE IF NOT EXISTS `AttitudeSetting` (
   KEY `IX_AttitudeSetting_TenantTypeId` (`TenantTypeId`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
--- Categories ---------------------------------------------------------------------------------
-
 CREATE TABLE IF NOT EXISTS `Category` (
   `Id` bigint NOT NULL AUTO_INCREMENT,
   `ParentId` bigint NOT NULL DEFAULT 0,
@@ -171,8 +596,6 @@ CREATE TABLE IF NOT EXISTS `ItemInCategory` (
   KEY `IX_ItemInCategory_ItemId` (`ItemId`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
--- Comments -----------------------------------------------------------------------------------
-
 CREATE TABLE IF NOT EXISTS `Comment` (
   `Id` bigint NOT NULL AUTO_INCREMENT,
   `ParentId` bigint NOT NULL DEFAULT 0,
@@ -195,8 +618,6 @@ CREATE TABLE IF NOT EXISTS `Comment` (
   KEY `IX_Comment_UserId` (`UserId`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
--- Discussions (Team's columns; Team.TenantTypeId is not mapped) -------------------------------
-
 CREATE TABLE IF NOT EXISTS `Discussion` (
   `Id` bigint NOT NULL,
   `Name` varchar(255) NULL,
@@ -205,8 +626,6 @@ CREATE TABLE IF NOT EXISTS `Discussion` (
   `IsPublic` tinyint(1) NOT NULL DEFAULT 0,
   PRIMARY KEY (`Id`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
--- Following ----------------------------------------------------------------------------------
 
 CREATE TABLE IF NOT EXISTS `Follow` (
   `Id` bigint NOT NULL AUTO_INCREMENT,
@@ -218,8 +637,6 @@ CREATE TABLE IF NOT EXISTS `Follow` (
   KEY `IX_Follow_User` (`UserId`, `FollowedUserId`),
   KEY `IX_Follow_FollowedUserId` (`FollowedUserId`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
--- Knowledge management -----------------------------------------------------------------------
 
 CREATE TABLE IF NOT EXISTS `KnowledgeBase` (
   `Id` bigint NOT NULL AUTO_INCREMENT,
@@ -279,20 +696,6 @@ CREATE TABLE IF NOT EXISTS `KnowledgeTemplate` (
   PRIMARY KEY (`Id`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
--- Messaging ----------------------------------------------------------------------------------
-
-CREATE TABLE IF NOT EXISTS `UserInSession` (
-  `Id` bigint NOT NULL AUTO_INCREMENT,
-  `SessionId` bigint NOT NULL DEFAULT 0,
-  `UserId` bigint NOT NULL DEFAULT 0,
-  `LastReadMessageId` bigint NOT NULL DEFAULT 0,
-  PRIMARY KEY (`Id`),
-  KEY `IX_UserInSession_User` (`UserId`, `SessionId`),
-  KEY `IX_UserInSession_SessionId` (`SessionId`)
-) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
--- Permissions --------------------------------------------------------------------------------
-
 CREATE TABLE IF NOT EXISTS `PermissionInOwner` (
   `Id` int NOT NULL AUTO_INCREMENT,
   `PermissionItemKey` varchar(64) NULL,
@@ -316,113 +719,12 @@ CREATE TABLE IF NOT EXISTS `PermissionInRole` (
   KEY `IX_PermissionInRole_RoleName` (`RoleName`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
-CREATE TABLE IF NOT EXISTS `PermissionItem` (
-  `PermissionItemKey` varchar(64) NOT NULL,
-  `ApplicationId` int NOT NULL DEFAULT 0,
-  `Name` varchar(128) NULL,
-  `Category` varchar(64) NULL,
-  `Description` text NULL,
-  `DisplayOrder` int NOT NULL DEFAULT 0,
-  PRIMARY KEY (`PermissionItemKey`)
-) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
-CREATE TABLE IF NOT EXISTS `Roles` (
-  `RoleName` varchar(64) NOT NULL,
-  `DisplayName` varchar(128) NULL,
-  `IsBuiltIn` tinyint(1) NOT NULL DEFAULT 0,
-  `ConnectToUser` tinyint(1) NOT NULL DEFAULT 0,
-  `ApplicationId` int NOT NULL DEFAULT 0,
-  PRIMARY KEY (`RoleName`)
-) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
-CREATE TABLE IF NOT EXISTS `UserInRole` (
-  `Id` bigint NOT NULL AUTO_INCREMENT,
-  `UserId` bigint NOT NULL DEFAULT 0,
-  `RoleName` varchar(64) NULL,
-  PRIMARY KEY (`Id`),
-  KEY `IX_UserInRole_UserId` (`UserId`),
-  KEY `IX_UserInRole_RoleName` (`RoleName`)
-) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
--- Points -------------------------------------------------------------------------------------
-
-CREATE TABLE IF NOT EXISTS `PointCategory` (
-  `CategoryKey` varchar(64) NOT NULL,
-  `CategoryName` varchar(64) NULL,
-  `Unit` varchar(32) NULL,
-  `QuotaPerDay` int NOT NULL DEFAULT 0,
-  `Description` text NULL,
-  `DisplayOrder` int NOT NULL DEFAULT 0,
-  PRIMARY KEY (`CategoryKey`)
-) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
--- Positions ----------------------------------------------------------------------------------
-
 CREATE TABLE IF NOT EXISTS `Position` (
   `Id` bigint NOT NULL AUTO_INCREMENT,
   `Name` varchar(32) NULL,
   PRIMARY KEY (`Id`),
   KEY `IX_Position_Name` (`Name`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
--- Recommendations ----------------------------------------------------------------------------
-
-CREATE TABLE IF NOT EXISTS `RecommendType` (
-  `Id` varchar(64) NOT NULL,
-  `TenantTypeId` varchar(64) NULL,
-  `Name` varchar(128) NULL,
-  `Description` text NULL,
-  `HasFeaturedImage` tinyint(1) NOT NULL DEFAULT 0,
-  `DateCreated` datetime NOT NULL DEFAULT CURRENT_TIMESTAMP,
-  PRIMARY KEY (`Id`),
-  KEY `IX_RecommendType_TenantTypeId` (`TenantTypeId`)
-) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
--- Reminders ----------------------------------------------------------------------------------
-
-CREATE TABLE IF NOT EXISTS `Reminder` (
-  `Id` bigint NOT NULL AUTO_INCREMENT,
-  `UserId` bigint NOT NULL DEFAULT 0,
-  `ObjectId` bigint NOT NULL DEFAULT 0,
-  `TenantTypeId` varchar(64) NULL,
-  `Body` text NULL,
-  `DateRemind` datetime NOT NULL DEFAULT CURRENT_TIMESTAMP,
-  `Ahead` int NOT NULL DEFAULT -1,
-  `DateNextRemind` datetime NULL,
-  `Period` int NOT NULL DEFAULT -1,
-  `IsEffective` tinyint(1) NOT NULL DEFAULT 0,
-  PRIMARY KEY (`Id`),
-  KEY `IX_Reminder_User` (`UserId`, `ObjectId`, `TenantTypeId`),
-  KEY `IX_Reminder_Tenant` (`ObjectId`, `TenantTypeId`)
-) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
--- Requests (NHibernate: RequestEntity, RequestReceivers) -------------------------------------
-
-CREATE TABLE IF NOT EXISTS `Request` (
-  `Id` bigint NOT NULL AUTO_INCREMENT,
-  `UserProcessor` bigint NULL,
-  `UserSender` bigint NOT NULL DEFAULT 0,
-  `DateCreated` datetime NOT NULL DEFAULT CURRENT_TIMESTAMP,
-  `Status` int NOT NULL DEFAULT 0,
-  `Type` varchar(64) NULL,
-  `RelativeObjectName` varchar(255) NULL,
-  `RelativeObjectId` bigint NULL,
-  `RelativeObjectUrl` varchar(1024) NULL,
-  `Reason` text NULL,
-  PRIMARY KEY (`Id`),
-  KEY `IX_Request_UserSender` (`UserSender`)
-) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
-CREATE TABLE IF NOT EXISTS `RequestReceiver` (
-  `Id` bigint NOT NULL AUTO_INCREMENT,
-  `RequestId` bigint NOT NULL DEFAULT 0,
-  `UserId` bigint NOT NULL DEFAULT 0,
-  PRIMARY KEY (`Id`),
-  KEY `IX_RequestReceiver_RequestId` (`RequestId`),
-  KEY `IX_RequestReceiver_UserId` (`UserId`)
-) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
--- Tags ---------------------------------------------------------------------------------------
 
 CREATE TABLE IF NOT EXISTS `Tag` (
   `Id` bigint NOT NULL AUTO_INCREMENT,
@@ -467,54 +769,6 @@ CREATE TABLE IF NOT EXISTS `TagReferenceRecord` (
   KEY `IX_TagReferenceRecord_UserId` (`UserId`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
--- Users --------------------------------------------------------------------------------------
-
--- The columns of User.cs; other columns come with issue F.
-CREATE TABLE IF NOT EXISTS `Users` (
-  `UserId` bigint NOT NULL,
-  `UserName` varchar(64) NULL,
-  `Password` varchar(255) NULL,
-  `Email` varchar(255) NULL,
-  `Mobile` varchar(32) NULL,
-  `TrueName` varchar(64) NULL,
-  `NickName` varchar(64) NULL,
-  `IsBanned` tinyint(1) NOT NULL DEFAULT 0,
-  `HasAvatar` tinyint(1) NOT NULL DEFAULT 0,
-  `ExtNumber` varchar(32) NULL,
-  `PositionId` bigint NULL,
-  `Gender` tinyint(1) NULL,
-  `Birthday` datetime NULL,
-  `Home` varchar(255) NULL,
-  `School` varchar(255) NULL,
-  `QQ` varchar(32) NULL,
-  `Introduction` text NULL,
-  `FeaturedImageId` bigint NOT NULL DEFAULT 0,
-  `Integrity` int NOT NULL DEFAULT 0,
-  `DateCreated` datetime NOT NULL DEFAULT CURRENT_TIMESTAMP,
-  `JoinDate` datetime NULL,
-  PRIMARY KEY (`UserId`),
-  KEY `IX_Users_UserName` (`UserName`),
-  KEY `IX_Users_Email` (`Email`),
-  KEY `IX_Users_Mobile` (`Mobile`),
-  KEY `IX_Users_PositionId` (`PositionId`)
-) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
-CREATE TABLE IF NOT EXISTS `UserInTeam` (
-  `Id` bigint NOT NULL AUTO_INCREMENT,
-  `UserId` bigint NOT NULL DEFAULT 0,
-  `OwnerId` bigint NOT NULL DEFAULT 0,
-  `TenantTypeId` varchar(64) NULL,
-  `IsLeader` tinyint(1) NOT NULL DEFAULT 0,
-  `IsManager` tinyint(1) NOT NULL DEFAULT 0,
-  `IsSpectator` tinyint(1) NOT NULL DEFAULT 0,
-  `JoinDate` datetime NULL,
-  PRIMARY KEY (`Id`),
-  KEY `IX_UserInTeam_UserId` (`UserId`, `TenantTypeId`),
-  KEY `IX_UserInTeam_OwnerId` (`OwnerId`)
-) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
--- User links (NHibernate: UserShipEntity) ----------------------------------------------------
-
 CREATE TABLE IF NOT EXISTS `UserShip` (
   `Id` bigint NOT NULL AUTO_INCREMENT,
   `ParentUserId` bigint NOT NULL DEFAULT 0,
@@ -525,8 +779,6 @@ CREATE TABLE IF NOT EXISTS `UserShip` (
   KEY `IX_UserShip_ParentUserId` (`ParentUserId`),
   KEY `IX_UserShip_ChildUserId` (`ChildUserId`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
-
--- Wikis (Knowledge's columns, then the wiki's own) -------------------------------------------
 
 CREATE TABLE IF NOT EXISTS `Wiki` (
   `Id` bigint NOT NULL,
@@ -550,3 +802,73 @@ CREATE TABLE IF NOT EXISTS `Wiki` (
   KEY `IX_Wiki_ReferenceId` (`ReferenceId`, `IsDraft`),
   KEY `IX_Wiki_UserCreated` (`UserCreated`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+INSERT INTO `Organization` (`Id`, `Name`, `Logo`, `Description`, `IsPublic`, `ParentId`, `Depth`, `Path`, `UserInCharge`, `IsLeaved`) VALUES
+  (1, '我的公司', NULL, '', 1, 0, 0, '/', NULL, 0),
+  (2, '离职员工', NULL, '', 0, 1, 1, '/1/', NULL, 1);
+
+INSERT INTO `Roles` (`RoleName`, `DisplayName`, `IsBuiltIn`, `ConnectToUser`, `ApplicationId`) VALUES
+  ('Administrator', '超级管理员', 1, 1, 0),
+  ('RegistedUser', '注册用户', 1, 0, 0),
+  ('TeamMember', '团队成员', 1, 0, 0),
+  ('DemoUser', '演示用户', 1, 1, 0);
+
+INSERT INTO `PermissionItem` (`PermissionItemKey`, `ApplicationId`, `Name`, `Category`, `Description`, `DisplayOrder`) VALUES
+  ('KB_View', 0, '浏览文库', '文库', '', 1),
+  ('KB_AddKnowledge', 0, '发布知识', '文库', '', 2),
+  ('KB_Manage', 0, '管理文库', '文库', '', 3),
+  ('Attachment_View', 0, '浏览文档', '文档', '', 11),
+  ('Attachment_Upload', 0, '上传文档', '文档', '', 12),
+  ('Attachment_Download', 0, '下载文档', '文档', '', 13),
+  ('Attachment_Delete', 0, '删除文档', '文档', '', 14),
+  ('Wiki_View', 0, '浏览文章', '文章', '', 21),
+  ('Wiki_Create', 0, '创建文章', '文章', '', 22),
+  ('Wiki_Edit', 0, '编辑文章', '文章', '', 23),
+  ('Wiki_Delete', 0, '删除文章', '文章', '', 24);
+
+INSERT INTO `Users` (`UserId`, `UserName`, `Password`, `Email`, `Mobile`, `TrueName`, `NickName`, `IsBanned`, `HasAvatar`, `ExtNumber`, `PositionId`, `Gender`, `Birthday`, `Home`, `School`, `QQ`, `Introduction`, `FeaturedImageId`, `Integrity`, `DateCreated`, `JoinDate`) VALUES
+  (1, 'admin', '0e7517141fb53f21ee439b355b5a1d0a', NULL, NULL, '管理员', 'admin', 0, 0, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, 0, 0, UTC_TIMESTAMP(), UTC_TIMESTAMP());
+
+INSERT INTO `UserInTeam` (`UserId`, `OwnerId`, `TenantTypeId`, `IsLeader`, `IsManager`, `IsSpectator`, `JoinDate`) VALUES
+  (1, 1, 'Organization', 0, 0, 0, UTC_TIMESTAMP());
+
+INSERT INTO `UserInRole` (`UserId`, `RoleName`) VALUES
+  (1, 'Administrator');
+
+INSERT IGNORE INTO PointCategory (CategoryKey, CategoryName, Unit, QuotaPerDay, Description, DisplayOrder) VALUES
+    ('ExperiencePoints', '经验', '点', 1000, '参与站内活动获得的经验', 1),
+    ('ReputationPoints', '威望', '点', 1000, '内容受到认可获得的威望', 2),
+    ('TradePoints', '金币', '枚', 1000, '可在站内交易的金币', 3);
+
+INSERT IGNORE INTO PointItem (ItemKey, ApplicationId, ItemName, DisplayOrder, ExperiencePoints, ReputationPoints, TradePoints, Description) VALUES
+    ('CreateComment', 0, '发表评论', 1, 1, 0, 1, ''),
+    ('DeleteComment', 0, '删除评论', 2, -1, 0, -1, ''),
+    ('Suppose', 0, '内容被支持', 3, 1, 1, 0, ''),
+    ('Oppose', 0, '内容被反对', 4, 0, -1, 0, ''),
+    ('FollowUser', 0, '关注用户', 5, 1, 0, 0, ''),
+    ('CancelFollowUser', 0, '取消关注用户', 6, -1, 0, 0, ''),
+    ('UploadAttachment', 0, '上传文件', 7, 2, 0, 2, ''),
+    ('DeleteAttachment', 0, '删除文件', 8, -2, 0, -2, ''),
+    ('CreateWiki', 0, '创建百科', 9, 5, 1, 5, ''),
+    ('EditWiki', 0, '编辑百科', 10, 2, 0, 2, ''),
+    ('DeleteWiki', 0, '删除百科', 11, -5, -1, -5, ''),
+    ('CreateCompanyKnowledge', 0, '创建公司知识', 12, 5, 1, 5, ''),
+    ('DeleteCompanyKnowledge', 0, '删除公司知识', 13, -5, -1, -5, ''),
+    ('CreateTeamKnowledge', 0, '创建团队知识', 14, 2, 0, 2, ''),
+    ('DeleteTeamKnowledge', 0, '删除团队知识', 15, -2, 0, -2, ''),
+    ('CreateMicroblog', 0, '发布微博', 16, 1, 0, 1, ''),
+    ('DeleteMicroblog', 0, '删除微博', 17, -1, 0, -1, ''),
+    ('RecommendUser', 0, '用户被推荐', 18, 10, 5, 10, ''),
+    ('RecommendContent', 0, '内容被推荐', 19, 5, 2, 5, '');
+
+INSERT IGNORE INTO SystemData (DataKey, LongValue, DecimalValue) VALUES
+    ('TradePoints', 0, 0);
+
+INSERT IGNORE INTO `Settings` (`ClassType`, `Settings`) VALUES
+('Brivivel.Core.Components.SiteSetting.SiteSettings', '{"SiteName":"Brivivel","SiteDescription":"企业协作平台","MetaKeywords":"Brivivel","MetaDescription":"企业协作平台","EnableComment":true}');
+
+INSERT IGNORE INTO `SystemTask` (`Id`, `Name`, `TaskRule`, `ClassType`, `Enabled`, `RunAtRestart`, `RunAtServer`, `IsRunning`) VALUES
+(1, '提交索引', '0 * * * * ?', 'Brivivel.Core.Components.SystemTasks.Tasks.IndexCommitTask, Brivivel.Core', 1, 0, 0, 0),
+(2, '发送邮件', '30 * * * * ?', 'Brivivel.Core.Components.SystemTasks.Tasks.SendEmailTask, Brivivel.Core', 1, 0, 0, 0),
+(3, '删除过期数据', '0 0 3 * * ?', 'Brivivel.Core.Components.SystemTasks.Tasks.DeleteDataTask, Brivivel.Core', 1, 0, 0, 0),
+(4, '优化索引', '0 0 4 * * ?', 'Brivivel.Core.Components.SystemTasks.Tasks.LuceneIndexOptimizeTask, Brivivel.Core', 1, 0, 0, 0);
