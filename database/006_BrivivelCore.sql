@@ -827,10 +827,14 @@ INSERT INTO `PermissionItem` (`PermissionItemKey`, `ApplicationId`, `Name`, `Cat
   ('Wiki_Delete', 0, '删除文章', '文章', '', 24);
 
 INSERT INTO `Users` (`UserId`, `UserName`, `Password`, `Email`, `Mobile`, `TrueName`, `NickName`, `IsBanned`, `HasAvatar`, `ExtNumber`, `PositionId`, `Gender`, `Birthday`, `Home`, `School`, `QQ`, `Introduction`, `FeaturedImageId`, `Integrity`, `DateCreated`, `JoinDate`) VALUES
-  (1, 'admin', '0e7517141fb53f21ee439b355b5a1d0a', NULL, NULL, '管理员', 'admin', 0, 0, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, 0, 0, UTC_TIMESTAMP(), UTC_TIMESTAMP());
+  (1, 'admin', '0e7517141fb53f21ee439b355b5a1d0a', NULL, NULL, '管理员', 'admin', 0, 0, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, 0, 0, UTC_TIMESTAMP(), UTC_TIMESTAMP()),
+  (2, 'zhangsan', MD5('User@123'), NULL, NULL, '张三', 'zhangsan', 0, 0, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, 0, 0, UTC_TIMESTAMP(), UTC_TIMESTAMP()),
+  (3, 'lisi', MD5('User@123'), NULL, NULL, '李四', 'lisi', 0, 0, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, 0, 0, UTC_TIMESTAMP(), UTC_TIMESTAMP());
 
 INSERT INTO `UserInTeam` (`UserId`, `OwnerId`, `TenantTypeId`, `IsLeader`, `IsManager`, `IsSpectator`, `JoinDate`) VALUES
-  (1, 1, 'Organization', 0, 0, 0, UTC_TIMESTAMP());
+  (1, 1, 'Organization', 0, 0, 0, UTC_TIMESTAMP()),
+  (2, 1, 'Organization', 0, 0, 0, UTC_TIMESTAMP()),
+  (3, 1, 'Organization', 0, 0, 0, UTC_TIMESTAMP());
 
 INSERT INTO `UserInRole` (`UserId`, `RoleName`) VALUES
   (1, 'Administrator');
