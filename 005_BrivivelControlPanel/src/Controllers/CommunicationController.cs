@@ -56,7 +56,7 @@ namespace Brivivel.ControlPanel.Controllers
             // The whole set of selected ids is handled in one call, and the success message is
             // returned once that call completes.
             commentService.Delete(commentId);
-            return Json(new SystemMessageData(SystemMessageType.操作成功, "删除成功"));
+            return Json(new SystemMessageData(SystemMessageType.Success, "删除成功"));
         }
         private SelectList GetTenantSelectList(string tenantTypeId)
         {

@@ -4,9 +4,7 @@ namespace Brivivel.ControlPanel.Controllers
     using Core.Components.Attachments;
     using Core.Components.Comments;
     using Core.Components.KnowledgeManagement;
-    using Core.Components.Notifications;
     using Core.Components.Permissions;
-    using Core.Components.Tasks;
     using Core.Components.Users;
     using Core.Components.Wikies;
     using Core.Security;
@@ -597,18 +595,18 @@ namespace Brivivel.ControlPanel.Controllers
             // checks.
             if (string.IsNullOrEmpty(loginVM.UserName) && string.IsNullOrEmpty(loginVM.Password))
             {
-                ViewData["SystemMessage"] = new SystemMessageData(SystemMessageType.Warning, "请输入用户名和密码");
+                ViewData["SystemMessage"] = new SystemMessageData(SystemMessageType.Hint, "请输入用户名和密码");
                 return View(loginVM);
             }
             if (string.IsNullOrEmpty(loginVM.UserName))
             {
-                ViewData["SystemMessage"] = new SystemMessageData(SystemMessageType.Warning, "请输入用户名");
+                ViewData["SystemMessage"] = new SystemMessageData(SystemMessageType.Hint, "请输入用户名");
                 return View(loginVM);
             }
 
             if (string.IsNullOrEmpty(loginVM.Password))
             {
-                ViewData["SystemMessage"] = new SystemMessageData(SystemMessageType.Warning, "请输入密码");
+                ViewData["SystemMessage"] = new SystemMessageData(SystemMessageType.Hint, "请输入密码");
                 return View(loginVM);
             }
 

@@ -285,17 +285,17 @@ namespace Brivivel.ControlPanel.Controllers
                 // The owner is the company organization, so creating an announcement needs that
                 // organization to exist.
                 announcement.OwnerId = organizationService.GetCompany().Id;
-                announcement.TenantTypeId = TenantTypeIdsExtensions.Organization(Core.TenantTypes.TenantTypeIds.Instance());
+                announcement.TenantTypeId = Core.Components.Organizations.TenantTypeIdsExtensions.Organization(Core.TenantTypes.TenantTypeIds.Instance());
             }
             announcement.Subject = announcementVM.Subject;
             // Only one of Body or Url is kept, depending on Extra; the other is cleared so an
             // announcement never carries both kinds of content.
-            if (announcementVM.Extra == Extra.ContentIsNull)
+            if (announcementVM.Extra == Extra.Enable)
             {
                 announcement.Body = string.Empty;
                 announcement.Url = string.Empty;
             }
-            else if (announcementVM.Extra == Extra.InputContent)
+            else if (announcementVM.Extra == Extra.Text)
             {
                 // A null body or url is stored as an empty string, never as null.
                 announcement.Body = announcementVM.Body ?? string.Empty;

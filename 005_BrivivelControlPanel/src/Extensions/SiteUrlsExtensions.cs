@@ -3,7 +3,6 @@ using Brivivel.Mvc.Routes;
 using Brivivel.Utilities;
 using Brivivel.Core;
 using System.Web.Routing;
-using Brivivel.Core.Data.Entities;
 
 namespace Brivivel.ControlPanel.Extensions
 {
