@@ -104,10 +104,10 @@ namespace Brivivel.Core.Components.Users.Repositories
         /// <summary> 根据生日查询用户 </summary>
         public IEnumerable<User> GetUsersByBirthday()
         {
-            // The first test matches a birthday from 7 days before today up to today in this year.
-            // The "-365" test catches the same window when this year's anniversary is still ahead,
-            // e.g. late December seen in early January; in leap years the offset can be off by a
-            // day.
+            // datediff(d, anniversary, today) between -7 and 0: the anniversary this year falls from
+            // today up to 7 days ahead. The "-365" test catches the same window when it falls early
+            // next year, e.g. early January seen in late December; in leap years the offset can be
+            // off by a day.
             var sql = Sql.Builder.Append(@"select * from Users where datediff(d,dateadd(yy,datediff(yy,birthday,getdate()),birthday),getdate()) between -7 and 0 or datediff(d,dateadd(yy,datediff(yy,birthday,getdate()),birthday),getdate()) - 365 between -7 and 0");
             return GetPagingEntities(int.MaxValue, 1, sql);
         }

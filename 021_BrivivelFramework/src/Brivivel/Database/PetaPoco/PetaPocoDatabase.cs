@@ -68,7 +68,7 @@ namespace Brivivel.Database.PetaPoco
         private MySqlCommand CreateCommand(string sql, object[] args)
         {
             var command = sharedConnection.CreateCommand();
-            command.CommandText = sql;
+            command.CommandText = SqlDialect.ToMariaDb(sql);
             command.Transaction = transaction;
             for (int i = 0; i < args.Length; i++)
             {
