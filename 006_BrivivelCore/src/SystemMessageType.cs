@@ -21,6 +21,9 @@ namespace Brivivel.Core
         Failed = Error,
         Fail = Error,
         ERROR = Error,
+        Alert = Error,
+        FAILBUSINESS = Error,
+        VALIDATION = Error,
         HintOrCancel = Hint
     }
 }

@@ -34,8 +34,6 @@ namespace Brivivel.KB.Controllers
     using Brivivel.Core.Components.Activities;
     using Brivivel.Core.Components.Recommend;
     using Brivivel.KB.Extensions;
-    using Brivivel.Core.Components.Users.Models;
-    using Brivivel.Core.Components.Companies;
 
     [UserAuthorize]
     public class KBController : Controller
@@ -308,12 +306,12 @@ namespace Brivivel.KB.Controllers
         {
             if (actionType == "follow")
             {
-                this.favoriteService.Favorite(UserContext.CurrentUser.UserId, referenceId, tenantTypeId, FavorteItemKeysExtensions.KnowledgeBaseFavorite(FavoriteItemKeys.Instance));
+                this.favoriteService.Favorite(UserContext.CurrentUser.UserId, referenceId, tenantTypeId, Brivivel.KB.Extensions.FavorteItemKeysExtensions.KnowledgeBaseFavorite(FavoriteItemKeys.Instance));
                 return this.Json(new SystemMessageData(SystemMessageType.Success, "关注成功"));
             }
             else
             {
-                if (this.favoriteService.CancelFavorite(UserContext.CurrentUser.UserId, referenceId, tenantTypeId, FavorteItemKeysExtensions.KnowledgeBaseFavorite(FavoriteItemKeys.Instance)))
+                if (this.favoriteService.CancelFavorite(UserContext.CurrentUser.UserId, referenceId, tenantTypeId, Brivivel.KB.Extensions.FavorteItemKeysExtensions.KnowledgeBaseFavorite(FavoriteItemKeys.Instance)))
                 {
                     return this.Json(new SystemMessageData(SystemMessageType.Success, "取消关注成功"));
                 }

@@ -7,6 +7,9 @@ using Brivivel.Core.Components.KnowledgeManagement.Search;
 using Brivivel.Core.Components.Users;
 using Brivivel.Core.Components.Wikies;
 using Brivivel.Core.Security.Authorize;
+using Brivivel.Core.TenantTypes;
+using Brivivel.Core.Components.Permissions;
+using Brivivel.KB.Extensions;
 using Brivivel.Search;
 using Brivivel.UI.Widgets;
 using System;
@@ -272,7 +275,7 @@ namespace Brivivel.KB.Controllers
                 HitCount = wiki.HitCount,
                 CommentCount = wiki.CommentCount,
                 DateModified = wiki.DateModified.ToLocalTime().ToString("yyyy-MM-dd HH:mm"),
-                FavoriteItem = MobileViewModelAdapter.GetFavoriteItemViewModel(user.UserId, wiki.Id, TenantTypeIds.Instance().Wiki(), FavorteItemKeys.Instance.WikiFavorite()),
+                FavoriteItem = MobileViewModelAdapter.GetFavoriteItemViewModel(user.UserId, wiki.Id, TenantTypeIds.Instance().Wiki(), FavoriteItemKeys.Instance.WikiFavorite()),
             };
 
             return model;

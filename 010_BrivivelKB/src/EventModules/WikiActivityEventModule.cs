@@ -286,7 +286,7 @@ namespace Brivivel.KB.EventModules
             var userIds = new List<long>();
 
             //历史编辑人
-            var history = this.wikiService.GetHistories(wiki.Id, pageSize: int.MaxValue);
+            var history = this.wikiService.GetHistories(wiki.Id, pageSize: int.MaxValue, pageIndex: 1);
             // pageSize int.MaxValue loads the full edit history in one page so that every past
             // editor is included.
             var historyUserIds = history.Select(n => n.UserModified);

@@ -5,7 +5,6 @@ using Brivivel.Core.Components.Attachments;
 using Brivivel.Core.Components.Favorites;
 using Brivivel.Core.Components.KnowledgeManagement;
 using Brivivel.Core.Components.Organizations;
-using Brivivel.Core.Components.Owners;
 using Brivivel.Core.Components.Tags;
 using Brivivel.Core.Components.Users;
 using Brivivel.Core.Hubs;
@@ -285,7 +284,7 @@ namespace Brivivel.KB.Modules
             activity.ActivityItemKey = eventOperationType == EventOperationType.Instance().Create() ? ActivityItemKeys.Instance().CreateAttachmentInKB() : ActivityItemKeys.Instance().UpdateAttachmentInKB();
             // Generated without a recipient list; the entry belongs to the team owner, not to
             // individual users.
-            activityService.Generate(activity);
+            activityService.Generate(activity, null);
             ActivityMessenger.SendNewActivitiesNoticeToTeam(activity.OwnerType, activity.SourceTenantTypeId,
                             activity.ActivityItemKey, activity.OwnerId, activity.UserId);
 

@@ -1,4 +1,3 @@
-using Brivivel.Core.Components.Files;
 using Brivivel.Core.Components.KnowledgeManagement;
 using Brivivel.Core.TenantTypes;
 using Brivivel.KB.Extensions;

@@ -10,6 +10,10 @@ namespace Brivivel.Core.Components.Attachments
     public enum MediaType
     {
         /// <summary>
+        /// 未选类型
+        /// </summary>
+        Undefined = 0,
+        /// <summary>
         /// 图片
         /// </summary>
         [Display(Name = "图片")]

@@ -1,5 +1,4 @@
 using Brivivel.Core.Components.Activities;
-using Brivivel.Core.MobileModels;
 using Brivivel.Core.TenantTypes;
 using Brivivel.Core.Components.Attitudes;
 using Brivivel.Core;
@@ -11,8 +10,6 @@ using Brivivel.Core.Components.Users;
 using System.Collections.Generic;
 using Brivivel.Core.Components.Wikies;
 using Brivivel.Core.Components.Attachments;
-using Brivivel.Core.Components.Attachments.ViewModels;
-using Brivivel.Core.Components.Wikies.ViewModels;
 using Brivivel.KB.Extensions;
 
 namespace Brivivel.Core.Components.Tags
