@@ -1,3 +1,4 @@
+using Brivivel.Miscellaneous;
 using Brivivel.Core;
 using Brivivel.Core.Components.Activities;
 using Brivivel.Core.Components.Attachments;
@@ -756,7 +757,7 @@ namespace Brivivel.Microblog.Controllers
                 {
                     switch (att.MediaType)
                     {
-                        case MediaType.Music:
+                        case MediaType.Audio:
                             musicSids.Add(att.Id);
                             break;
 

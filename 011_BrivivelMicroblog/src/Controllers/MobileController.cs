@@ -6,7 +6,6 @@ using Brivivel.Core.Components.Comments;
 using Brivivel.Core.Components.Organizations;
 using Brivivel.Core.Components.Users;
 using Brivivel.Core.Data;
-using Brivivel.Core.MvcFilters;
 using Brivivel.Core.Security.Authorize;
 using Brivivel.Core.TenantTypes;
 using Brivivel.Microblog.Extensions;

@@ -1,3 +1,4 @@
+using Brivivel.Miscellaneous;
 using Brivivel.Core.Components.Messaging;
 using Brivivel.Core.Components.Users;
 using Brivivel.Core.TenantTypes;

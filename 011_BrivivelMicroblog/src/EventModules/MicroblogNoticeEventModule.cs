@@ -9,7 +9,6 @@ using Brivivel.Microblog.Models;
 using Brivivel.Microblog.Services;
 using Brivivel.Core.Data;
 using System.IO;
-using Brivivel.Microblog.Models.ViewModels.MicroblogCommands;
 using Brivivel.Core.Components.Counting;
 using Brivivel.Core.Components.Users;
 using TenantTypeIdsExtensions = Brivivel.Microblog.Extensions.TenantTypeIdsExtensions;

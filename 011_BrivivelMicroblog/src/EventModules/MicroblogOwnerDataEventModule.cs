@@ -2,7 +2,6 @@ using Brivivel.Core.Components.OwnerDatas;
 using Brivivel.Events;
 using Brivivel.Microblog.Extensions;
 using Brivivel.Microblog.Models;
-using Brivivel.Microblog.Models.ViewModels.MicroblogCommands;
 using Brivivel.Core.Components.Users;
 
 namespace Brivivel.Microblog.EventModules

@@ -2,8 +2,6 @@ using Brivivel.Core.Components.Users;
 using Brivivel.Events;
 using Brivivel.Microblog.Extensions;
 using Brivivel.Microblog.Models;
-using Brivivel.Microblog.Models.ViewModels;
-using Brivivel.Microblog.Models.ViewModels.MicroblogCommands;
 using Brivivel.Core.Components.Points;
 
 namespace Brivivel.Microblog.EventModules

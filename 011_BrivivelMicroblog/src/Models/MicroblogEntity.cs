@@ -1,3 +1,4 @@
+using Brivivel.Miscellaneous;
 using System;
 using Brivivel.Microblog.Extensions;
 using Brivivel.Caching;

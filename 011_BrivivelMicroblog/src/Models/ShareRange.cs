@@ -8,6 +8,7 @@ namespace Brivivel.Microblog.Models
     {
         Followers,
         AtUsers,
-        AllUsers
+        AllUsers,
+        Private
     }
 }

@@ -48,7 +48,7 @@ namespace Brivivel.Microblog.Providers
 
         public PageTarget PageTarget(long objectId)
         {
-            return Brivivel.Core.TenantTypes.PageTarget._blank;
+            return Brivivel.Core.TenantTypes.PageTarget.Blank;
         }
 
         public int PageWidth(long objectId)

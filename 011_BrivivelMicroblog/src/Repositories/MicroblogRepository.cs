@@ -162,7 +162,7 @@ namespace Brivivel.Microblog.Repositories
                     builder.Append(@"union");
                 }
                 DateTime datetime = dateTimes.ElementAt(i);
-                if (statisticType == StatisticType.ByDay)
+                if (statisticType == StatisticType.Day)
                 {
                     builder.Append("select @2 as Orderby, count(*) as Count from Microblog where DateCreated >= @0 and DateCreated< @1", datetime, datetime.AddDays(1), i);
                 }

@@ -45,7 +45,7 @@ namespace Brivivel.Microblog.Services
             List<long> projectIds = new List<long>();
             List<long> organizationIds = new List<long>();
             Dictionary<string, List<long>> atObj = new Dictionary<string, List<long>>();
-            bodyProcessor.GetAtIds(microblog.Body, ref userIds, ref organizationIds);
+            bodyProcessor.GetAtIds(microblog.Body, out userIds, out organizationIds);
             if (userIds.Count > 0)
             {
                 atObj["user"] = userIds;
