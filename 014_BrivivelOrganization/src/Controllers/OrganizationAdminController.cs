@@ -2,7 +2,6 @@ using Brivivel.ControlPanel;
 using Brivivel.Core;
 using Brivivel.Core.Components.Organizations;
 using Brivivel.Core.Components.Users;
-using Brivivel.Core.Extentions;
 using Brivivel.Core.Security.Authentication;
 using Brivivel.Core.Security.Authorize;
 using Brivivel.Core.Security.License;

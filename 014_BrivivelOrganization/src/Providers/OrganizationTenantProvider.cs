@@ -71,7 +71,7 @@ namespace Brivivel.Organization.Providers
         /// </summary>
         public PageTarget PageTarget(long objectId)
         {
-            return Core.TenantTypes.PageTarget.UsePageTargetDefined;
+            return Core.TenantTypes.PageTarget.None;
         }
 
         /// <summary>
