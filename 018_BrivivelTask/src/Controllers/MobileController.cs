@@ -3,7 +3,6 @@ using Brivivel.Core.Components.Attachments;
 using Brivivel.Core.Components.Organizations;
 using Brivivel.Core.Components.UserShip;
 using Brivivel.Core.Components.Users;
-using Brivivel.Core.Extensions;
 using Brivivel.Core.Security.Authorize;
 using Brivivel.Core.TenantTypes;
 using Brivivel.Search;

@@ -9,7 +9,7 @@ namespace Brivivel.Task.EventModules
     public class TaskUpdateDateToFinishEventArgs : CommonEventArgs
     {
         public TaskUpdateDateToFinishEventArgs(DateTime? outdateDateToFinish)
-            : base(EventOperationType.Instance().Update())
+            : base(Brivivel.Events.EventOperationType.Instance().Update())
         {
             OutdateDateToFinish = outdateDateToFinish;
         }

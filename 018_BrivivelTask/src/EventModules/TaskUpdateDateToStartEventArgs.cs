@@ -8,7 +8,7 @@ namespace Brivivel.Task.EventModules
     public class TaskUpdateDateToStartEventArgs : CommonEventArgs
     {
         public TaskUpdateDateToStartEventArgs(DateTime outdateDateToStart)
-            : base(EventOperationType.Instance().Update())
+            : base(Brivivel.Events.EventOperationType.Instance().Update())
         {
             OutdateDateToStart = outdateDateToStart;
         }

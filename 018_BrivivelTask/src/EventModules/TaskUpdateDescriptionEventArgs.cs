@@ -8,7 +8,7 @@ namespace Brivivel.Task.EventModules
     public class TaskUpdateDescriptionEventArgs : CommonEventArgs
     {
         public TaskUpdateDescriptionEventArgs(string outdateDescription)
-            : base(EventOperationType.Instance().Update())
+            : base(Brivivel.Events.EventOperationType.Instance().Update())
         {
             OutdateDescription = outdateDescription;
         }

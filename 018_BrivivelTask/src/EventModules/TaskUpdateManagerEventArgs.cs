@@ -8,7 +8,7 @@ namespace Brivivel.Task.EventModules
     public class TaskUpdateManagerEventArgs : CommonEventArgs
     {
         public TaskUpdateManagerEventArgs(long outdateManagerId)
-            : base(EventOperationType.Instance().Update())
+            : base(Brivivel.Events.EventOperationType.Instance().Update())
         {
             OutdateManagerId = outdateManagerId;
         }

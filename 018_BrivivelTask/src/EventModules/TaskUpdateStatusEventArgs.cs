@@ -9,7 +9,7 @@ namespace Brivivel.Task.EventModules
     public class TaskUpdateStatusEventArgs : CommonEventArgs
     {
         public TaskUpdateStatusEventArgs(TaskStatus outdateStatus)
-            : base(EventOperationType.Instance().Update())
+            : base(Brivivel.Events.EventOperationType.Instance().Update())
         {
             OutdateTaskStatus = outdateStatus;
         }

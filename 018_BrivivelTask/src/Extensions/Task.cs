@@ -4,6 +4,7 @@ using System.Linq;
 using System.Web.Helpers;
 using Brivivel.Core.Components.Attachments;
 using Brivivel.Core.Components.Users;
+using Brivivel.Core;
 using Brivivel.Core.TenantTypes;
 using Brivivel.Environment;
 using Brivivel.Task.Models;

@@ -5,7 +5,6 @@ using Brivivel.Core.TenantTypes;
 using System;
 using Brivivel.Core;
 using NHibernate.Mapping.Attributes;
-using Brivivel.DataAccess.NHibernateMapping.Conventions;
 using System.ComponentModel.DataAnnotations;
 
 namespace Brivivel.Task.Models
@@ -48,6 +47,10 @@ namespace Brivivel.Task.Models
     [Flags]
     public enum RoleInTask
     {
+        /// <summary>
+        /// 无
+        /// </summary>
+        None = 0,
         /// <summary>
         /// 创建者
         /// </summary>

@@ -1,11 +1,8 @@
 using Brivivel.Core.Components.Attachments;
-using Brivivel.Core.Components.Core.Services;
 using Brivivel.Core.Components.Organizations;
 using Brivivel.Core.Components.UserShip;
 using Brivivel.Core.Components.Users;
-using Brivivel.Core.Configuration.Settings;
 using Brivivel.Core.Data;
-using Brivivel.Core.Extensions;
 using Brivivel.Core.TenantTypes;
 using Brivivel.Database.NHibernate;
 using Brivivel.Database.Paging;
