@@ -25,5 +25,8 @@ namespace Brivivel.Core
         FAILBUSINESS = Error,
         VALIDATION = Error,
         HintOrCancel = Hint
+        HintOrCancel = Hint,
+        Warning = Hint,
+        Exception = Error
     }
 }
