@@ -21,6 +21,11 @@ namespace Brivivel.Core
         Failed = Error,
         Fail = Error,
         ERROR = Error,
-        HintOrCancel = Hint
+        Alert = Error,
+        FAILBUSINESS = Error,
+        VALIDATION = Error,
+        HintOrCancel = Hint,
+        Warning = Hint,
+        Exception = Error
     }
 }
