@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.Web.Http;
+using System.Net.Http;
+using TenantTypeIdsExtensions = Brivivel.Core.Components.Users.TenantTypeIdsExtensions;
 
 using Brivivel.Core;
 using Brivivel.Core.Components.Attachments;
@@ -97,7 +99,7 @@ namespace Brivivel.OpenApi.Controllers
                 var targetUserId = (currentUserId == session.UserId ? session.OwnerId : session.UserId);
 
                 sessionName = UserContext.GetTrueNameByUserId(targetUserId);
-                sessionLogo = SiteUrls.Instance().UserAvatar(targetUserId);
+                sessionLogo = SiteUrls.Instance().UserAvatar(targetUserId, AvatarSizeType.normal);
             }
             else
             {
@@ -362,7 +364,7 @@ namespace Brivivel.OpenApi.Controllers
                 {
                     var file = HttpContext.Current.Request.Files[i];
 
-                    if (!setting.ValidateFileExtensions(file.FileName, MediaType.Any))
+                    if (!setting.ValidateFileExtensions(file.FileName, MediaType.All))
                     {
                         return new OpenApiResult(false, "不允许上传该格式的附件");
                     }

@@ -11,9 +11,7 @@ using Brivivel.Core.ViewModels;
 using Brivivel.Core.Components.Organizations;
 using Brivivel.Core.Components.Messaging;
 using Brivivel.Core.Components.Discussions;
-using Brivivel.Core.SettingFiles;
 using Brivivel.Core;
-using Brivivel.Core.Helpers;
 
 namespace Brivivel.OpenApi.Controllers
 {
