@@ -5,7 +5,8 @@ start_site() {
     local port=$1 fastcgi_port=$2
     mkdir -p .data/nginx 020_BrivivelWeb/App_Data
     sed -e "s|@ROOT@|$PWD|g" -e "s|@PORT@|$port|g" -e "s|@FASTCGI@|$fastcgi_port|g" 020_BrivivelWeb/nginx.conf >.data/nginx/nginx.conf
-    fastcgi-mono-server4 /applications=/:"$PWD/020_BrivivelWeb/" /socket=tcp:127.0.0.1:$fastcgi_port /printlog=true >.data/site.log 2>&1 &
+    # What the stand-ins write to Trace (the SignalR stand-in's pushes) goes into the site's log.
+    MONO_TRACE_LISTENER=Console.Out fastcgi-mono-server4 /applications=/:"$PWD/020_BrivivelWeb/" /socket=tcp:127.0.0.1:$fastcgi_port /printlog=true >.data/site.log 2>&1 &
     nginx -c "$PWD/.data/nginx/nginx.conf" -p "$PWD/.data/nginx/" >.data/nginx/nginx.log 2>&1 &
     local code
     for _ in $(seq 1 180); do

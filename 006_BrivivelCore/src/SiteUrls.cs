@@ -111,8 +111,8 @@ namespace Brivivel.Core
         /// <summary>
         /// Builds the sign-in URL. When includeReturnUrl is true and no returnUrl is passed, a
         /// ReturnUrl already in the current query is reused, so the user is not sent back to the
-        /// login page itself. Failing that, the current raw URL is used, encoded. If
-        /// includeReturnUrl is false, a passed returnUrl is still added, but it is not encoded.
+        /// login page itself. Failing that, the current raw URL is used. The return URL goes into
+        /// the route values as it is; the URL helper encodes it once.
         /// </summary>
         public string Login(bool inModel = false, bool includeReturnUrl = true, string returnUrl = null, string callBack = null)
         {
@@ -124,18 +124,13 @@ namespace Brivivel.Core
                 {
                     System.Web.HttpContext context = System.Web.HttpContext.Current;
                     string curUrl = context.Request.Url.PathAndQuery;
-                    // The ReturnUrl taken from the query is used as it appears there and is not
-                    // encoded again, since it is read without decoding. Encoding it a second time
-                    // would leave it double-encoded.
-                    returnUrl = SiteUrls.ExtractQueryParams(curUrl)["ReturnUrl"];
+                    // ExtractQueryParams gives the ReturnUrl as it appears in the query, encoded,
+                    // so it is decoded here and encoded once by the URL helper.
+                    returnUrl = Utilities.WebUtility.UrlDecode(SiteUrls.ExtractQueryParams(curUrl)["ReturnUrl"]);
                     if (string.IsNullOrEmpty(returnUrl))
                     {
-                        returnUrl = Utilities.WebUtility.UrlEncode(System.Web.HttpContext.Current.Request.RawUrl);
+                        returnUrl = System.Web.HttpContext.Current.Request.RawUrl;
                     } 
-                }
-                else
-                {
-                    returnUrl = Utilities.WebUtility.UrlEncode(returnUrl);
                 }
             }
 

@@ -341,8 +341,10 @@ namespace Brivivel.Core.Components.Attachments
                 
                 KnowledgeInBase knowledgeInBase = knowledgeService.GetKnowledgeInBaseByKnowledgeId(attachment.Id);
                 // This event is raised before DeleteKnowledge, so handlers can still read the
-                // knowledge data.
-                EventBus<KnowledgeInBase, KnowledgeEventArgs>.Instance().OnAfter(knowledgeInBase, new KnowledgeEventArgs(attachment, EventOperationType.Instance().Delete()));
+                // knowledge data; an attachment outside any library (one uploaded with a comment)
+                // has none, and raises no library event.
+                if (knowledgeInBase != null)
+                    EventBus<KnowledgeInBase, KnowledgeEventArgs>.Instance().OnAfter(knowledgeInBase, new KnowledgeEventArgs(attachment, EventOperationType.Instance().Delete()));
 
                 knowledgeService.DeleteKnowledge(attachment.Id);//删除文档在文档库中的数据
 
