@@ -84,7 +84,7 @@ namespace Brivivel.Web
             routes.MapRoute(
                 name: "Announcement.Detail",
                 url: "Announcement/{announcementId}",
-                defaults: new { controller = "Common", action = "AnnouncementDetail" },
+                defaults: new { controller = "Announcement", action = "AnnouncementDetail" },
                 constraints: new { announcementId = "(\\d+)|(\\{\\d+\\})" }
             );
 

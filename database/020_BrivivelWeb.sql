@@ -1,0 +1,14 @@
+-- Brivivel.Web (020): seed for the site's own screens (announcements, recommendation types,
+-- advertisements). The tables are Core's (006_BrivivelCore.sql).
+
+INSERT IGNORE INTO `Announcement` (`Id`, `Subject`, `Body`, `Url`, `UserId`, `OwnerId`, `TenantTypeId`, `DisplayOrder`, `DateExpired`, `DateCreated`, `LastModified`) VALUES
+(1, '欢迎使用协作平台', '<p>各位同事：协作平台已经上线，请及时完善个人资料。</p>', NULL, 1, 1, 'Organization', 1, NULL, UTC_TIMESTAMP(), UTC_TIMESTAMP()),
+(2, '知识库使用说明', '<p>在“我的文章”中可以撰写、编辑文章，并查看历史版本。</p>', NULL, 1, 1, 'Organization', 2, NULL, UTC_TIMESTAMP(), UTC_TIMESTAMP());
+
+INSERT IGNORE INTO RecommendType (Id, TenantTypeId, Name, Description, HasFeaturedImage, DateCreated) VALUES
+('WikiRecommend', 'Wiki', '推荐文章', '首页推荐的文章', 0, UTC_TIMESTAMP()),
+('SiteSlide', NULL, '首页幻灯片', '首页的图片推荐', 1, UTC_TIMESTAMP());
+
+INSERT IGNORE INTO Advertising (Id, Name, AdvertisingType, Body, TextStyle, StartDate, EndDate, IsEnable, DisplayOrder, DateCreated, LastModified) VALUES
+(1, '平台公告栏', 0, '<a href="/Announcement/AnnouncementList">查看全部公告</a>', NULL, NULL, NULL, 1, 1, UTC_TIMESTAMP(), UTC_TIMESTAMP()),
+(2, '知识库入口', 0, '<a href="/Wiki/My">进入我的文章</a>', NULL, NULL, NULL, 1, 2, UTC_TIMESTAMP(), UTC_TIMESTAMP());
