@@ -12,3 +12,8 @@ INSERT IGNORE INTO RecommendType (Id, TenantTypeId, Name, Description, HasFeatur
 INSERT IGNORE INTO Advertising (Id, Name, AdvertisingType, Body, TextStyle, StartDate, EndDate, IsEnable, DisplayOrder, DateCreated, LastModified) VALUES
 (1, '平台公告栏', 0, '<a href="/Announcement/AnnouncementList">查看全部公告</a>', NULL, NULL, NULL, 1, 1, UTC_TIMESTAMP(), UTC_TIMESTAMP()),
 (2, '知识库入口', 0, '<a href="/Wiki/My">进入我的文章</a>', NULL, NULL, NULL, 1, 2, UTC_TIMESTAMP(), UTC_TIMESTAMP());
+
+INSERT IGNORE INTO `KnowledgeTemplate` (`Id`, `Name`, `Body`, `Description`, `Logo`, `IsEnabled`, `UserCreated`, `UserModified`, `DateCreated`, `DateModified`) VALUES
+(1, '会议纪要', '<h2>会议主题</h2><p></p><h2>参会人员</h2><p></p><h2>会议结论</h2><p></p>', '记录会议的主题、人员与结论', NULL, 1, 1, 1, UTC_TIMESTAMP(), UTC_TIMESTAMP()),
+(2, '工作总结', '<h2>本期工作</h2><p></p><h2>下期计划</h2><p></p>', '阶段工作的总结与计划', NULL, 1, 1, 1, UTC_TIMESTAMP(), UTC_TIMESTAMP()),
+(3, '旧版周报', '<p></p>', '已停用的模板', NULL, 0, 1, 1, UTC_TIMESTAMP(), UTC_TIMESTAMP());

@@ -107,7 +107,15 @@ namespace Brivivel.Web
         protected void Application_EndRequest()
         {
             // This runs at the end of every request, so the status code here is the final one set
-            // by the pipeline.
+            // by the pipeline. Under Mono a 404 thrown as HttpException (no route, controller or
+            // action) is still pending here and its error page would be written after this event,
+            // so it is taken as the 404 it is.
+            HttpException pendingException = Server.GetLastError() as HttpException;
+            if (pendingException != null && pendingException.GetHttpCode() == 404)
+            {
+                Server.ClearError();
+                Response.StatusCode = 404;
+            }
             if (Response.StatusCode == 404)
             {
                 // Boolean.Parse throws when the CustomErrors setting is missing or is not "true"
@@ -339,6 +347,11 @@ namespace Brivivel.Web
             // Replaces the default model binder for every action that has no more specific binder.
             ModelBinders.Binders.DefaultBinder = new CustomModelBinder(); //设置DefaultBinder
             ValueProviderFactories.Factories.Add(new CookieValueProviderFactory()); //添加Cookie的ValueProviderFactory
+            // MVC's form values read under Mono's request validation (see UnvalidatedFormValueProviderFactory).
+            int formFactoryIndex = ValueProviderFactories.Factories.IndexOf(ValueProviderFactories.Factories.OfType<FormValueProviderFactory>().First());
+            ValueProviderFactories.Factories[formFactoryIndex] = new UnvalidatedFormValueProviderFactory(false);
+            int jQueryFormFactoryIndex = ValueProviderFactories.Factories.IndexOf(ValueProviderFactories.Factories.OfType<JQueryFormValueProviderFactory>().First());
+            ValueProviderFactories.Factories[jQueryFormFactoryIndex] = new UnvalidatedFormValueProviderFactory(true);
 
             // Clearing removes the built-in Web Forms and Razor engines, so views are found only
             // through SimpleRazorViewEngine.
