@@ -1,6 +1,4 @@
 using Brivivel.Core.Data;
-using Brivivel.Core.Security.Principal;
-using Brivivel.Core.Security.Secure;
 using Brivivel.Core.TenantTypes;
 using Brivivel.Environment;
 using Brivivel.UI;

@@ -1,6 +1,4 @@
 using Brivivel.Core;
-using Brivivel.Core.Common.Extensions;
-using Brivivel.Core.Components.Personalized;
 using Brivivel.Core.Components.Users;
 using Brivivel.Core.Data;
 using Brivivel.Core.Mvc;
@@ -19,9 +17,6 @@ using System.Web.Mvc;
 using Brivivel.Core.Components.Notices;
 using Brivivel.Database.Paging;
 using Brivivel.Core.Components.Attachments;
-using Brivivel.Core.Components.Users.Services;
-using Brivivel.Core.Components.Statistics;
-using Brivivel.Core.Components.Users.Models;
 using Brivivel.Core.Components.Organizations;
 
 namespace Brivivel.Vote.Controllers
@@ -131,7 +126,7 @@ namespace Brivivel.Vote.Controllers
                 voteService.CreateOption(new VoteOption() { Item = item, Count = 0, VoteId = vote.Id });
             }
 
-            return Json(new SystemMessageData(SystemMessageType.Suc, "发布成功"));
+            return Json(new SystemMessageData(SystemMessageType.Success, "发布成功"));
         }
 
         /// <summary>
@@ -357,7 +352,7 @@ namespace Brivivel.Vote.Controllers
                 return this.NoPermissionResult() as JsonResult;
             }
             voteService.DeleteVote(voteId);
-            return Json(new SystemMessageData(SystemMessageType.Suc, "删除成功"));
+            return Json(new SystemMessageData(SystemMessageType.Success, "删除成功"));
         }
         #endregion
 
@@ -396,7 +391,7 @@ namespace Brivivel.Vote.Controllers
             {
                 voteService.CastVote(user.UserId, item);
             }
-            return  new JsonResult{Data=new SystemMessageData(SystemMessageType.Suc,"操作成功")};
+            return  new JsonResult{Data=new SystemMessageData(SystemMessageType.Success,"操作成功")};
         }
 
         private bool IsOptionOfVote(long optionId, long voteId)

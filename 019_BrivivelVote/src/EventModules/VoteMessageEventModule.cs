@@ -9,8 +9,6 @@ using Brivivel.Environment;
 using Brivivel.Vote.Services;
 using System.Collections.Generic;
 using Brivivel.Vote.Extensions;
-using Brivivel.Core.Components.Settings;
-using Brivivel.Core.Components.Projects;
 using System.ComponentModel;
 using System.Web;
 

@@ -57,7 +57,7 @@ namespace Brivivel.Vote.EventModules
             if (string.IsNullOrEmpty(vote.VoteVisible) && vote.TenantTypeId == TenantTypeIds.Instance().User())
             {
                 activity.IsInSiteBox = true;
-                activityService.Generate(activity);
+                activityService.Generate(activity, null);
                 ActivityMessenger.SendNewActivitiesNoticeToTeam(TenantTypeIds.Instance().User(), activity.SourceTenantTypeId, activity.ActivityItemKey, 0, activity.UserId);
             }
             else
@@ -110,7 +110,7 @@ namespace Brivivel.Vote.EventModules
                         var newactivity = activity.Clone();
                         newactivity.OwnerId = team.Id;
                         newactivity.OwnerType = TenantTypeIds.Instance().Organization();
-                        activityService.Generate(newactivity);
+                        activityService.Generate(newactivity, null);
                         ActivityMessenger.SendNewActivitiesNoticeToTeam(newactivity.OwnerType, newactivity.SourceTenantTypeId, newactivity.ActivityItemKey, newactivity.OwnerId, newactivity.UserId);
                     }
                 }

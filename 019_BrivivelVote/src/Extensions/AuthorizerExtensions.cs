@@ -1,14 +1,11 @@
 using Brivivel.Core.Security.Authorize;
-using Brivivel.Core.Security.Authorize.Extensions;
 using Brivivel.Environment;
 using Brivivel.Vote.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Brivivel.Core.Security.Principal;
 using Brivivel.Core.TenantTypes;
 using Brivivel.Core.Components.Users;
-using Brivivel.Core.Components.Users.Extensions;
 using Brivivel.Core.Components.Organizations;
 using Brivivel.Vote.Services;
 
@@ -101,7 +98,7 @@ namespace Brivivel.Vote.Extensions
             if (vote.UserId == user.UserId)
                 return true;
             
-            else if (vote.ResultVisible == VoteResultVisible.Participant
+            else if (vote.ResultVisible == ResultVisible.Voters
                     && voteService.GetVorterIds(vote.Id).Contains( user.UserId))
                 return true;
             
@@ -125,7 +122,7 @@ namespace Brivivel.Vote.Extensions
             if (vote.UserId == user.UserId)
                 return true;
 
-            else if (vote.ResultVisible == VoteResultVisible.Participant
+            else if (vote.ResultVisible == ResultVisible.Voters
                     && voteService.GetVorterIds(vote.Id).Contains(user.UserId))
                 return true;
 

@@ -6,6 +6,7 @@ using Brivivel.Vote.Services;
 using NHibernate.Mapping.Attributes;
 using System;
 using System.Collections.Generic;
+using TenantTypeIdsExtensions = Brivivel.Vote.Extensions.TenantTypeIdsExtensions;
 
 namespace Brivivel.Vote.Models
 {

@@ -1,5 +1,4 @@
 using Brivivel.Core.UI;
-using Brivivel.Core.Util;
 using Brivivel.UI.Navigations;
 using System.Web.Routing;
 using Brivivel.Vote;

@@ -6,7 +6,6 @@ using Brivivel.Vote.Models;
 using Brivivel.Vote.Services;
 using Brivivel.Database.NHibernate;
 using Brivivel.Database.Paging;
-using Brivivel.Vote.Plugin;
 using Brivivel.Core;
 using System.Web.Helpers;
 using Brivivel.Core.Components.Users;
