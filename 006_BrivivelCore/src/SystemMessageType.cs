@@ -21,6 +21,10 @@ namespace Brivivel.Core
         Failed = Error,
         Fail = Error,
         ERROR = Error,
+        Alert = Error,
+        FAILBUSINESS = Error,
+        VALIDATION = Error,
+        HintOrCancel = Hint
         HintOrCancel = Hint,
         Warning = Hint,
         Exception = Error
