@@ -24,7 +24,6 @@ namespace Brivivel.Core
         Alert = Error,
         FAILBUSINESS = Error,
         VALIDATION = Error,
-        HintOrCancel = Hint
         HintOrCancel = Hint,
         Warning = Hint,
         Exception = Error

@@ -1,7 +1,7 @@
 namespace Brivivel.Core.TenantTypes
 {
     /// <summary>
-    /// Values 0 to 3; None means no target is given.
+    /// None means no target is given.
     /// </summary>
     public enum PageTarget
     {
@@ -11,6 +11,9 @@ namespace Brivivel.Core.TenantTypes
 
         Blank = 2,
 
-        Slide = 3
+        Slide = 3,
+
+        /// <summary>在门户页面中打开</summary>
+        Portal = 4
     }
 }

@@ -3,7 +3,6 @@ namespace Brivivel.Project.Controllers
     using Brivivel.ControlPanel;
     using Brivivel.Core;
     using Brivivel.Database.Paging;
-    using Brivivel.Project.Forms;
     using Brivivel.Project.Models;
     using Brivivel.Project.Services;
     using System.Web.Mvc;

@@ -1,7 +1,6 @@
 using Brivivel.Core;
 using Brivivel.Core.Components.KnowledgeManagement;
 using Brivivel.Core.Components.Organizations;
-using Brivivel.Core.Components.Organizations.Models;
 using Brivivel.Core.TenantTypes;
 using Brivivel.Project.Extensions;
 using Brivivel.Project.Services;

@@ -1,3 +1,4 @@
+using Brivivel.Core.TenantTypes;
 using Brivivel.Database.Paging;
 using Brivivel.Database.PetaPoco;
 using Brivivel.Database.Repositories;

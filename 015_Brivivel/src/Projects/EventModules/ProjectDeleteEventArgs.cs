@@ -10,7 +10,7 @@ namespace Brivivel.Projects.EventModules
 	public class ProjectDeleteEventArgs : CommonEventArgs
 	{
 		public ProjectDeleteEventArgs(IEnumerable<long> outdatedMemberIds, long operatorId)
-			: base(EventOperationType.Instance().Delete(), operatorId)
+			: base(Brivivel.Events.EventOperationType.Instance().Delete(), operatorId)
 		{
 			OutdatedMemberIds = outdatedMemberIds;
 		}

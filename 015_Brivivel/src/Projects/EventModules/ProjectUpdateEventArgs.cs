@@ -10,7 +10,7 @@ namespace Brivivel.Projects.EventModules
     public class ProjectUpdateEventArgs : CommonEventArgs
     {
         public ProjectUpdateEventArgs(ProjectEntity outdatedProject, long operatorId)
-            : base(EventOperationType.Instance().Update(), operatorId)
+            : base(Brivivel.Events.EventOperationType.Instance().Update(), operatorId)
         {
             this.OutdatedProject = outdatedProject;
         }
