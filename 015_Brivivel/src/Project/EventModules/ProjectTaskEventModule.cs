@@ -5,6 +5,7 @@ namespace Brivivel.Project.EventModules
     using Brivivel.Events;
     using Brivivel.Project.Extensions;
     using Brivivel.Project.Models;
+    using Brivivel.Projects.EventModules;
     using Brivivel.Task.Services;
 
     /// <summary>
@@ -18,6 +19,8 @@ namespace Brivivel.Project.EventModules
         public void RegisterEventHandler()
         {
             EventBus<ProjectEntity>.Instance().After += new CommonEventHandler<ProjectEntity, CommonEventArgs>(this.ProjectTaskEventModule_After);
+            // ProjectService raises the delete on the bus of ProjectDeleteEventArgs.
+            EventBus<ProjectEntity, ProjectDeleteEventArgs>.Instance().After += this.ProjectTaskEventModule_After;
         }
         private void ProjectTaskEventModule_After(ProjectEntity project, CommonEventArgs eventArgs)
         {

@@ -156,9 +156,9 @@ namespace Brivivel.Project.Services
                 userIds = userIds.Where(n => n != project.UserInCharge);
 
                 // Except below is lazy, so the stored members are enumerated only when
-                // removedTeamMemberIds is used; the leader is excluded from userIds, so a leader
-                // row returned here would be deleted too.
-                var historyTeamMemberIds = userService.GetTeamMembers(project.Id).Select(n => n.UserId);
+                // removedTeamMemberIds is used. The managers (the leader among them) are left out,
+                // as in the edit form's member list, so their rows are not deleted.
+                var historyTeamMemberIds = userService.GetTeamMembers(project.Id, false).Select(n => n.UserId);
 
                 var removedTeamMemberIds = historyTeamMemberIds.Except(userIds);
 
