@@ -21,6 +21,8 @@ namespace Brivivel.Core
         Failed = Error,
         Fail = Error,
         ERROR = Error,
-        HintOrCancel = Hint
+        HintOrCancel = Hint,
+        Warning = Hint,
+        Exception = Error
     }
 }

@@ -1,5 +1,3 @@
-using Brivivel.Core.EventBus.Subscribers;
-using Brivivel.Core.Extensions;
 using System.Web.Mvc;
 
 namespace Brivivel.Schedule

@@ -134,7 +134,7 @@ namespace Brivivel.Schedule.Controllers
             //1. 参数检查
             if (scheduleVM.DateTimeStart >= scheduleVM.DateTimeEnd)
             {
-                return Json(new SystemMessageData(SystemMessageType.Tips, "起始时间必须早于截止时间"));
+                return Json(new SystemMessageData(SystemMessageType.Hint, "起始时间必须早于截止时间"));
             }
 
             //2. 创建日程
@@ -226,7 +226,7 @@ namespace Brivivel.Schedule.Controllers
 
             if (scheduleVM.DateTimeStart >= scheduleVM.DateTimeEnd)
             {
-                return Json(new SystemMessageData(SystemMessageType.Tips, "起始时间必须早于截止时间"));
+                return Json(new SystemMessageData(SystemMessageType.Hint, "起始时间必须早于截止时间"));
             }
 
             ScheduleEntity schedule = scheduleVMToSchedule(scheduleVM);
@@ -391,6 +391,7 @@ namespace Brivivel.Schedule.Controllers
             ScheduleEntity schedule = scheduleService.GetSchedule(scheduleId);
             var lstAttIds = schedule.Attachment.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Where(n => n != attachmentId);
             schedule.Attachment = string.Join(",", lstAttIds);
+            scheduleService.UpdateSchedule(schedule.Id, "Attachment", schedule.Attachment, UserContext.CurrentUser.UserId);
 
             return Json(new SystemMessageData(SystemMessageType.Success, "删除成功"));
         }

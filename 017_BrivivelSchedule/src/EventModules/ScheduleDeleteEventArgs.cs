@@ -10,7 +10,7 @@ namespace Brivivel.Schedule.EventModules
         /// check it.
         /// </summary>
         public ScheduleDeleteEventArgs(IEnumerable<long> outdatedMemberIds, long operatorId)
-            : base(EventOperationType.Instance().Update(), operatorId)
+            : base(Brivivel.Events.EventOperationType.Instance().Update(), operatorId)
         {
             // Must be collected before the schedule and its members are deleted, since delete
             // notices go to these ids.

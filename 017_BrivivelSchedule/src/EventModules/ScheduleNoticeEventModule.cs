@@ -2,7 +2,6 @@ using Brivivel.Core;
 using Brivivel.Core.Components.Notices;
 using Brivivel.Core.Components.Reminder;
 using Brivivel.Core.Components.Users;
-using Brivivel.Core.Entities;
 using Brivivel.Core.TenantTypes;
 using Brivivel.Events;
 using Brivivel.Schedule.Extensions;

@@ -10,7 +10,7 @@ namespace Brivivel.Schedule.EventModules
         /// against the copy passed here.
         /// </summary>
         public ScheduleUpdateEventArgs(ScheduleEntity outdatedSchedule, long operatorId)
-            : base(EventOperationType.Instance().Update(), operatorId)
+            : base(Brivivel.Events.EventOperationType.Instance().Update(), operatorId)
         {
             // Must be a copy taken before the changes are applied; if it shares the live entity,
             // no difference is ever seen.

@@ -1,5 +1,4 @@
 using System;
-using Brivivel.Core.Models;
 
 namespace Brivivel.Schedule.Models
 {

@@ -1,6 +1,5 @@
 using Brivivel.Core;
 using Brivivel.Core.Components.Users;
-using Brivivel.Core.Environments;
 
 namespace Brivivel.Schedule.Models
 {

@@ -52,6 +52,20 @@ namespace Brivivel.Schedule.Models
             return true;
         }
 
+        /// <summary>
+        /// Sets one property of a stored schedule (by its name) and saves it; the event carries a
+        /// copy taken before the change.
+        /// </summary>
+        public bool UpdateSchedule<T>(long scheduleId, string propertyName, T value, long operatorUserId)
+        {
+            var schedule = GetSchedule(scheduleId);
+            var outdatedSchedule = schedule.Clone();
+            typeof(ScheduleEntity).GetProperty(propertyName).SetValue(schedule, value);
+            scheduleRepository.Update(schedule);
+            EventBus<ScheduleEntity, ScheduleUpdateEventArgs>.Instance().OnAfter(schedule, new ScheduleUpdateEventArgs(outdatedSchedule, operatorUserId));
+            return true;
+        }
+
         private void validateRepeatProperty(ScheduleEntity schedule)
         {
             if (!schedule.IsRepeat) return;

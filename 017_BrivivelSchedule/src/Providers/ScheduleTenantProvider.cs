@@ -2,7 +2,6 @@ using Brivivel.Core;
 using Brivivel.Core.TenantTypes;
 using Brivivel.Schedule.Extensions;
 using Brivivel.Schedule.Models;
-using Brivivel.Core.Extensions;
 
 namespace Brivivel.Schedule.Providers
 {
@@ -58,7 +57,7 @@ namespace Brivivel.Schedule.Providers
         }
         public PageTarget PageTarget(long objectId)
         {
-            return Brivivel.Core.TenantTypes.PageTarget.BlankPanel;
+            return Brivivel.Core.TenantTypes.PageTarget.Slide;
         }
         /// <summary>
         /// Width in pixels of the blank panel the detail page opens in.

@@ -1,4 +1,3 @@
-using Brivivel.Core.Validators;
 using Brivivel.Schedule.Models;
 using System;
 using System.ComponentModel;
