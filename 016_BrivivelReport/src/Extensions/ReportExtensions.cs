@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Brivivel.Core.Components.Attachments;
+using Brivivel.Core.Components.Systems;
 using Brivivel.Report.Models;
 using Brivivel.Report.Services;
 

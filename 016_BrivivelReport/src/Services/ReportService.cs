@@ -326,8 +326,9 @@ namespace Brivivel.Report.Services
 		public IEnumerable<Attachment> GetResolvedAttachmentList( ReportEntity report )
 		{
 			// Returns null rather than an empty list both for no stored value and for an empty
-			// array; callers must check for null.
-			if( String.IsNullOrEmpty( report.Attachments ) )
+			// array; callers must check for null. "null" (no attachments given) is no value either;
+			// Mono's JSON reader refuses it.
+			if( String.IsNullOrEmpty( report.Attachments ) || report.Attachments == "null" )
 			{
 				return null;
 			}
