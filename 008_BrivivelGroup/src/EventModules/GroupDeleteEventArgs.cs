@@ -6,7 +6,7 @@ namespace Brivivel.Group.EventModules
     public class GroupDeleteEventArgs : CommonEventArgs
     {
         public GroupDeleteEventArgs(IEnumerable<long> memberIds)
-            :base(EventOperationType.Instance().Delete())
+            :base(Brivivel.Events.EventOperationType.Instance().Delete())
         {
             this.MemberIds = memberIds;
         }

@@ -46,7 +46,7 @@ namespace Brivivel.Group.EventModules
             if (eventArgs.EventOperationType == EventOperationType.Instance().Update())
             {
                 //请求被批准后，用户加入请求的小组
-                if (request.Status == RequestStatus.Allow)
+                if (request.Status == RequestStatus.Accept)
                 {
                     // RelativeObjectId holds the Id of the group applied to. Value throws if it is
                     // null, so a join request must always carry it.

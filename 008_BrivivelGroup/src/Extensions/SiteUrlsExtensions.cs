@@ -1,6 +1,5 @@
 using Brivivel.Core;
 using Brivivel.Core.Components.Users;
-using Brivivel.Core.SharedResources.ViewModels;
 using Brivivel.Group.Models;
 using Brivivel.Group.Services;
 using Brivivel.Mvc.Routes;

@@ -1,5 +1,4 @@
 using Brivivel.Core.TenantTypes;
-using Brivivel.Core.Logging;
 
 namespace Brivivel.Group.Extensions
 {

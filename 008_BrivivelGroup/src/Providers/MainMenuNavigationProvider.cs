@@ -3,7 +3,6 @@ using Brivivel.UI.Navigations;
 using Brivivel.Core.UI;
 using System.Web.Routing;
 using Brivivel.Core;
-using Brivivel.Core.Services;
 
 namespace Brivivel.Group.Providers
 {

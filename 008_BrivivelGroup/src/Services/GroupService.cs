@@ -3,7 +3,6 @@ using Brivivel.Core.Components.Requests;
 using Brivivel.Core.Components.Teams;
 using Brivivel.Core.Components.Users;
 using Brivivel.Core.Data;
-using Brivivel.Core.Services;
 using Brivivel.Core.TenantTypes;
 using Brivivel.Database.Paging;
 using Brivivel.Events;
@@ -122,7 +121,7 @@ namespace Brivivel.Group.Services
                 var request = new RequestEntity()
                 {
                     UserSender = userId,
-                    Status = RequestStatus.Pending,
+                    Status = RequestStatus.Unhandled,
                     Type = RequestType.Instance.ApplyJoinGroup(),
                     RelativeObjectId = groupId,
                     RelativeObjectName = group.Name,
@@ -260,11 +259,11 @@ namespace Brivivel.Group.Services
                 if (!userService.IsTeamMember(userId, groupId))
                 {
                     //设置申请为已处理
-                    var requests = requestService.GetRequestsBySenderIds(userIds: userIds, status: RequestStatus.Pending, tenantTypeId:TenantTypeIds.Instance().Group(), relativeObjectId: groupId);
+                    var requests = requestService.GetRequestsBySenderIds(senderIds: userIds, status: RequestStatus.Unhandled, requestType: RequestType.Instance.ApplyJoinGroup(), relativeObjectId: groupId);
 
                     foreach (var request in requests)
                     {
-                        requestService.ChangeStatus(request.Id, RequestStatus.Consent);
+                        requestService.ChangeStatus(request.Id, RequestStatus.Accept);
                     }
 
                     var group = Get(groupId);
@@ -337,7 +336,7 @@ namespace Brivivel.Group.Services
         /// </summary>
         public PagingDataSet<RequestEntity> GetUnhandledRequests(long groupId, int pageSize, int pageIndex)
         {
-            return requestService.GetReuqsts(RequestStatus.Pending, TenantTypeIds.Instance().Group(), null, groupId, pageIndex, pageSize);
+            return requestService.GetReuqsts(RequestStatus.Unhandled, RequestType.Instance.ApplyJoinGroup(), null, groupId, pageIndex, pageSize);
         }
 
         /// <summary>
