@@ -18,7 +18,7 @@ namespace Brivivel.Tests
     /// </summary>
     public class KnowledgeBaseTests
     {
-        private static readonly string siteUrl = ConfigurationManager.AppSettings["TestSiteUrl"];
+        private static readonly string siteUrl = TestSettings.SiteUrl;
 
         /// <summary>A signed-in user's client; redirects are not followed, so refusals show.</summary>
         private class Session

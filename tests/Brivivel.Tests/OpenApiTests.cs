@@ -13,7 +13,7 @@ namespace Brivivel.Tests
     /// </summary>
     public class OpenApiTests
     {
-        private static readonly string siteUrl = ConfigurationManager.AppSettings["TestSiteUrl"];
+        private static readonly string siteUrl = TestSettings.SiteUrl;
 
         private static HttpClient Client()
         {

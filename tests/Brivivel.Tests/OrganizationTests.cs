@@ -15,7 +15,7 @@ namespace Brivivel.Tests
     /// </summary>
     public class OrganizationTests
     {
-        private static readonly string siteUrl = ConfigurationManager.AppSettings["TestSiteUrl"];
+        private static readonly string siteUrl = TestSettings.SiteUrl;
         private const string Admin = "Organization/OrganizationAdmin/";
 
         private static HttpClient SignIn(string userName, string password = "User@123")

@@ -13,7 +13,7 @@ namespace Brivivel.Tests
     /// </summary>
     public class SiteTests
     {
-        private static readonly string siteUrl = ConfigurationManager.AppSettings["TestSiteUrl"];
+        private static readonly string siteUrl = TestSettings.SiteUrl;
 
         private static string PostLogin(string userName, string password)
         {
