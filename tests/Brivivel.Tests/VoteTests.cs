@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -16,7 +15,7 @@ namespace Brivivel.Tests
     /// </summary>
     public class VoteTests
     {
-        private static readonly string siteUrl = ConfigurationManager.AppSettings["TestSiteUrl"];
+        private static readonly string siteUrl = TestSettings.SiteUrl;
 
         private static HttpClient SignIn(string userName)
         {
