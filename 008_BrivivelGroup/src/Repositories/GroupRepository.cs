@@ -28,7 +28,9 @@ namespace Brivivel.Group.Repositories
 
         public IEnumerable<long> GetsGroupIds(long userId)
         {
-            var sql = Sql.Builder.Select("OwnerId").From("UserInTeam").Where("UserId = @0 and TenantTypeId = @1", userId, TenantTypeIds.Instance().Group());
+            var sql = Sql.Builder.Select("Id").From("`Group`").Where("IsPublic = 1")
+                .Where("Id not in (select OwnerId from UserInTeam where UserId = @0 and TenantTypeId = @1)", userId, TenantTypeIds.Instance().Group())
+                .OrderBy("DateCreated desc");
             return CreateDAO().Fetch<long>(sql);
         }
 

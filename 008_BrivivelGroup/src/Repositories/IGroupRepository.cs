@@ -14,7 +14,7 @@ namespace Brivivel.Group.Repositories
         PagingDataSet<GroupEntity> Gets(int pageSize, int pageIndex);
         PagingDataSet<GroupEntity> Gets(long userInCharge, int pageSize, int pageIndex);
         /// <summary>
-        /// 获取用户创建的组团Id
+        /// 获取用户未加入的公开群组Id（找群组列出这些）
         /// </summary>
         IEnumerable<long> GetsGroupIds(long userId);
 

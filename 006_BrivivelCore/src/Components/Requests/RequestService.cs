@@ -294,6 +294,7 @@ namespace Brivivel.Core.Components.Requests
                 view = appPath + @"\Views\Requests\" + requestEntity.Type + ".cshtml";
                 if (File.Exists(view))
                 {
+                    view = "~/Applications/" + Path.GetFileName(appPath) + "/Views/Requests/" + requestEntity.Type + ".cshtml";
                     RequestViews.Add(key, view);
                     return view;
                 }
