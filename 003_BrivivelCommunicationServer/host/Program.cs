@@ -5,19 +5,20 @@ using System.Threading;
 namespace Brivivel.CommunicationServer.Host
 {
     /// <summary>
-    /// Console start of the communication server: takes its settings from the config file, starts
-    /// the server and runs until the process is stopped.
+    /// Console start of the communication server: takes its settings from the config file (a site
+    /// address given as the first argument stands for SiteUrl), starts the server and runs until
+    /// the process is stopped.
     /// </summary>
     public static class Program
     {
-        public static void Main()
+        public static void Main(string[] args)
         {
             int port;
             if (!int.TryParse(ConfigurationManager.AppSettings["CommunicationServerPort"], out port))
             {
                 port = 5571;
             }
-            HBDataSources.SiteUrl = ConfigurationManager.AppSettings["SiteUrl"];
+            HBDataSources.SiteUrl = args.Length > 0 ? args[0] : ConfigurationManager.AppSettings["SiteUrl"];
             HBDataSources.TokenForService = ConfigurationManager.AppSettings["TokenForService"];
 
             new CommunicationServer(port).Start();

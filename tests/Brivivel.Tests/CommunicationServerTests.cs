@@ -7,6 +7,7 @@ using System.Threading;
 using Brivivel.CommunicationServer;
 using Brivivel.CommunicationServer.Model;
 using Brivivel.CommunicationService;
+using Brivivel.DeviceTokeService;
 using Brivivel.Security;
 using Xunit;
 
@@ -108,7 +109,7 @@ namespace Brivivel.Tests
         public static SocketClient Connect(int port, BlockingCollection<SocketData> received)
         {
             var client = new SocketClient("127.0.0.1", port);
-            foreach (byte t in new byte[] { 1, 2, 3, 4, 6, 8, 16 })
+            foreach (byte t in new byte[] { 1, 2, 3, 4, 6, 8, 16, 17, 20 })
             {
                 client.SocketHelper.AddSocketDelegat(new RecordingClient(t, received));
             }
@@ -167,6 +168,22 @@ namespace Brivivel.Tests
             var message = RecordingClient.Next(second, 16, 3000);
             Assert.NotNull(message);
             Assert.Equal("你好", JsonHelper.ParseFromJson<MessageModel>(message.Body).Message);
+        }
+
+        [Fact]
+        public void ADeviceTokenSentByAClientIsStoredAndRemoved()
+        {
+            var received = new BlockingCollection<SocketData>();
+            var client = Login(11, UserToken(11), received);
+            Assert.NotNull(RecordingClient.Next(received, 1, 3000));
+
+            client.Send(new SocketData(21, new DeviceTokenModel { UserId = 11, DeviceType = DeviceType.IOS, Token = "device-11", Operation = Operation.Add }));
+            Assert.NotNull(RecordingClient.Next(received, 4, 3000));
+            Assert.Equal("device-11", DeviceTokeService.DeviceTokeService.GetUserDeviceToken(DeviceType.IOS, 11));
+
+            client.Send(new SocketData(21, new DeviceTokenModel { UserId = 11, DeviceType = DeviceType.IOS, Operation = Operation.Remove }));
+            Assert.NotNull(RecordingClient.Next(received, 4, 3000));
+            Assert.Null(DeviceTokeService.DeviceTokeService.GetUserDeviceToken(DeviceType.IOS, 11));
         }
 
         [Fact]

@@ -204,7 +204,7 @@ namespace Brivivel.Tests
         /// <summary>
         /// A small SMTP receiver: answers one client and gives back what it sent.
         /// </summary>
-        private static string ReceiveOneMail(TcpListener listener)
+        internal static string ReceiveOneMail(TcpListener listener)
         {
             using (TcpClient client = listener.AcceptTcpClient())
             using (NetworkStream stream = client.GetStream())

@@ -23,8 +23,8 @@ namespace Brivivel.CommunicationServer.SocketDelegate
             {
                 return false;
             }
-            // Only Admin and AdminClient may send navigation messages.
-            if (socket.ClientType != ClientType.AdminClient && socket.ClientType != ClientType.Admin)
+            // Admin, AdminClient and the site (logged in as the data server) send navigation messages.
+            if (socket.ClientType != ClientType.AdminClient && socket.ClientType != ClientType.Admin && socket.ClientType != ClientType.DataServer)
             {
                 return false;
             }

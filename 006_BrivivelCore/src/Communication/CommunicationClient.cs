@@ -62,7 +62,7 @@ namespace Brivivel.Core.Communication
 
         public static void SendNavigationMessage(long fromUserId, long toUserId, string title, string body, string url)
         {
-            var navigationMessageVM = new { FromUserId = fromUserId, ToUserId = toUserId, Title = title, Body = body, Url = url };
+            var navigationMessageVM = new { SenderId = fromUserId, ReceiveId = toUserId, Title = title, Body = body, Url = url };
             Send(20, navigationMessageVM);
         }
 
