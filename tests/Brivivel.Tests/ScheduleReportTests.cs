@@ -14,7 +14,7 @@ namespace Brivivel.Tests
     /// </summary>
     public class ScheduleReportTests
     {
-        private static readonly string siteUrl = ConfigurationManager.AppSettings["TestSiteUrl"];
+        private static readonly string siteUrl = TestSettings.SiteUrl;
 
         private static HttpClient SignIn(string userName)
         {
