@@ -118,6 +118,22 @@ namespace Brivivel.Tests
         }
 
         [Fact]
+        public void EditingAScheduleMovesItsRemindersAndHandsItToTheNewPersonInCharge()
+        {
+            HttpClient zhangsan = SignIn("zhangsan"), lisi = SignIn("lisi");
+            DateTime day = DateTime.Today.AddDays(5);
+            string name = CoreFixture.Unique("改期");
+            CreateSchedule(zhangsan, name, day.AddHours(10), "memberIds_UserId", "3", "reminderType", "15");
+            long id = ScheduleId(zhangsan, "2", day, name);
+
+            Assert.Contains("编辑成功", PostText(zhangsan, "Schedule/EditSchedule", "Id", id.ToString(), "Name", name,
+                "DateTimeStart", day.AddDays(1).AddHours(9).ToString("yyyy-MM-dd HH:mm"), "DateTimeEnd", day.AddDays(1).AddHours(10).ToString("yyyy-MM-dd HH:mm"),
+                "UserInCharge_UserId", "3", "memberIds_UserId", "3"));
+            Assert.Contains(day.AddDays(1).AddHours(9).ToString("yyyy-MM-dd HH:mm"), Get(zhangsan, "MessageCenter/_ReminderList"));
+            Assert.Contains("李四", Regex.Match(Get(lisi, "Schedule/ScheduleDetail?scheduleId=" + id), "schedule-incharge\">([^<]*)<").Groups[1].Value);
+        }
+
+        [Fact]
         public void DailyAndWeeklyReportsGoToTheAuditorWhoRatesOne()
         {
             HttpClient zhangsan = SignIn("zhangsan"), lisi = SignIn("lisi");

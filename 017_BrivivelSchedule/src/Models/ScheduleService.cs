@@ -22,6 +22,7 @@ namespace Brivivel.Schedule.Models
         public OrganizationService organizationService { get; set; }
         public UserShipService userShipService { get; set; }
         public UserService userService { get; set; }
+        public SessionManager sessionManager { get; set; }
 
         public void CreateSchedule(ScheduleEntity schedule, IEnumerable<long> memberIds = null)
         {
@@ -44,9 +45,13 @@ namespace Brivivel.Schedule.Models
 
         public bool UpdateSchedule(ScheduleEntity schedule, long operatorUserId)
         {
-            // The clone is taken from the already modified entity, so the event's "outdated" copy
-            // holds the new values, not the stored ones.
-            var outdatedSchedule = schedule.Clone();
+            // The event's "outdated" copy is read from the database, which still holds the values
+            // from before this update (the entity of this session already holds the new ones).
+            ScheduleEntity outdatedSchedule;
+            using (var statelessSession = sessionManager.SessionFactory.OpenStatelessSession())
+            {
+                outdatedSchedule = statelessSession.Get<ScheduleEntity>(schedule.Id);
+            }
             scheduleRepository.Update(schedule);
             EventBus<ScheduleEntity, ScheduleUpdateEventArgs>.Instance().OnAfter(schedule, new ScheduleUpdateEventArgs(outdatedSchedule,operatorUserId));
             return true;
