@@ -341,12 +341,14 @@ namespace Brivivel.Core.Components.Attachments
                 
                 KnowledgeInBase knowledgeInBase = knowledgeService.GetKnowledgeInBaseByKnowledgeId(attachment.Id);
                 // This event is raised before DeleteKnowledge, so handlers can still read the
-                // knowledge data; an attachment outside any library (one uploaded with a comment)
-                // has none, and raises no library event.
+                // knowledge data. An attachment outside any library (one uploaded without kbId)
+                // has no library data to remove.
                 if (knowledgeInBase != null)
+                {
                     EventBus<KnowledgeInBase, KnowledgeEventArgs>.Instance().OnAfter(knowledgeInBase, new KnowledgeEventArgs(attachment, EventOperationType.Instance().Delete()));
 
-                knowledgeService.DeleteKnowledge(attachment.Id);//删除文档在文档库中的数据
+                    knowledgeService.DeleteKnowledge(attachment.Id);//删除文档在文档库中的数据
+                }
 
                 tagService.DeleteTagReference(attachment.Id,
                                TenantTypeIds.Instance().Attachment());
