@@ -17,3 +17,7 @@ INSERT IGNORE INTO `KnowledgeTemplate` (`Id`, `Name`, `Body`, `Description`, `Lo
 (1, '会议纪要', '<h2>会议主题</h2><p></p><h2>参会人员</h2><p></p><h2>会议结论</h2><p></p>', '记录会议的主题、人员与结论', NULL, 1, 1, 1, UTC_TIMESTAMP(), UTC_TIMESTAMP()),
 (2, '工作总结', '<h2>本期工作</h2><p></p><h2>下期计划</h2><p></p>', '阶段工作的总结与计划', NULL, 1, 1, 1, UTC_TIMESTAMP(), UTC_TIMESTAMP()),
 (3, '旧版周报', '<p></p>', '已停用的模板', NULL, 0, 1, 1, UTC_TIMESTAMP(), UTC_TIMESTAMP());
+
+INSERT IGNORE INTO `AttitudeSetting` (`Id`, `TenantTypeId`, `Mode`, `Style`, `AllowReverse`) VALUES
+(1, 'Wiki', 1, 0, 1),
+(2, 'Attachment', 0, 0, 0);
