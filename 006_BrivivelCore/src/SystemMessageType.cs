@@ -24,6 +24,8 @@ namespace Brivivel.Core
         Alert = Error,
         FAILBUSINESS = Error,
         VALIDATION = Error,
-        HintOrCancel = Hint
+        HintOrCancel = Hint,
+        Warning = Hint,
+        Exception = Error
     }
 }
