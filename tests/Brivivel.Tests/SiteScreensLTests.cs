@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text.RegularExpressions;
+using System.Xml.Linq;
 using MySqlConnector;
 using Xunit;
 
@@ -18,7 +18,7 @@ namespace Brivivel.Tests
     /// </summary>
     public class SiteScreensLTests
     {
-        private static readonly string siteUrl = ConfigurationManager.AppSettings["TestSiteUrl"];
+        private static readonly string siteUrl = TestSettings.SiteUrl;
 
         /// <summary>A client signed in as userName; redirects are not followed.</summary>
         private static HttpClient SignIn(string userName, string password)
@@ -124,11 +124,12 @@ namespace Brivivel.Tests
         }
 
         [Fact]
-        public void APersonalLibraryIsOpenedByItsOwnerOnlyAndTemplatesStartAWiki()
+        public void APersonalLibraryOpensAndATeamLibraryOnlyForItsLeadersAndTemplatesStartAWiki()
         {
             var client = SignIn("zhangsan", "User@123");
-            Assert.Contains("您没有权限开启文库", PostText(client, "Knowledge/CreateKB", "ownerId", "1", "tenantTypeId", "User"));
             string kbId = OpenMyKB(client, 2);
+            string team = DateTime.UtcNow.Ticks.ToString();
+            Assert.Contains("您没有权限开启文库", PostText(client, "Knowledge/CreateKB", "ownerId", team, "tenantTypeId", "Project"));
 
             Assert.Contains("文库：", Get(client, "Knowledge/_SelectKB?tenantTypeId=User&type=Wiki"));
             string templates = Get(client, "Knowledge/_SelectKnowledgeTemplate?KbId=" + kbId);
@@ -229,7 +230,10 @@ namespace Brivivel.Tests
         public void TheConversionCallbackMarksAnAttachmentWithTheServiceTokenOnly()
         {
             long id = DateTime.UtcNow.Ticks;
-            string connectionString = ConfigurationManager.ConnectionStrings["DefaultConnectionString"].ConnectionString.Replace("Database=brivivel_test", "Database=brivivel");
+            // The site's database: the tests' connection string names brivivel_test.
+            string connectionString = XDocument.Load(typeof(TestSettings).Assembly.Location + ".config").Descendants("add")
+                .Where(a => (string)a.Attribute("name") == "DefaultConnectionString").Select(a => (string)a.Attribute("connectionString")).First()
+                .Replace("Database=brivivel_test", "Database=brivivel");
             using (var connection = new MySqlConnection(connectionString))
             {
                 connection.Open();
