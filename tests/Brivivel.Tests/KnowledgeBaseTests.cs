@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text.RegularExpressions;
+using System.Xml.Linq;
 using Ionic.Zip;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -18,7 +18,10 @@ namespace Brivivel.Tests
     /// </summary>
     public class KnowledgeBaseTests
     {
-        private static readonly string siteUrl = ConfigurationManager.AppSettings["TestSiteUrl"];
+        // Read from the file itself: once Core's fixture starts System.Web, ConfigurationManager
+        // under Mono reads the site's configuration instead.
+        private static readonly string siteUrl = XDocument.Load(typeof(KnowledgeBaseTests).Assembly.Location + ".config")
+            .Descendants("add").First(n => (string)n.Attribute("key") == "TestSiteUrl").Attribute("value").Value;
 
         /// <summary>A signed-in user's client; redirects are not followed, so refusals show.</summary>
         private class Session
