@@ -223,6 +223,22 @@ namespace Brivivel.Tests
         }
 
         [Fact]
+        public void ATasksReminderFollowsItsStartAndGoesWhenItIsFinished()
+        {
+            var zhangsan = SignIn("zhangsan");
+            int day = 200 + new Random().Next(300);
+            long taskId = CreateTask(zhangsan, Zhangsan, CoreFixture.Unique("提醒"), Date(day), Date(day + 2), Zhangsan);
+            Assert.Contains("\"MessageType\":1", Post(zhangsan, "MessageCenter/Reminder", "tenantId", taskId.ToString(), "tenantTypeId", "Task", "dateTime", Date(day), "reminderType", "RealTime"));
+
+            string moved = DateTime.Now.Date.AddDays(day + 1).ToString("yyyy-MM-dd") + " 10:00";
+            Post(zhangsan, "Task/_UpdateDateToStart", "taskId", taskId.ToString(), "dateToStart", moved);
+            Assert.Contains(moved, Get(zhangsan, "MessageCenter/_ReminderList"));
+
+            Post(zhangsan, "Task/_Finish?taskId=" + taskId);
+            Assert.DoesNotContain(moved, Get(zhangsan, "MessageCenter/_ReminderList"));
+        }
+
+        [Fact]
         public void FinishingAProjectFinishesItsTasksAndDeletingItDeletesThem()
         {
             var zhangsan = SignIn("zhangsan");
