@@ -46,7 +46,7 @@ namespace Brivivel.Mobile.Controllers
         public JsonResult _ActivityListData(int pageIndex = 1)
         {
             var user = UserContext.CurrentUser;
-            var list = activityService.GetOwnerActivities(user.UserId, type: TenantTypeIds.Instance().User(), pageSize: 10, pageIndex: pageIndex);// 获取用户的动态
+            var list = activityService.GetOwnerActivities(user.UserId, ownerTenantTypeId: TenantTypeIds.Instance().User(), activityTenantTypeId: null, activityItemKey: null, pageSize: 10, pageIndex: pageIndex);// 获取用户的动态
             var result = activityService.GetActivityData(list);
 
             return Json(result, JsonRequestBehavior.AllowGet);
@@ -59,7 +59,7 @@ namespace Brivivel.Mobile.Controllers
         public JsonResult _NewActivityListData(long lastActivityId)
         {
             var user = UserContext.CurrentUser;
-            var list = activityService.GetNewActivities(user.UserId, type: TenantTypeIds.Instance().User(), lastActivityId: lastActivityId);// 获取用户的动态
+            var list = activityService.GetNewActivities(user.UserId, ownerTenantTypeId: TenantTypeIds.Instance().User(), activityTenantTypeId: null, activityItemKey: null, lastActivityId: lastActivityId);// 获取用户的动态
             var result = activityService.GetActivityData(list);
 
             return Json(result, JsonRequestBehavior.AllowGet);

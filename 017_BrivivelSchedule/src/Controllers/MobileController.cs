@@ -70,13 +70,13 @@ namespace Brivivel.Schedule.Controllers
             // both.
             var scheduleEntity = scheduleService.GetSchedule(scheduleId);
             if (scheduleEntity == null)
-                return Json(new SystemMessageData(Brivivel.Core.SystemMessageType.Warning, "没有找到相关日程"));
+                return Json(new SystemMessageData(Brivivel.Core.SystemMessageType.Warning, "没有找到相关日程"), JsonRequestBehavior.AllowGet);
             if (!Authorizer.Instance().Schedule_View(scheduleEntity))
                 return Json(new 
                 {
                     Error = -1,
                     Message = "没有权限查看相关的日程"
-                });
+                }, JsonRequestBehavior.AllowGet);
 
             IEnumerable<dynamic> attachments = new List<dynamic>();
             if (!string.IsNullOrEmpty(scheduleEntity.Attachment))
@@ -87,8 +87,6 @@ namespace Brivivel.Schedule.Controllers
                 var ids = attachArr.Select(s => Convert.ToInt64(s));
                 attachments = Brivivel.Core.MobileViewModelAdapter.GetAttachmentListModel(ids);
             }
-            // This Json call allows GET, while the two early returns above do not, so on a GET
-            // request those branches fail in the framework instead of returning their message.
             return Json(new
             {
                 id = scheduleEntity.Id,
