@@ -14,7 +14,7 @@ namespace Brivivel.Tests
     /// </summary>
     public class TaskProjectTests
     {
-        private static readonly string siteUrl = ConfigurationManager.AppSettings["TestSiteUrl"];
+        private static readonly string siteUrl = TestSettings.SiteUrl;
 
         private const long Zhangsan = 2, Lisi = 3;
 
