@@ -95,41 +95,46 @@ namespace Brivivel.Tests
         }
 
         /// <summary>
-        /// A local SMTP receiver for one message: answers each command and keeps what DATA sent.
+        /// A local SMTP receiver: answers each command and returns the first message sent to the
+        /// given address (the site's mail task may send other mail through the outbox meanwhile).
         /// </summary>
-        private static Task<string> ReceiveOneMail(TcpListener listener)
+        private static Task<string> ReceiveMailTo(TcpListener listener, string address)
         {
             return Task.Run(() =>
             {
-                using (var connection = listener.AcceptTcpClient())
-                using (var stream = connection.GetStream())
-                using (var reader = new StreamReader(stream, Encoding.ASCII))
-                using (var writer = new StreamWriter(stream, Encoding.ASCII) { NewLine = "\r\n", AutoFlush = true })
+                while (true)
                 {
-                    var data = new StringBuilder();
-                    writer.WriteLine("220 localhost");
-                    string line;
-                    while ((line = reader.ReadLine()) != null)
+                    using (var connection = listener.AcceptTcpClient())
+                    using (var stream = connection.GetStream())
+                    using (var reader = new StreamReader(stream, Encoding.ASCII))
+                    using (var writer = new StreamWriter(stream, Encoding.ASCII) { NewLine = "\r\n", AutoFlush = true })
                     {
-                        string command = line.ToUpperInvariant();
-                        if (command.StartsWith("DATA"))
+                        var data = new StringBuilder();
+                        writer.WriteLine("220 localhost");
+                        string line;
+                        while ((line = reader.ReadLine()) != null)
                         {
-                            writer.WriteLine("354 go on");
-                            while ((line = reader.ReadLine()) != null && line != ".")
-                                data.AppendLine(line);
-                            writer.WriteLine("250 queued");
+                            string command = line.ToUpperInvariant();
+                            if (command.StartsWith("DATA"))
+                            {
+                                writer.WriteLine("354 go on");
+                                while ((line = reader.ReadLine()) != null && line != ".")
+                                    data.AppendLine(line);
+                                writer.WriteLine("250 queued");
+                            }
+                            else if (command.StartsWith("QUIT"))
+                            {
+                                writer.WriteLine("221 bye");
+                                break;
+                            }
+                            else
+                            {
+                                writer.WriteLine("250 OK");
+                            }
                         }
-                        else if (command.StartsWith("QUIT"))
-                        {
-                            writer.WriteLine("221 bye");
-                            break;
-                        }
-                        else
-                        {
-                            writer.WriteLine("250 OK");
-                        }
+                        if (data.ToString().Contains("To: " + address))
+                            return data.ToString();
                     }
-                    return data.ToString();
                 }
             });
         }
@@ -149,7 +154,7 @@ namespace Brivivel.Tests
                         "Host", "127.0.0.1", "Port", port.ToString(), "EnableSsl", "false", "RequireCredential", "false", "ForceAsMailFrom", "false", "DailyLimit", "100"));
                     long id = IdAfter(Get(admin, "ControlPanel/Settings/ManageOutboxes"), address, "outboxId");
 
-                    Task<string> mail = ReceiveOneMail(listener);
+                    Task<string> mail = ReceiveMailTo(listener, address);
                     Assert.Contains("测试邮件发送成功", Post(admin, "ControlPanel/Settings/_TestOutbox?outboxId=" + id));
                     Assert.True(mail.Wait(10000));
                     Assert.Contains("To: " + address, mail.Result);
