@@ -15,10 +15,7 @@ namespace Brivivel.Tests
     /// </summary>
     public class SiteScreensKTests
     {
-        // Read from the config file itself: Mono's ConfigurationManager, first touched by several
-        // test classes at once, can hand one of them null.
-        private static readonly string siteUrl = System.Xml.Linq.XDocument.Load(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile)
-            .Descendants("add").First(n => (string)n.Attribute("key") == "TestSiteUrl").Attribute("value").Value;
+        private static readonly string siteUrl = TestSettings.SiteUrl;
 
         private class Browser : IDisposable
         {
