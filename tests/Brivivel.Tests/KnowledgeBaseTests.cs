@@ -83,9 +83,14 @@ namespace Brivivel.Tests
                 return JArray.Parse(Get("KB/_ZTreeChildKBs?parentId=" + parentId)).ToDictionary(n => (string)n["name"], n => (long)n["id"]);
             }
 
-            public long CreateWiki(long kbId, string name)
+            public long CreateWiki(long kbId, string name, string tagName = null)
             {
-                var response = PostForm("Wiki/Edit", "KBId", kbId.ToString(), "Name", name, "Body", name + " 正文", "IsShared", "true");
+                var fields = new List<string> { "KBId", kbId.ToString(), "Name", name, "Body", name + " 正文", "IsShared", "true" };
+                if (tagName != null)
+                {
+                    fields.AddRange(new[] { "TagNames", tagName });
+                }
+                var response = PostForm("Wiki/Edit", fields.ToArray());
                 Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
                 return long.Parse(response.Headers.Location.ToString().Split('/').Last());
             }
@@ -201,6 +206,26 @@ namespace Brivivel.Tests
             Assert.Contains("取消关注", zhangsan.Get("KB/" + kbId));
             Assert.Contains("取消关注成功", zhangsan.Post("KB/_FollowKB?kbId=" + kbId + "&actionType=cancel"));
             Assert.Contains("取消关注失败", zhangsan.Post("KB/_FollowKB?kbId=" + kbId + "&actionType=cancel"));
+        }
+
+        [Fact]
+        public void AWikiTaggedWithASubjectShowsOnTheSubjectPageWhichIsFollowed()
+        {
+            var admin = new Session("admin", "Admin@123");
+            long companyKBId = admin.CompanyKBId();
+            string tagName = Unique("subject");
+            string kbName = Unique("标签文库");
+            Assert.Contains("新建成功", admin.Post("KB/_EditKB", "Id", "0", "ParentId", companyKBId.ToString(), "Name", kbName, "TagNames", tagName));
+            long kbId = admin.ChildKBs(companyKBId)[kbName];
+            string wikiName = Unique("文章");
+            admin.CreateWiki(kbId, wikiName, tagName);
+
+            long tagId = long.Parse(Regex.Match(admin.Get("KB/_KnowledgeSubject?sourceId=" + kbId + "&tenantTypeIds=KnowledgeBase"), @"/KB/s-(\d+)").Groups[1].Value);
+            string subject = admin.Get("KB/s-" + tagId);
+            Assert.Contains("专题：" + tagName, subject);
+            Assert.Contains(wikiName, subject);
+            Assert.Contains("关注成功", admin.Post("KB/_FollowTag?tagId=" + tagId + "&actionType=follow"));
+            Assert.Contains("取消关注", admin.Get("KB/s-" + tagId));
         }
 
         [Fact]
