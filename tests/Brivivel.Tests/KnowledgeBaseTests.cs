@@ -83,9 +83,10 @@ namespace Brivivel.Tests
                 return JArray.Parse(Get("KB/_ZTreeChildKBs?parentId=" + parentId)).ToDictionary(n => (string)n["name"], n => (long)n["id"]);
             }
 
-            public long CreateWiki(long kbId, string name, string tagName = null)
+            /// <summary>Only a shared wiki raises activities.</summary>
+            public long CreateWiki(long kbId, string name, string tagName = null, bool isShared = false)
             {
-                var fields = new List<string> { "KBId", kbId.ToString(), "Name", name, "Body", name + " 正文", "IsShared", "true" };
+                var fields = new List<string> { "KBId", kbId.ToString(), "Name", name, "Body", name + " 正文", "IsShared", isShared ? "true" : "false" };
                 if (tagName != null)
                 {
                     fields.AddRange(new[] { "TagNames", tagName });
@@ -234,7 +235,7 @@ namespace Brivivel.Tests
             var admin = new Session("admin", "Admin@123");
             long kbId = admin.CreateKB(admin.CompanyKBId(), Unique("动态"));
             string wikiName = Unique("文章");
-            long wikiId = admin.CreateWiki(kbId, wikiName);
+            long wikiId = admin.CreateWiki(kbId, wikiName, isShared: true);
 
             string activity = admin.Get("KB/_CreateWikiInKBActivity?sourceId=" + wikiId);
             Assert.Contains("发表了文章", activity);
