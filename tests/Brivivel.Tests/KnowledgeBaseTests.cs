@@ -83,10 +83,10 @@ namespace Brivivel.Tests
                 return JArray.Parse(Get("KB/_ZTreeChildKBs?parentId=" + parentId)).ToDictionary(n => (string)n["name"], n => (long)n["id"]);
             }
 
-            /// <summary>Only a shared wiki raises activities.</summary>
-            public long CreateWiki(long kbId, string name, string tagName = null, bool isShared = false)
+            /// <summary>A wiki that is not shared, so that it raises no activity in others' streams.</summary>
+            public long CreateWiki(long kbId, string name, string tagName = null)
             {
-                var fields = new List<string> { "KBId", kbId.ToString(), "Name", name, "Body", name + " 正文", "IsShared", isShared ? "true" : "false" };
+                var fields = new List<string> { "KBId", kbId.ToString(), "Name", name, "Body", name + " 正文" };
                 if (tagName != null)
                 {
                     fields.AddRange(new[] { "TagNames", tagName });
@@ -116,50 +116,43 @@ namespace Brivivel.Tests
         }
 
         [Fact]
-        public void AUserCreatesABaseAddsAWikiAndADocxAndFindsTheDocumentByAWordOfItsText()
-        {
-            var admin = new Session("admin", "Admin@123");
-            long companyKBId = admin.CompanyKBId();
-            string name = Unique("文库");
-            long kbId = admin.CreateKB(companyKBId, name);
-            Assert.Contains("已有相同的名称", admin.Post("KB/_EditKB", "Id", "0", "ParentId", companyKBId.ToString(), "Name", name));
-
-            string wikiName = Unique("文章");
-            admin.CreateWiki(kbId, wikiName);
-            string word = Unique("word");
-            string fileName = Unique("doc") + ".docx";
-            Assert.Equal(fileName, (string)admin.Upload(kbId, fileName, "The " + word + " plan")["name"]);
-
-            string list = admin.Get("KB/_KnowledgeList?kbId=" + kbId);
-            Assert.Contains(wikiName, list);
-            Assert.Contains(Path.GetFileNameWithoutExtension(fileName), list);
-            Assert.Contains(name, admin.Get("KB/" + kbId));
-
-            string page = admin.Get("KB/Search?keyword=" + word);
-            Assert.Contains("共 1 条", page);
-            Assert.Contains(Path.GetFileNameWithoutExtension(fileName), page);
-            Assert.Contains(Path.GetFileNameWithoutExtension(fileName), admin.Get("KB/_QuickSearch?keyword=" + word));
-            Assert.Contains("共 0 条", admin.Get("KB/Search?keyword=" + Unique("none")));
-        }
-
-        [Fact]
-        public void ADocumentMovesToAnotherBaseAndAUserWithoutPermissionIsRefused()
+        public void AUserCreatesABaseAddsAWikiAndADocxFindsItByAWordMovesItAndASecondUserIsRefused()
         {
             var admin = new Session("admin", "Admin@123");
             var zhangsan = new Session("zhangsan", "User@123");
             var lisi = new Session("lisi", "User@123");
             long companyKBId = admin.CompanyKBId();
-            long fromId = admin.CreateKB(companyKBId, Unique("源"));
+            string name = Unique("文库");
+            long kbId = admin.CreateKB(companyKBId, name);
+            Assert.Contains("已有相同的名称", admin.Post("KB/_EditKB", "Id", "0", "ParentId", companyKBId.ToString(), "Name", name));
             string toName = Unique("目标");
             long toId = admin.CreateKB(companyKBId, toName);
+
+            string wikiName = Unique("文章");
+            admin.CreateWiki(kbId, wikiName);
             string word = Unique("word");
-            string fileName = Unique("move") + ".docx";
-            long docId = (long)admin.Upload(fromId, fileName, word)["id"];
+            string fileName = Unique("doc") + ".docx";
+            string title = Path.GetFileNameWithoutExtension(fileName);
+            JObject document = admin.Upload(kbId, fileName, "The " + word + " plan");
+            Assert.Equal(fileName, (string)document["name"]);
+            long docId = (long)document["id"];
+
+            string list = admin.Get("KB/_KnowledgeList?kbId=" + kbId);
+            Assert.Contains(wikiName, list);
+            Assert.Contains(title, list);
+            Assert.Contains(name, admin.Get("KB/" + kbId));
+            Assert.Contains("上传了文档", admin.Get("KB/_CreateAttachmentInKBActivity?sourceId=" + docId));
+
+            string page = admin.Get("KB/Search?keyword=" + word);
+            Assert.Contains("共 1 条", page);
+            Assert.Contains(title, page);
+            Assert.Contains(title, admin.Get("KB/_QuickSearch?keyword=" + word));
+            Assert.Contains("共 0 条", admin.Get("KB/Search?keyword=" + Unique("none")));
 
             Assert.Contains("移动文件成功", admin.Post("KB/_MoveKnowledge?knowledgeId=" + docId + "&targetKBId=" + toId));
-            Assert.Contains(Path.GetFileNameWithoutExtension(fileName), admin.Get("KB/_KnowledgeList?kbId=" + toId));
-            Assert.DoesNotContain(Path.GetFileNameWithoutExtension(fileName), admin.Get("KB/_KnowledgeList?kbId=" + fromId));
-            Assert.Contains("缺少对知识分类[" + toName + "]的管理权限", lisi.Post("KB/_MoveKnowledge?knowledgeId=" + docId + "&targetKBId=" + fromId));
+            Assert.Contains(title, admin.Get("KB/_KnowledgeList?kbId=" + toId));
+            Assert.DoesNotContain(title, admin.Get("KB/_KnowledgeList?kbId=" + kbId));
+            Assert.Contains("缺少对知识分类[" + toName + "]的管理权限", lisi.Post("KB/_MoveKnowledge?knowledgeId=" + docId + "&targetKBId=" + kbId));
 
             // Only 张三 (user 2) may see the target base from now on.
             Assert.Contains("知识权限设置成功", admin.Post("KB/_EditKBPermission", "kbId", toId.ToString(), "ownerIds", "2", "tenantTypeId_2", "User",
@@ -230,12 +223,12 @@ namespace Brivivel.Tests
         }
 
         [Fact]
-        public void ASharedWikiInABaseShowsAsItsActivityAndFavoritesShowTheirState()
+        public void AWikiInABaseShowsAsItsActivityAndFavoritesShowTheirState()
         {
             var admin = new Session("admin", "Admin@123");
             long kbId = admin.CreateKB(admin.CompanyKBId(), Unique("动态"));
             string wikiName = Unique("文章");
-            long wikiId = admin.CreateWiki(kbId, wikiName, isShared: true);
+            long wikiId = admin.CreateWiki(kbId, wikiName);
 
             string activity = admin.Get("KB/_CreateWikiInKBActivity?sourceId=" + wikiId);
             Assert.Contains("发表了文章", activity);
