@@ -142,6 +142,8 @@ namespace Brivivel.Tests
             Assert.Contains(title, list);
             Assert.Contains(name, admin.Get("KB/" + kbId));
             Assert.Contains("上传了文档", admin.Get("KB/_CreateAttachmentInKBActivity?sourceId=" + docId));
+            // The upload's points put the uploader on the contribution list of the knowledge-base home.
+            Assert.Matches("(?s)<ol class=\"contributions\">.*管理员.*</ol>", admin.Get("KB"));
 
             string page = admin.Get("KB/Search?keyword=" + word);
             Assert.Contains("共 1 条", page);
