@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Brivivel.Core.Components.Organizations.Repositories;
+using Brivivel.Core.Components.Teams;
 using Brivivel.Core.Components.Users;
 using Brivivel.Core.Components.Users.Repositories;
 using Brivivel.Core.TenantTypes;
@@ -14,8 +15,19 @@ namespace Brivivel.Core.Components.Organizations
     /// <summary>
     /// 组织业务逻辑：组织树的读取与维护，以及用户在组织中的归属（UserInTeam 中租户类型为组织的记录，每个用户一条）。
     /// </summary>
-    public class OrganizationService
+    public class OrganizationService : ITeamService
     {
+        /// <summary>组织的租户类型，团队服务按它区分</summary>
+        public string TenantTypeId
+        {
+            get { return TenantTypeIds.Instance().Organization(); }
+        }
+
+        Team ITeamService.Get(long teamId)
+        {
+            return Get(teamId);
+        }
+
         public OrganizationRepository organizationRepository { get; set; } = new OrganizationRepository();
 
         public IUserInTeamRepository userInTeamRepository { get; set; } = new UserInTeamRepository();
