@@ -324,11 +324,11 @@ namespace Brivivel.Tests
         {
             using (var browser = new Browser("zhangsan"))
             {
-                string stream = browser.GetString("Activity/_Activities?ownerTenantTypeId=User");
+                string stream = browser.GetString("Activity/_Activities?ownerTenantTypeId=User&activityItemKey=JoinOrganization");
                 Assert.Contains("data-activity-id=\"1\"", stream);
                 Assert.Contains("data-activity-id=\"2\"", stream);
 
-                string newer = browser.GetString("Activity/_NewActivities?ownerTenantTypeId=User&lastActivityId=1");
+                string newer = browser.GetString("Activity/_NewActivities?ownerTenantTypeId=User&activityItemKey=JoinOrganization&lastActivityId=1");
                 Assert.Contains("data-activity-id=\"2\"", newer);
                 Assert.DoesNotContain("data-activity-id=\"1\"", newer);
             }
