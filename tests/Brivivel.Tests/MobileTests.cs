@@ -59,24 +59,27 @@ namespace Brivivel.Tests
         [Fact]
         public void TheInformationCenterGivesTheNewActivitiesAndNoticesOfTwoPostsThatNameTheUser()
         {
-            var zhangsan = SignIn("zhangsan");
+            var mobilea = SignIn("mobilea");
             var texts = new[] { CoreFixture.Unique("移动甲"), CoreFixture.Unique("移动乙") };
             foreach (string text in texts)
             {
-                Assert.Contains("分享成功", Post(zhangsan, "Microblog/Create", "microblogBody", text + " @李四[uid:3]", "range", "AllUsers", "tenantTypeId", "User"));
+                Assert.Contains("分享成功", Post(mobilea, "Microblog/Create", "microblogBody", text + " @移动乙[uid:1202]", "range", "AtUsers", "tenantTypeId", "User"));
+                System.Threading.Thread.Sleep(1100);
             }
 
-            var lisi = SignIn("lisi");
-            string activities = lisi.GetStringAsync("Mobile/Information/_ActivityListData").Result;
-            string newActivities = lisi.GetStringAsync("Mobile/Information/_NewActivityListData?lastActivityId=0").Result;
-            string notices = lisi.GetStringAsync("Mobile/Information/_NoticeListData").Result;
-            foreach (string text in texts)
-            {
-                Assert.Contains(text, activities);
-                Assert.Contains(text, newActivities);
-            }
-            Assert.True(Regex.Matches(notices, "张三 在分享中@了你").Count >= 2, notices);
-            Assert.True((int)Json(lisi, "Mobile/Information/_InfoCountData")["unhandledCount"] >= 2);
+            var mobileb = SignIn("mobileb");
+            var activities = Json(mobileb, "Mobile/Information/_ActivityListData");
+            Func<string, JToken> activityOf = text => activities.Single(n => ((string)n["Value"]["microblog"]?["body"] ?? "").StartsWith(text + " "));
+            string firstKey = (string)activityOf(texts[0])["Key"];
+            Assert.Equal("移动甲", (string)activityOf(texts[1])["Value"]["user"]["Name"]);
+            // Only the activities after the first post (a second later), so that other tests'
+            // activities elsewhere in the stream play no part.
+            string newActivities = mobileb.GetStringAsync("Mobile/Information/_NewActivityListData?lastActivityId=" + firstKey).Result;
+            Assert.Contains(texts[1], newActivities);
+            Assert.DoesNotContain(texts[0], newActivities);
+            string notices = mobileb.GetStringAsync("Mobile/Information/_NoticeListData").Result;
+            Assert.True(Regex.Matches(notices, "移动甲 在分享中@了你").Count >= 2, notices);
+            Assert.True((int)Json(mobileb, "Mobile/Information/_InfoCountData")["unhandledCount"] >= 2);
         }
 
         [Fact]
@@ -133,17 +136,17 @@ namespace Brivivel.Tests
         [Fact]
         public void ASharingMadeOnTheMobileFormShowsInItsMobileDetailWithTheUserItNotifies()
         {
-            var zhangsan = SignIn("zhangsan");
+            var mobilea = SignIn("mobilea");
             string body = CoreFixture.Unique("手机分享");
-            var form = new MultipartFormDataContent { { new StringContent(body), "body" }, { new StringContent("3"), "noticeUserIds" } };
-            Assert.Contains("\"MessageType\":1", zhangsan.PostAsync("Microblog/CreateInMobile", form).Result.Content.ReadAsStringAsync().Result);
-            long id = long.Parse(Regex.Match(SignIn("lisi").GetStringAsync("Mobile/Information/_NoticeListData").Result, "\"Url\":\"/Microblog/Detail/(\\d+)\"[^}]*").Groups[1].Value);
-
-            var detail = Json(SignIn("lisi"), "M/Microblog/Detail/" + id)["Microblog"];
+            var form = new MultipartFormDataContent { { new StringContent(body), "body" }, { new StringContent("1202"), "noticeUserIds" } };
+            Assert.Contains("\"MessageType\":1", mobilea.PostAsync("Microblog/CreateInMobile", form).Result.Content.ReadAsStringAsync().Result);
+            var mobileb = SignIn("mobileb");
+            var detail = Json(mobileb, "Mobile/Information/_NoticeListData").Select(n => (string)n["Url"]).Where(n => n.StartsWith("/Microblog/Detail/"))
+                .Select(n => Json(mobileb, "M" + n)["Microblog"]).First(n => (string)n["Body"] == body);
             Assert.Equal(body, (string)detail["Body"]);
-            Assert.Equal("张三", (string)detail["Publisher"]["Name"]);
-            Assert.Equal(new[] { 3L }, detail["NoticeUsers"].Select(n => (long)n["Id"]));
-            Assert.Contains("找不到相关的分享", zhangsan.GetStringAsync("M/Microblog/Detail/0").Result);
+            Assert.Equal("移动甲", (string)detail["Publisher"]["Name"]);
+            Assert.Equal(new[] { 1202L }, detail["NoticeUsers"].Select(n => (long)n["Id"]));
+            Assert.Contains("找不到相关的分享", mobilea.GetStringAsync("M/Microblog/Detail/0").Result);
         }
 
         [Fact]
