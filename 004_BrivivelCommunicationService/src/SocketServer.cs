@@ -93,8 +93,8 @@ namespace Brivivel.CommunicationService
                     }
 
                     // Each accepted connection gets its own foreground thread for the handshake
-                    // phase. It lives until a non-handshake frame, a failed handshake, an
-                    // exception, or MaxHeartbeatTick passes.
+                    // phase. It lives until the handshake frame has been handled (logged in or
+                    // not), a non-handshake frame, an exception, or MaxHeartbeatTick passes.
                     new Thread(() =>
                     {
                         // Copies the accepted socket into a local so this thread keeps its own

@@ -38,6 +38,12 @@ namespace Brivivel.CommunicationServer.SocketDelegate
                         return false;
                     }
                     break;
+                case ClientType.DataServer:
+                    if ((Authorize.AuthorizeItem & Authorize.DataServer) == 0)
+                    {
+                        return false;
+                    }
+                    break;
                 case ClientType.AdminClient:
                     if ((Authorize.AuthorizeItem & 16) == 0)
                     {

@@ -1,7 +1,7 @@
 namespace Brivivel.Microblog.Models
 {
     /// <summary>
-    /// Member order fixes the values 0, 1 and 2. Reordering changes the meaning of any stored
+    /// Member order fixes the values 0 to 3. Reordering changes the meaning of any stored
     /// number.
     /// </summary>
     public enum ShareRange

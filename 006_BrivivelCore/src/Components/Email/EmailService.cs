@@ -194,10 +194,6 @@ namespace Brivivel.Core.Components.Email
             {
                 return string.Empty;
             }
-            if (string.Equals(domain, "gmail.com", StringComparison.OrdinalIgnoreCase))
-            {
-                return "https://mail.google.com";
-            }
             return "http://mail." + domain;
         }
 

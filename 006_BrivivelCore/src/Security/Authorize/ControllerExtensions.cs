@@ -1,16 +1,32 @@
+using System.Linq;
 using System.Web.Mvc;
 
 namespace Brivivel.Core.Security.Authorize
 {
     /// <summary>
-    /// What a controller answers when the current user may not do what was asked: a JSON error
-    /// to a script, otherwise the system message page saying so.
+    /// What a controller answers when the current user may not do what was asked, in the kind of
+    /// result that the action returns (the callers cast it to that kind): the system message as a
+    /// partial to an action that answers a partial, a JSON error to a script or to an action that
+    /// answers JSON, otherwise the system message page saying so.
     /// </summary>
     public static class ControllerExtensions
     {
         public static ActionResult NoPermissionResult(this Controller controller)
         {
-            if (controller.Request.IsAjaxRequest())
+            var message = new SystemMessage
+            {
+                Title = "无权操作",
+                Body = "你没有被授权查看该内容，请与管理员联系。",
+                SystemMessageType = SystemMessageType.Error
+            };
+            string actionName = (string)controller.RouteData.Values["action"];
+            var returnType = controller.GetType().GetMethods().Where(m => string.Equals(m.Name, actionName, System.StringComparison.OrdinalIgnoreCase)).Select(m => m.ReturnType).FirstOrDefault();
+
+            if (returnType == typeof(PartialViewResult))
+            {
+                return new PartialViewResult { ViewName = "_SystemMessage", ViewData = new ViewDataDictionary(message) };
+            }
+            if (controller.Request.IsAjaxRequest() || returnType == typeof(JsonResult))
             {
                 return new JsonResult
                 {
@@ -19,15 +35,7 @@ namespace Brivivel.Core.Security.Authorize
                 };
             }
 
-            return new RedirectResult(SiteUrls.Instance().SystemMessage(
-                controller.TempData,
-                new SystemMessage
-                {
-                    Title = "无权操作",
-                    Body = "你没有被授权查看该内容，请与管理员联系。",
-                    SystemMessageType = SystemMessageType.Error
-                },
-                false));
+            return new RedirectResult(SiteUrls.Instance().SystemMessage(controller.TempData, message, false));
         }
     }
 }

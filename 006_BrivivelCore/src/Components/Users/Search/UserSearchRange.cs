@@ -1,7 +1,7 @@
 namespace Brivivel.Core.Components.Users.Search
 {
     /// <summary>
-    /// The values are fixed integers from 0 to 3 that name the field a user search covers.
+    /// The values are fixed integers from 0 to 5 that name the field a user search covers.
     /// </summary>
     public enum UserSearchRange
     {

@@ -138,7 +138,7 @@ namespace Brivivel.Core.Components.Users.Search
             }
             else
             {
-                // Any range outside the four listed leaves this dictionary empty, so no phrase
+                // Any range outside the five listed leaves this dictionary empty, so no phrase
                 // clauses are added.
                 var fieldBoosts = new Dictionary<string, BoostLevel>();
                 switch (searchRange)
