@@ -44,9 +44,14 @@ namespace Aspose.Words
 
         /// <summary>
         /// Writes the document's text, one line for each paragraph, to the stream, which stays open.
+        /// Any other format than Text is a rendering, which this replacement refuses.
         /// </summary>
         public void Save(Stream stream, SaveFormat saveFormat)
         {
+            if (saveFormat != SaveFormat.Text)
+            {
+                throw new NotSupportedException("This replacement for Aspose.Words does not render documents to " + saveFormat + ".");
+            }
             using (var writer = new StreamWriter(stream, new UTF8Encoding(false), 4096, true))
             {
                 foreach (string line in lines)

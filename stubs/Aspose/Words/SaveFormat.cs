@@ -5,10 +5,12 @@
 namespace Aspose.Words
 {
     /// <summary>
-    /// The formats a document can be saved in; this replacement saves text only.
+    /// The formats a document can be saved in; this replacement saves text only and refuses Pdf,
+    /// which needs a renderer.
     /// </summary>
     public enum SaveFormat
     {
-        Text
+        Text,
+        Pdf
     }
 }
