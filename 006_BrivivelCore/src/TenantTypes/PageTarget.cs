@@ -1,7 +1,7 @@
 namespace Brivivel.Core.TenantTypes
 {
     /// <summary>
-    /// None means no target is given.
+    /// Values 0 to 3; None means no target is given.
     /// </summary>
     public enum PageTarget
     {
@@ -13,7 +13,8 @@ namespace Brivivel.Core.TenantTypes
 
         Slide = 3,
 
-        /// <summary>在门户页面中打开</summary>
-        Portal = 4
+        // The name a project's tenant provider gives; no page handles a portal target, so it is
+        // the same as giving none.
+        Portal = None
     }
 }
