@@ -18,7 +18,8 @@ mono 020_BrivivelWeb/bin/Brivivel.CommunicationServer.Host.exe http://127.0.0.1:
 start_site 8090 9010
 packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: *//')
 set +e
-mono "${packages%/}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" tests/Brivivel.Tests/bin/Brivivel.Tests.dll -noshadow 2>&1 | tee .data/test.log
+# Bounded: a thread that the tests leave running must not keep the runner from ending after its summary.
+timeout 1200 mono "${packages%/}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" tests/Brivivel.Tests/bin/Brivivel.Tests.dll -noshadow 2>&1 | tee .data/test.log
 set -e
 summary=$(grep -E "Total: [0-9]+" .data/test.log | tail -n 1)
 total=$(echo "$summary" | sed -E 's/.*Total: ([0-9]+).*/\1/')
