@@ -9,6 +9,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Xunit;
+using static Brivivel.Tests.Site;
 
 namespace Brivivel.Tests
 {
@@ -21,28 +22,12 @@ namespace Brivivel.Tests
 
         private static HttpClient SignIn(string userName, string password, string path = "ControlPanel/Login")
         {
-            var handler = new HttpClientHandler { CookieContainer = new CookieContainer() };
-            var client = new HttpClient(handler) { BaseAddress = new Uri(siteUrl) };
-            Post(client, path, "UserName", userName, "Password", password);
-            return client;
+            return Site.SignIn(userName, password, path);
         }
 
         private static HttpClient Admin()
         {
             return SignIn("admin", "Admin@123");
-        }
-
-        private static string Post(HttpClient client, string path, params string[] fields)
-        {
-            var pairs = new List<KeyValuePair<string, string>>();
-            for (int i = 0; i < fields.Length; i += 2)
-                pairs.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1]));
-            return client.PostAsync(path, new FormUrlEncodedContent(pairs)).Result.Content.ReadAsStringAsync().Result;
-        }
-
-        private static string Get(HttpClient client, string path)
-        {
-            return client.GetStringAsync(path).Result;
         }
 
         private static string Unique(string prefix)

@@ -4,6 +4,7 @@ using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Brivivel.Tests.Site;
 
 namespace Brivivel.Tests
 {
@@ -12,29 +13,6 @@ namespace Brivivel.Tests
     /// </summary>
     public class GroupTests
     {
-        private static readonly string siteUrl = TestSettings.SiteUrl;
-
-        private static HttpClient SignIn(string userName, string password, string path = "Account/Login")
-        {
-            var handler = new HttpClientHandler { CookieContainer = new CookieContainer() };
-            var client = new HttpClient(handler) { BaseAddress = new Uri(siteUrl) };
-            Post(client, path, "UserName", userName, "Password", password);
-            return client;
-        }
-
-        private static string Post(HttpClient client, string path, params string[] fields)
-        {
-            var pairs = new List<KeyValuePair<string, string>>();
-            for (int i = 0; i < fields.Length; i += 2)
-                pairs.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1]));
-            return client.PostAsync(path, new FormUrlEncodedContent(pairs)).Result.Content.ReadAsStringAsync().Result;
-        }
-
-        private static string Get(HttpClient client, string path)
-        {
-            return client.GetStringAsync(path).Result;
-        }
-
         private static string Unique(string prefix)
         {
             return prefix + Guid.NewGuid().ToString("N").Substring(0, 8);

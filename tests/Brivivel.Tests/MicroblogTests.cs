@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Brivivel.Tests.Site;
 
 namespace Brivivel.Tests
 {
@@ -15,23 +16,6 @@ namespace Brivivel.Tests
     public class MicroblogTests
     {
         private static readonly string siteUrl = TestSettings.SiteUrl;
-
-        private static HttpClient SignIn(string userName)
-        {
-            var client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(siteUrl) };
-            Post(client, "Account/Login", "UserName", userName, "Password", "User@123");
-            return client;
-        }
-
-        private static string Post(HttpClient client, string url, params string[] fields)
-        {
-            var values = new List<KeyValuePair<string, string>>();
-            for (int i = 0; i < fields.Length; i += 2)
-            {
-                values.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1]));
-            }
-            return client.PostAsync(url, new FormUrlEncodedContent(values)).Result.Content.ReadAsStringAsync().Result;
-        }
 
         private static long Create(HttpClient client, string body)
         {

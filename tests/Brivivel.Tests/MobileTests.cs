@@ -6,6 +6,7 @@ using System.Net.Http;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static Brivivel.Tests.Site;
 
 namespace Brivivel.Tests
 {
@@ -15,23 +16,6 @@ namespace Brivivel.Tests
     /// </summary>
     public class MobileTests
     {
-        internal static HttpClient SignIn(string userName, string password = "User@123")
-        {
-            var client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(TestSettings.SiteUrl) };
-            Post(client, "Account/Login", "UserName", userName, "Password", password);
-            return client;
-        }
-
-        internal static string Post(HttpClient client, string url, params string[] fields)
-        {
-            var values = new List<KeyValuePair<string, string>>();
-            for (int i = 0; i < fields.Length; i += 2)
-            {
-                values.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1]));
-            }
-            return client.PostAsync(url, new FormUrlEncodedContent(values)).Result.Content.ReadAsStringAsync().Result;
-        }
-
         internal static JToken Json(HttpClient client, string url)
         {
             return JToken.Parse(client.GetStringAsync(url).Result);
@@ -217,22 +201,22 @@ namespace Brivivel.Tests
         public void ColleaguesAreFoundByAWordOfTheirNamesAndRequestsToAUserComeToItsMobile()
         {
             var ids = new long[] { 1201, 1202, 1203 };
-            var admin = MobileTests.SignIn("admin", "Admin@123");
-            MobileTests.Post(admin, "ControlPanel/Login", "UserName", "admin", "Password", "Admin@123");
+            var admin = SignIn("admin", "Admin@123");
+            Post(admin, "ControlPanel/Login", "UserName", "admin", "Password", "Admin@123");
             foreach (var id in ids)
             {
                 string name = "mobile" + (char)('a' + id - 1201);
-                Assert.Contains("编辑用户成功", MobileTests.Post(admin, "Organization/OrganizationAdmin/_EditUser", "userId", id.ToString(), "UserName", name, "TrueName", "移动" + "甲乙丙"[(int)(id - 1201)], "NickName", name));
+                Assert.Contains("编辑用户成功", Post(admin, "Organization/OrganizationAdmin/_EditUser", "userId", id.ToString(), "UserName", name, "TrueName", "移动" + "甲乙丙"[(int)(id - 1201)], "NickName", name));
             }
 
-            var mobilea = MobileTests.SignIn("mobilea");
+            var mobilea = SignIn("mobilea");
             var found = MobileTests.Json(mobilea, "Mobile/ColleagueListData?pageIndex=1&keyword=" + Uri.EscapeDataString("移动"));
             Assert.Equal(ids, found.Select(n => (long)n["Id"]).OrderBy(n => n));
             Assert.Equal("", mobilea.GetStringAsync("Mobile/ColleagueListData?pageIndex=1&keyword=").Result);
 
-            Assert.Contains("添加成功", MobileTests.Post(mobilea, "UserShip/AddUserShip", "invitationType", "UserShipAddSuperior", "userIds", "1203"));
-            Assert.Contains("添加成功", MobileTests.Post(MobileTests.SignIn("mobileb"), "UserShip/AddUserShip", "invitationType", "UserShipAddSubordinate", "userIds", "1203"));
-            var mobilec = MobileTests.SignIn("mobilec");
+            Assert.Contains("添加成功", Post(mobilea, "UserShip/AddUserShip", "invitationType", "UserShipAddSuperior", "userIds", "1203"));
+            Assert.Contains("添加成功", Post(SignIn("mobileb"), "UserShip/AddUserShip", "invitationType", "UserShipAddSubordinate", "userIds", "1203"));
+            var mobilec = SignIn("mobilec");
             var requests = MobileTests.Json(mobilec, "Mobile/Information/_RequestListData")["list"];
             Assert.Equal(2, requests.Count());
             Assert.Contains(requests, n => ((string)n["content"]).Contains("请求把你设为TA的汇报对象"));

@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Brivivel.Tests.Site;
 
 namespace Brivivel.Tests
 {
@@ -32,16 +33,6 @@ namespace Brivivel.Tests
             var client = SignIn("admin", "Admin@123");
             Post(client, "ControlPanel/Login", "UserName", "admin", "Password", "Admin@123");
             return client;
-        }
-
-        private static string Post(HttpClient client, string url, params string[] fields)
-        {
-            var form = new List<KeyValuePair<string, string>>();
-            for (int i = 0; i < fields.Length; i += 2)
-            {
-                form.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1]));
-            }
-            return client.PostAsync(url, new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;
         }
 
         private static bool SignsIn(string userName, string password)

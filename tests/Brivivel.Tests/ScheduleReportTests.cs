@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Brivivel.Tests.Site;
 
 namespace Brivivel.Tests
 {
@@ -14,34 +15,9 @@ namespace Brivivel.Tests
     /// </summary>
     public class ScheduleReportTests
     {
-        private static readonly string siteUrl = TestSettings.SiteUrl;
-
         private static HttpClient SignIn(string userName)
         {
-            var handler = new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = false };
-            var client = new HttpClient(handler) { BaseAddress = new Uri(siteUrl) };
-            Post(client, "Account/Login", "UserName", userName, "Password", "User@123");
-            return client;
-        }
-
-        private static HttpResponseMessage Post(HttpClient client, string url, params string[] fields)
-        {
-            var values = new List<KeyValuePair<string, string>>();
-            for (int i = 0; i < fields.Length; i += 2)
-            {
-                values.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1]));
-            }
-            return client.PostAsync(url, new FormUrlEncodedContent(values)).Result;
-        }
-
-        private static string PostText(HttpClient client, string url, params string[] fields)
-        {
-            return Post(client, url, fields).Content.ReadAsStringAsync().Result;
-        }
-
-        private static string Get(HttpClient client, string url)
-        {
-            return client.GetStringAsync(url).Result;
+            return Site.SignIn(userName, allowAutoRedirect: false);
         }
 
         private static string CreateSchedule(HttpClient client, string name, DateTime start, params string[] more)
@@ -49,12 +25,12 @@ namespace Brivivel.Tests
             var fields = new List<string> { "Id", "0", "Name", name, "DateTimeStart", start.ToString("yyyy-MM-dd HH:mm"),
                 "DateTimeEnd", start.AddHours(1).ToString("yyyy-MM-dd HH:mm"), "UserInCharge_UserId", "2" };
             fields.AddRange(more);
-            return PostText(client, "Schedule/CreateSchedule", fields.ToArray());
+            return Post(client, "Schedule/CreateSchedule", fields.ToArray());
         }
 
         private static long ScheduleId(HttpClient client, string memberId, DateTime day, string name)
         {
-            string list = PostText(client, "Schedule/GetSchedules", "startDate", day.ToString("yyyy-MM-dd"), "endDate", day.ToString("yyyy-MM-dd"), "memberIds", memberId);
+            string list = Post(client, "Schedule/GetSchedules", "startDate", day.ToString("yyyy-MM-dd"), "endDate", day.ToString("yyyy-MM-dd"), "memberIds", memberId);
             Match match = Regex.Match(list, "\"id\":(\\d+),\"title\":\"" + name + "\"");
             Assert.True(match.Success, list);
             return long.Parse(match.Groups[1].Value);
@@ -85,7 +61,7 @@ namespace Brivivel.Tests
             string detail = Get(lisi, "Schedule/ScheduleDetail?scheduleId=" + firstId);
             Assert.Contains(first, detail);
             Assert.Contains("未设置提醒", detail);
-            PostText(lisi, "MessageCenter/Reminder", "tenantId", firstId.ToString(), "tenantTypeId", "Schedule",
+            Post(lisi, "MessageCenter/Reminder", "tenantId", firstId.ToString(), "tenantTypeId", "Schedule",
                 "dateTime", day.AddHours(10).ToString("yyyy-MM-dd HH:mm"), "reminderType", "30");
             Assert.Contains("提醒：ThirtyMinutesAgo", Get(lisi, "Schedule/ScheduleDetail?scheduleId=" + firstId));
         }
@@ -94,27 +70,26 @@ namespace Brivivel.Tests
         public void AScheduleIsEditedInLineItsMembersChangeAndOnlyAMemberDeletesIt()
         {
             HttpClient zhangsan = SignIn("zhangsan"), lisi = SignIn("lisi");
-            HttpClient admin = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = false }) { BaseAddress = new Uri(siteUrl) };
-            Post(admin, "Account/Login", "UserName", "admin", "Password", "Admin@123");
+            HttpClient admin = Site.SignIn("admin", "Admin@123", allowAutoRedirect: false);
             DateTime day = DateTime.Today.AddDays(4);
             string name = CoreFixture.Unique("私密");
 
-            Assert.Contains("起始时间必须早于截止时间", PostText(zhangsan, "Schedule/CreateSchedule", "Name", name,
+            Assert.Contains("起始时间必须早于截止时间", Post(zhangsan, "Schedule/CreateSchedule", "Name", name,
                 "DateTimeStart", day.AddHours(11).ToString("yyyy-MM-dd HH:mm"), "DateTimeEnd", day.AddHours(10).ToString("yyyy-MM-dd HH:mm")));
             CreateSchedule(zhangsan, name, day.AddHours(9));
             long id = ScheduleId(zhangsan, "2", day, name);
 
-            Assert.Contains("已设置为私密日程", PostText(zhangsan, "Schedule/EditScheduleInLine?id=" + id + "&propertyName=IsPrivate", "IsPrivate", "true"));
-            Assert.Contains("私密日程", PostText(lisi, "Schedule/GetSchedules", "startDate", day.ToString("yyyy-MM-dd"), "endDate", day.ToString("yyyy-MM-dd"), "memberIds", "2"));
+            Assert.Contains("已设置为私密日程", Post(zhangsan, "Schedule/EditScheduleInLine?id=" + id + "&propertyName=IsPrivate", "IsPrivate", "true"));
+            Assert.Contains("私密日程", Post(lisi, "Schedule/GetSchedules", "startDate", day.ToString("yyyy-MM-dd"), "endDate", day.ToString("yyyy-MM-dd"), "memberIds", "2"));
             Assert.Contains("SystemMessage", lisi.GetAsync("Schedule/ScheduleDetail?scheduleId=" + id).Result.Headers.Location.ToString());
 
-            PostText(zhangsan, "Schedule/AddScheduleMembers", "scheduleId", id.ToString(), "strMemberIds", "3");
+            Post(zhangsan, "Schedule/AddScheduleMembers", "scheduleId", id.ToString(), "strMemberIds", "3");
             Assert.Contains(name, Get(lisi, "Schedule/ScheduleDetail?scheduleId=" + id));
-            Assert.Contains("移除成功", PostText(zhangsan, "Schedule/RemoveMember", "scheduleId", id.ToString(), "memberId", "3"));
+            Assert.Contains("移除成功", Post(zhangsan, "Schedule/RemoveMember", "scheduleId", id.ToString(), "memberId", "3"));
 
-            Assert.Contains("您没有权限删除该日程", PostText(admin, "Schedule/DeleteSchedule", "scheduleId", id.ToString()));
-            Assert.Contains("删除成功", PostText(zhangsan, "Schedule/DeleteSchedule", "scheduleId", id.ToString()));
-            Assert.DoesNotContain(name, PostText(zhangsan, "Schedule/GetSchedules", "startDate", day.ToString("yyyy-MM-dd"), "endDate", day.ToString("yyyy-MM-dd"), "memberIds", "2"));
+            Assert.Contains("您没有权限删除该日程", Post(admin, "Schedule/DeleteSchedule", "scheduleId", id.ToString()));
+            Assert.Contains("删除成功", Post(zhangsan, "Schedule/DeleteSchedule", "scheduleId", id.ToString()));
+            Assert.DoesNotContain(name, Post(zhangsan, "Schedule/GetSchedules", "startDate", day.ToString("yyyy-MM-dd"), "endDate", day.ToString("yyyy-MM-dd"), "memberIds", "2"));
         }
 
         [Fact]
@@ -126,7 +101,7 @@ namespace Brivivel.Tests
             CreateSchedule(zhangsan, name, day.AddHours(10), "memberIds_UserId", "3", "reminderType", "15");
             long id = ScheduleId(zhangsan, "2", day, name);
 
-            Assert.Contains("编辑成功", PostText(zhangsan, "Schedule/EditSchedule", "Id", id.ToString(), "Name", name,
+            Assert.Contains("编辑成功", Post(zhangsan, "Schedule/EditSchedule", "Id", id.ToString(), "Name", name,
                 "DateTimeStart", day.AddDays(1).AddHours(9).ToString("yyyy-MM-dd HH:mm"), "DateTimeEnd", day.AddDays(1).AddHours(10).ToString("yyyy-MM-dd HH:mm"),
                 "UserInCharge_UserId", "3", "memberIds_UserId", "3"));
             Assert.Contains(day.AddDays(1).AddHours(9).ToString("yyyy-MM-dd HH:mm"), Get(zhangsan, "MessageCenter/_ReminderList"));
@@ -140,8 +115,8 @@ namespace Brivivel.Tests
             string daily = CoreFixture.Unique("日报内容"), weekly = CoreFixture.Unique("周报内容");
 
             Assert.Contains("data-val-required=\"请填写报告内容\"", Get(zhangsan, "Report/_Create?reportType=Daily"));
-            Assert.Contains("提交成功", PostText(zhangsan, "Report/_Create", "ReportType", "Daily", "DateOccured", DateTime.Today.ToString("yyyy-MM-dd"), "Body", daily, "AuditorId_UserId", "3"));
-            Assert.Contains("提交成功", PostText(zhangsan, "Report/_Create", "ReportType", "Weekly", "DateOccured", DateTime.Today.ToString("yyyy-MM-dd"), "Body", weekly, "AuditorId_UserId", "3"));
+            Assert.Contains("提交成功", Post(zhangsan, "Report/_Create", "ReportType", "Daily", "DateOccured", DateTime.Today.ToString("yyyy-MM-dd"), "Body", daily, "AuditorId_UserId", "3"));
+            Assert.Contains("提交成功", Post(zhangsan, "Report/_Create", "ReportType", "Weekly", "DateOccured", DateTime.Today.ToString("yyyy-MM-dd"), "Body", weekly, "AuditorId_UserId", "3"));
 
             long dailyId = ReportId(zhangsan, "Daily", DateTime.Today.ToString("MM月dd日") + "工作日报");
             Assert.Contains(weekly, Get(lisi, "Report/_Detail?reportId=" + ReportId(zhangsan, "Weekly", "工作周报")));
@@ -149,7 +124,7 @@ namespace Brivivel.Tests
             string detail = Get(lisi, "Report/_Detail?reportId=" + dailyId);
             Assert.Contains(daily, detail);
             Assert.Contains("尚未审核", detail);
-            Assert.Contains("评价成功", PostText(lisi, "Common/Rating", "objectId", dailyId.ToString(), "tenantTypeId", "Report", "ownerId", "2", "rating", "4"));
+            Assert.Contains("评价成功", Post(lisi, "Common/Rating", "objectId", dailyId.ToString(), "tenantTypeId", "Report", "ownerId", "2", "rating", "4"));
             Assert.Contains("评分：4 星", Get(zhangsan, "Report/_Detail?reportId=" + dailyId));
             Assert.Contains("已提交", Get(lisi, "Report/_UserReports?userId=2"));
         }
@@ -159,24 +134,24 @@ namespace Brivivel.Tests
         {
             HttpClient zhangsan = SignIn("zhangsan"), lisi = SignIn("lisi");
             string body = CoreFixture.Unique("内容");
-            PostText(zhangsan, "Report/_Create", "ReportType", "Daily", "DateOccured", DateTime.Today.AddDays(-10).ToString("yyyy-MM-dd"), "Body", body, "AuditorId_UserId", "3");
+            Post(zhangsan, "Report/_Create", "ReportType", "Daily", "DateOccured", DateTime.Today.AddDays(-10).ToString("yyyy-MM-dd"), "Body", body, "AuditorId_UserId", "3");
             long id = ReportId(zhangsan, "Daily", DateTime.Today.AddDays(-10).ToString("MM月dd日") + "工作日报");
             string detail = "Report/_Detail?reportId=" + id;
 
-            Assert.Contains("SystemMessage", Post(lisi, "Report/_UpdateBody?reportId=" + id, "value", "x").Headers.Location.ToString());
-            PostText(zhangsan, "Report/_UpdateSubject?reportId=" + id, "value", body + "标题");
-            PostText(zhangsan, "Report/_UpdateBody?reportId=" + id, "value", body + "改");
-            PostText(zhangsan, "Report/_AddReceivers?reportId=" + id, "receiverIds", "1");
+            Assert.Contains("SystemMessage", PostForm(lisi, "Report/_UpdateBody?reportId=" + id, "value", "x").Headers.Location.ToString());
+            Post(zhangsan, "Report/_UpdateSubject?reportId=" + id, "value", body + "标题");
+            Post(zhangsan, "Report/_UpdateBody?reportId=" + id, "value", body + "改");
+            Post(zhangsan, "Report/_AddReceivers?reportId=" + id, "receiverIds", "1");
             Assert.Contains("管理员", Get(zhangsan, detail));
             Assert.Contains(body + "改", Get(lisi, detail));
-            PostText(zhangsan, "Report/_RemoveReceiver?reportId=" + id, "receiverId", "1");
+            Post(zhangsan, "Report/_RemoveReceiver?reportId=" + id, "receiverId", "1");
             Assert.DoesNotContain("管理员", Get(zhangsan, detail));
 
-            Assert.Contains("未选择任何附件", PostText(zhangsan, "Report/_UploadAttachments?reportId=" + id, "attachmentIds", ""));
-            Assert.Contains("没有找到要移除的附件", PostText(zhangsan, "Report/_RemoveAttachment?reportId=" + id, "attachmentId", "1"));
+            Assert.Contains("未选择任何附件", Post(zhangsan, "Report/_UploadAttachments?reportId=" + id, "attachmentIds", ""));
+            Assert.Contains("没有找到要移除的附件", Post(zhangsan, "Report/_RemoveAttachment?reportId=" + id, "attachmentId", "1"));
 
-            Assert.Contains("删除成功", PostText(zhangsan, "Report/_Delete?reportId=" + id));
-            Assert.Contains("没有找到要操作的报告", PostText(zhangsan, "Report/_Delete?reportId=" + id));
+            Assert.Contains("删除成功", Post(zhangsan, "Report/_Delete?reportId=" + id));
+            Assert.Contains("没有找到要操作的报告", Post(zhangsan, "Report/_Delete?reportId=" + id));
         }
     }
 }

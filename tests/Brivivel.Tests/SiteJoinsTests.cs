@@ -23,23 +23,15 @@ namespace Brivivel.Tests
     [Collection("Core")]
     public class SiteJoinsTests
     {
-        private static HttpClient SignedIn(string userName)
+        private static JObject PostJson(HttpClient client, string url, params string[] fields)
         {
-            var client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(TestSettings.SiteUrl) };
-            var form = new FormUrlEncodedContent(new Dictionary<string, string> { { "UserName", userName }, { "Password", "User@123" } });
-            Assert.Equal(HttpStatusCode.OK, client.PostAsync("Account/Login", form).Result.StatusCode);
-            return client;
-        }
-
-        private static JObject Post(HttpClient client, string url, Dictionary<string, string> form = null)
-        {
-            return JObject.Parse(client.PostAsync(url, new FormUrlEncodedContent(form ?? new Dictionary<string, string>())).Result.Content.ReadAsStringAsync().Result);
+            return JObject.Parse(Site.Post(client, url, fields));
         }
 
         /// <summary>zhangsan's client, logged in to the server with the token that the site gives it.</summary>
         private static BlockingCollection<SocketData> ZhangsansClient()
         {
-            string token = (string)JObject.Parse(SignedIn("zhangsan").GetStringAsync("api/Communication/GetToken").Result)["data"];
+            string token = (string)JObject.Parse(Site.SignIn("zhangsan").GetStringAsync("api/Communication/GetToken").Result)["data"];
             var received = new BlockingCollection<SocketData>();
             var client = RecordingClient.Connect(int.Parse(TestSettings.AppSetting("TestCommunicationServerPort")), received);
             client.Send(new SocketData(1, new LoginModel { ItemId = 2, Token = token, ClientType = ClientType.Web }));
@@ -51,11 +43,11 @@ namespace Brivivel.Tests
         public void ADiscussionRenamedOnTheSiteReachesItsMembersClient()
         {
             var received = ZhangsansClient();
-            var lisi = SignedIn("lisi");
-            long discussionId = (long)Post(lisi, "api/Team/CreateDiscussion?userIds=2")["data"]["Id"];
+            var lisi = Site.SignIn("lisi");
+            long discussionId = (long)PostJson(lisi, "api/Team/CreateDiscussion?userIds=2")["data"]["Id"];
             string name = "讨论" + Guid.NewGuid().ToString("N").Substring(0, 6);
 
-            Assert.True((bool)Post(lisi, "api/Team/RenameDiscussion?discussionId=" + discussionId + "&name=" + Uri.EscapeDataString(name))["status"]);
+            Assert.True((bool)PostJson(lisi, "api/Team/RenameDiscussion?discussionId=" + discussionId + "&name=" + Uri.EscapeDataString(name))["status"]);
 
             var push = RecordingClient.Next(received, 17, 10000);
             Assert.NotNull(push);
@@ -67,7 +59,7 @@ namespace Brivivel.Tests
         {
             var received = ZhangsansClient();
 
-            Post(SignedIn("lisi"), "UserShip/AddUserShip", new Dictionary<string, string> { { "invitationType", "UserShipAddSuperior" }, { "userIds", "2" } });
+            Site.Post(Site.SignIn("lisi"), "UserShip/AddUserShip", "invitationType", "UserShipAddSuperior", "userIds", "2");
 
             var push = RecordingClient.Next(received, 20, 10000);
             Assert.NotNull(push);

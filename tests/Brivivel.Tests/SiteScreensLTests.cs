@@ -8,6 +8,7 @@ using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using MySqlConnector;
 using Xunit;
+using static Brivivel.Tests.Site;
 
 namespace Brivivel.Tests
 {
@@ -25,24 +26,14 @@ namespace Brivivel.Tests
         {
             var handler = new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = false };
             var client = new HttpClient(handler) { BaseAddress = new Uri(siteUrl) };
-            var response = Post(client, "Account/Login", "UserName", userName, "Password", password);
+            var response = PostForm(client, "Account/Login", "UserName", userName, "Password", password);
             Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
             return client;
         }
 
-        private static HttpResponseMessage Post(HttpClient client, string url, params string[] fields)
-        {
-            var values = new List<KeyValuePair<string, string>>();
-            for (int i = 0; i < fields.Length; i += 2)
-            {
-                values.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1]));
-            }
-            return client.PostAsync(url, new FormUrlEncodedContent(values)).Result;
-        }
-
         private static string PostText(HttpClient client, string url, params string[] fields)
         {
-            return Post(client, url, fields).Content.ReadAsStringAsync().Result;
+            return PostForm(client, url, fields).Content.ReadAsStringAsync().Result;
         }
 
         private static string Get(HttpClient client, string url)
@@ -67,7 +58,7 @@ namespace Brivivel.Tests
 
         private static string CreateWiki(HttpClient client, string kbId, string name, string body)
         {
-            var response = Post(client, "Wiki/Edit", "Id", "0", "KBId", kbId, "Name", name, "Body", body, "TagNames", "制度");
+            var response = PostForm(client, "Wiki/Edit", "Id", "0", "KBId", kbId, "Name", name, "Body", body, "TagNames", "制度");
             Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
             return Regex.Match(LocationPath(response), "/Wiki/(\\d+)$").Groups[1].Value;
         }
@@ -86,7 +77,7 @@ namespace Brivivel.Tests
             Assert.Contains(name, mine);
             Assert.Contains(name + "乙", mine);
 
-            var edit = Post(client, "Wiki/Edit", "Id", id, "RefefrenceId", id, "KBId", kbId, "Name", name + "修订", "Body", "<p>第一版正文，第二版</p>");
+            var edit = PostForm(client, "Wiki/Edit", "Id", id, "RefefrenceId", id, "KBId", kbId, "Name", name + "修订", "Body", "<p>第一版正文，第二版</p>");
             Assert.Equal("/Wiki/" + id, LocationPath(edit));
             string history = Get(client, "Wiki/History?id=" + id);
             Assert.Contains("当前版本 2", history);
@@ -108,7 +99,7 @@ namespace Brivivel.Tests
             string name = CoreFixture.Unique("草稿文章");
             string id = CreateWiki(client, kbId, name, "正文");
 
-            var htmlTitle = Post(client, "Wiki/Edit", "Id", "0", "KBId", kbId, "Name", "<b>" + name + "</b>", "Body", "正文");
+            var htmlTitle = PostForm(client, "Wiki/Edit", "Id", "0", "KBId", kbId, "Name", "<b>" + name + "</b>", "Body", "正文");
             Assert.False((LocationPath(htmlTitle) ?? "").StartsWith("/Wiki/"));
             Assert.DoesNotContain("<b>" + name, Get(client, "Wiki/My"));
 
@@ -117,7 +108,7 @@ namespace Brivivel.Tests
             Assert.Contains(name + "草稿", Get(client, "Wiki/Drafts"));
             Assert.Contains("/Wiki/Edit?id=" + draftId, Get(client, "Wiki/Edit?id=" + id));
 
-            var publish = Post(client, "Wiki/Edit", "Id", draftId, "RefefrenceId", id, "KBId", kbId, "Name", name + "草稿", "Body", "<p>草稿正文</p>");
+            var publish = PostForm(client, "Wiki/Edit", "Id", draftId, "RefefrenceId", id, "KBId", kbId, "Name", name + "草稿", "Body", "<p>草稿正文</p>");
             Assert.Equal("/Wiki/" + id, LocationPath(publish));
             Assert.Contains("<p>草稿正文</p>", Get(client, "Wiki/" + id));
             Assert.Equal("/Error/404", LocationPath(client.GetAsync("Wiki/" + draftId).Result));

@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Brivivel.Tests.Site;
 
 namespace Brivivel.Tests
 {
@@ -14,34 +15,9 @@ namespace Brivivel.Tests
     /// </summary>
     public class TaskProjectTests
     {
-        private static readonly string siteUrl = TestSettings.SiteUrl;
-
         private const long Zhangsan = 2, Lisi = 3;
 
-        private static HttpClient SignIn(string userName, string password = "User@123")
-        {
-            var handler = new HttpClientHandler { CookieContainer = new CookieContainer() };
-            var client = new HttpClient(handler) { BaseAddress = new Uri(siteUrl) };
-            Post(client, "Account/Login", "UserName", userName, "Password", password);
-            return client;
-        }
-
-        private static string Get(HttpClient client, string url)
-        {
-            return client.GetStringAsync(url).Result;
-        }
-
         /// <summary>Posts name/value pairs (a name may repeat) and gives the answer's body.</summary>
-        private static string Post(HttpClient client, string url, params string[] pairs)
-        {
-            var fields = new List<KeyValuePair<string, string>>();
-            for (int i = 0; i < pairs.Length; i += 2)
-            {
-                fields.Add(new KeyValuePair<string, string>(pairs[i], pairs[i + 1]));
-            }
-            return client.PostAsync(url, new FormUrlEncodedContent(fields)).Result.Content.ReadAsStringAsync().Result;
-        }
-
         private static string Date(int days)
         {
             return DateTime.Now.Date.AddDays(days).AddHours(9).ToString("yyyy-MM-dd HH:mm");
