@@ -352,6 +352,8 @@ namespace Brivivel.Web
             ValueProviderFactories.Factories[formFactoryIndex] = new UnvalidatedFormValueProviderFactory(false);
             int jQueryFormFactoryIndex = ValueProviderFactories.Factories.IndexOf(ValueProviderFactories.Factories.OfType<JQueryFormValueProviderFactory>().First());
             ValueProviderFactories.Factories[jQueryFormFactoryIndex] = new UnvalidatedFormValueProviderFactory(true);
+            // Request.Unvalidated.Form read unchecked under Mono too (see UnvalidatedRequestFilter).
+            GlobalFilters.Filters.Add(new UnvalidatedRequestFilter());
 
             // Clearing removes the built-in Web Forms and Razor engines, so views are found only
             // through SimpleRazorViewEngine.

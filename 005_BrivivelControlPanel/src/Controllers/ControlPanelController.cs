@@ -710,8 +710,8 @@ namespace Brivivel.ControlPanel.Controllers
         public PartialViewResult _Crumbs()
         {
 
-            // Breadcrumbs are built from the menu named "ControlPanel", which may differ from the
-            // admin menu used by _Menu.
+            // Breadcrumbs are built from the menu named "ControlPanel", the admin menu that _Menu
+            // shows.
             var menuItems = navigationManager.BuildMenu("ControlPanel", null);
 
             menuItems = navigationManager.CheckSelected(menuItems, Request);

@@ -23,10 +23,10 @@ namespace Brivivel.Core.UI
             return "MainMenu";
         }
 
-        /// <summary>后台管理菜单</summary>
+        /// <summary>后台管理菜单（后台导航与面包屑都由它构建）</summary>
         public string AdminMenu()
         {
-            return "AdminMenu";
+            return "ControlPanel";
         }
 
         /// <summary>移动端菜单</summary>

@@ -76,9 +76,7 @@ namespace Brivivel.KB.Controllers
             var wiki = wikiService.Get(wikiId);
             if (null == wiki)
             {
-                // This Json call passes no AllowGet, so MVC rejects it on a GET request, unlike
-                // the success path.
-                return Json(new SystemMessageData(SystemMessageType.Error, "没有找到相关文章。"));
+                return Json(new SystemMessageData(SystemMessageType.Error, "没有找到相关文章。"), JsonRequestBehavior.AllowGet);
             }
             // The view permission is checked only after the lookup. A missing wiki gives an error
             // message and a hidden one gives the no-permission result, so the two cases can be
@@ -102,9 +100,7 @@ namespace Brivivel.KB.Controllers
             var document = attachmentService.Get(docId);
             if (null == document)
             {
-                // Same as the wiki case: no AllowGet, so a GET request for a missing document does
-                // not receive this message.
-                return Json(new SystemMessageData(SystemMessageType.Error, "没有找到相关文档。"));
+                return Json(new SystemMessageData(SystemMessageType.Error, "没有找到相关文档。"), JsonRequestBehavior.AllowGet);
             }
             if (!Authorizer.Instance().Attachment_View(document))
             {

@@ -98,6 +98,7 @@ namespace Brivivel.Microblog.Repositories
                     sqlFrom.OrderBy("Id ASC");
                     break;
                 case Search.OrderBy.IdDesc:
+                case Search.OrderBy.Desc:
                     sqlFrom.OrderBy("Id DESC");
                     break;
                 // Any other orderBy value falls back to ascending id.

@@ -45,7 +45,7 @@ namespace Brivivel.Core.Components.Attachments
             {
                 if (!string.IsNullOrEmpty(Extension))
                     return string.Format("{0}.{1}", StoreName, Extension);
-                return Extension;
+                return StoreName;
             }
         }
 

@@ -1,4 +1,3 @@
-using System.Linq;
 using System.Web.Mvc;
 
 namespace Brivivel.Core.Security.Authorize
@@ -19,8 +18,11 @@ namespace Brivivel.Core.Security.Authorize
                 Body = "你没有被授权查看该内容，请与管理员联系。",
                 SystemMessageType = SystemMessageType.Error
             };
+            // The running action: the method that MVC's selectors ([HttpPost], [HttpGet], ...)
+            // choose for this request among the overloads of that name.
             string actionName = (string)controller.RouteData.Values["action"];
-            var returnType = controller.GetType().GetMethods().Where(m => string.Equals(m.Name, actionName, System.StringComparison.OrdinalIgnoreCase)).Select(m => m.ReturnType).FirstOrDefault();
+            var action = new ReflectedControllerDescriptor(controller.GetType()).FindAction(controller.ControllerContext, actionName) as ReflectedActionDescriptor;
+            var returnType = action == null ? null : action.MethodInfo.ReturnType;
 
             if (returnType == typeof(PartialViewResult))
             {

@@ -9,7 +9,7 @@ namespace Brivivel.Mvc.ModelBinder
     /// <summary>
     /// The site's default model binder: MVC's own, which also takes a list of simple values
     /// (long[], IEnumerable&lt;long&gt;, List&lt;string&gt;, ...) from one comma-separated value,
-    /// as the selectors post them ("1,2,3").
+    /// as the selectors post them ("1,2,3"); an empty value ("") binds as no values.
     /// </summary>
     public class CustomModelBinder : DefaultModelBinder
     {
@@ -21,7 +21,7 @@ namespace Brivivel.Mvc.ModelBinder
                 ValueProviderResult result = bindingContext.ValueProvider.GetValue(bindingContext.ModelName);
                 string[] raw = result == null ? null : result.RawValue as string[];
                 string text = raw != null && raw.Length == 1 ? raw[0] : result == null ? null : result.RawValue as string;
-                if (text != null && text.Contains(","))
+                if (text != null && (text.Contains(",") || text.Trim().Length == 0))
                 {
                     return ToList(text, elementType, bindingContext.ModelType);
                 }
