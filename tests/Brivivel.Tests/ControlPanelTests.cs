@@ -79,6 +79,38 @@ namespace Brivivel.Tests
             }
         }
 
+        [Fact]
+        public void SettingsWithHtmlAreSavedAsTyped()
+        {
+            string link = "<a href=\"http://example.test/\">" + Unique("link") + "</a>";
+            using (var admin = Admin())
+            {
+                try
+                {
+                    Assert.Contains("保存成功", Post(admin, "ControlPanel/Settings/SiteSettings", "SiteName", "Brivivel", "SiteDescription", "d", "MetaKeywords", "k", "EnableComment", "true",
+                        "Links", link, "BeiAnScript", "<script>var beian = 1;</script>", "StatScript", "<b>stat</b>"));
+                    string page = Get(admin, "ControlPanel/Settings/SiteSettings");
+                    Assert.Contains(WebUtility.HtmlEncode(link), page);
+                    Assert.Contains(WebUtility.HtmlEncode("<script>var beian = 1;</script>"), page);
+                }
+                finally
+                {
+                    Post(admin, "ControlPanel/Settings/SiteSettings", "SiteName", "Brivivel", "SiteDescription", "d", "MetaKeywords", "k", "EnableComment", "true", "Links", "", "BeiAnScript", "", "StatScript", "");
+                }
+            }
+        }
+
+        [Fact]
+        public void APanelPageShowsItsMenuItemAndItsChildAsCrumbs()
+        {
+            using (var admin = Admin())
+            {
+                string crumbs = Regex.Match(Get(admin, "ControlPanel/Settings/SiteSettings"), "<p class=\"cp-crumbs\">(.*?)</p>", RegexOptions.Singleline).Groups[1].Value;
+                Assert.Contains(">设置</a>", crumbs);
+                Assert.Contains(">站点设置</a>", crumbs);
+            }
+        }
+
         /// <summary>
         /// A local SMTP receiver: answers each command and returns the first message sent to the
         /// given address (the site's mail task may send other mail through the outbox meanwhile).
@@ -206,6 +238,12 @@ namespace Brivivel.Tests
                 Assert.Contains(subject, Get(user, "Home"));
 
                 long id = IdAfter(Get(admin, "ControlPanel/Operation/ManageAnnouncements?keyword=" + Uri.EscapeDataString(subject)), subject, "announcementId");
+                // The edit form opens on the kind of what the announcement holds, so saving it unchanged keeps the body.
+                string edit = Get(admin, "ControlPanel/Operation/EditAnnouncement?announcementId=" + id);
+                string extra = Regex.Match(edit, "<option selected=\"selected\" value=\"(\\d)\">").Groups[1].Value;
+                Assert.Equal("1", extra);
+                Assert.Contains("编辑成功", Post(admin, "ControlPanel/Operation/EditAnnouncement", "Id", id.ToString(), "Subject", subject, "Extra", extra, "Body", "正文"));
+                Assert.Contains("正文</textarea>", Get(admin, "ControlPanel/Operation/EditAnnouncement?announcementId=" + id));
                 Assert.Contains("删除成功", Post(admin, "ControlPanel/Operation/_DeleteAnnouncement?announcementId=" + id));
                 Assert.DoesNotContain(subject, Get(user, "Home"));
             }

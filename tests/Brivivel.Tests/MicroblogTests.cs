@@ -99,8 +99,38 @@ namespace Brivivel.Tests
             string id = Regex.Match(notices, "张三 给你发送了通知，<a href='javascript:;' data-href='/Microblog/Detail/(\\d+)'").Groups[1].Value;
             string attachments = zhangsan.GetStringAsync("Microblog/_MicroblogAttachmentShow?microblogId=" + id).Result;
 
-            Assert.Contains("文件：<a href=\"/Attachment/Detail/", attachments);
+            string link = Regex.Match(attachments, "文件：<a href=\"(/Attachment/\\d+)\"").Groups[1].Value;
+            Assert.Contains("note.txt", zhangsan.GetStringAsync(link.TrimStart('/')).Result);
             Assert.Contains("李四", attachments);
+        }
+
+        [Fact]
+        public void TheMobileFormSharesWithNoFileChosen()
+        {
+            var zhangsan = SignIn("zhangsan");
+            // Twice: the first empty part of a day once took the place of the day's folder.
+            for (int i = 0; i < 2; i++)
+            {
+                var form = new MultipartFormDataContent();
+                form.Add(new StringContent(CoreFixture.Unique("mobilenofile")), "\"body\"");
+                form.Add(new StringContent(""), "\"noticeUserIds\"");
+                // The empty part a browser sends for a file input left empty.
+                var file = new ByteArrayContent(new byte[0]);
+                file.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/octet-stream");
+                form.Add(file, "\"file\"", "\"\"");
+                Assert.Contains("\"MessageType\":1", zhangsan.PostAsync("Microblog/CreateInMobile", form).Result.Content.ReadAsStringAsync().Result);
+            }
+        }
+
+        [Fact]
+        public void AUsersSharesListNewestFirst()
+        {
+            var zhangsan = SignIn("zhangsan");
+            string older = CoreFixture.Unique("older"), newer = CoreFixture.Unique("newer");
+            Create(zhangsan, older);
+            Create(zhangsan, newer);
+            string list = zhangsan.GetStringAsync("Microblog/_UserShareActivitiesList?ownerId=2").Result;
+            Assert.True(list.IndexOf(newer, StringComparison.Ordinal) >= 0 && list.IndexOf(newer, StringComparison.Ordinal) < list.IndexOf(older, StringComparison.Ordinal));
         }
 
         [Fact]

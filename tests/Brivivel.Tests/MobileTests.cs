@@ -118,6 +118,14 @@ namespace Brivivel.Tests
         }
 
         [Fact]
+        public void AMissingWikiOrDocumentGetsItsMessageOnTheMobile()
+        {
+            var zhangsan = SignIn("zhangsan");
+            Assert.Equal("没有找到相关文章。", (string)Json(zhangsan, "KB/Mobile/WikiDetailData?wikiId=1")["MessageContent"]);
+            Assert.Equal("没有找到相关文档。", (string)Json(zhangsan, "KB/Mobile/DocDetailData?docId=1")["MessageContent"]);
+        }
+
+        [Fact]
         public void ASharingMadeOnTheMobileFormShowsInItsMobileDetailWithTheUserItNotifies()
         {
             var mobilea = SignIn("mobilea");

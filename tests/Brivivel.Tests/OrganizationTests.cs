@@ -71,6 +71,23 @@ namespace Brivivel.Tests
             Assert.Contains(positionName + "改", found);
             string tree = SignIn("wangwu").GetStringAsync("AddressBook/AllUsers?organizationId=" + parentId).Result;
             Assert.Contains("王五", tree);
+            string teams = SignIn("wangwu").GetStringAsync("Organization/_UserOrganizationList").Result;
+            Assert.Contains(childName, teams);
+            Assert.Contains(parentName, teams);
+        }
+
+        [Fact]
+        public void AHometownPickedOnTheProfileShowsOnTheUserPageAndFindsAColleagueFromThere()
+        {
+            Assert.Contains("编辑成功", Post(SignIn("wangwu"), "Home/EditUserProfile", "UserId", "1401", "TrueName", "王五", "NickName", "wangwu", "Gender", "true", "Home", "440000"));
+            Assert.Contains("编辑成功", Post(SignIn("zhaoliu"), "Home/EditUserProfile", "UserId", "1402", "TrueName", "赵六", "NickName", "zhaoliu", "Gender", "false", "Home", "440000"));
+
+            var wangwu = SignIn("wangwu");
+            string profile = wangwu.GetStringAsync("Home/Profile").Result;
+            Assert.Contains("<input type=\"hidden\" name=\"Home\" value=\"440000\" />", profile);
+            Assert.Contains("广东省", profile);
+            Assert.Contains("<dt>家乡</dt><dd>广东省</dd>", wangwu.GetStringAsync("User/_UserDetail?userId=1402").Result);
+            Assert.Contains("赵六", wangwu.GetStringAsync("AddressBook/_Recommended?searchRange=Home").Result);
         }
 
         [Fact]
