@@ -13,17 +13,15 @@
         return result.length ? result : $('.form-result');
     }
 
-    if ($.validator && $.validator.unobtrusive) {
-        $.validator.unobtrusive.options = {
-            invalidHandler: function (event, validator) {
-                show(resultOf($(this)), { MessageType: -1, MessageContent: validator.errorList.length ? validator.errorList[0].message : '' });
-            }
-        };
-    }
+    $.validator.unobtrusive.options = {
+        invalidHandler: function (event, validator) {
+            show(resultOf($(this)), { MessageType: -1, MessageContent: validator.errorList.length ? validator.errorList[0].message : '' });
+        }
+    };
 
     $(document).on('submit', 'form', function (e) {
         var form = $(this);
-        if ($.validator && $.validator.unobtrusive && !form.data('unobtrusiveValidation')) {
+        if (!form.data('unobtrusiveValidation')) {
             $.validator.unobtrusive.parse(form);
             if (form.data('unobtrusiveValidation') && !form.valid()) {
                 // 页面自己的提交处理（绑定在其后）也不再运行
