@@ -877,6 +877,16 @@ INSERT IGNORE INTO `SystemTask` (`Id`, `Name`, `TaskRule`, `ClassType`, `Enabled
 (3, '删除过期数据', '0 0 3 * * ?', 'Brivivel.Core.Components.SystemTasks.Tasks.DeleteDataTask, Brivivel.Core', 1, 0, 0, 0),
 (4, '优化索引', '0 0 4 * * ?', 'Brivivel.Core.Components.SystemTasks.Tasks.LuceneIndexOptimizeTask, Brivivel.Core', 1, 0, 0, 0);
 
+-- 广告位：个人首页（/Home）与公司文库页（/KB）各一个，页面以 Html.AdvertisingPosition 显示；
+-- 020_BrivivelWeb.sql 所建的广告 平台公告栏（1）、知识库入口（2）分别放在其中。
+INSERT IGNORE INTO AdvertisingPosition (Id, Description, FeaturedImage, Width, Height, IsEnable) VALUES
+('HomeRight', '个人首页右侧广告位', NULL, 240, 120, 1),
+('KBRight', '公司文库页右侧广告位', NULL, 240, 120, 1);
+
+INSERT INTO AdvertisingsInPositions (AdvertisingId, PositionId) VALUES
+(1, 'HomeRight'),
+(2, 'KBRight');
+
 -- 地区：省级行政区（GB/T 2260 代码），为根（ParentCode 为空，Depth 0，Path '/'，下级的 Path 为 '/上级代码/'）。
 INSERT INTO `Area` (`Code`, `ParentCode`, `Depth`, `Path`, `Name`, `DisplayOrder`) VALUES
   ('110000', '', 0, '/', '北京市', 1),

@@ -41,6 +41,16 @@ namespace Brivivel.Tests
         }
 
         [Fact]
+        public void AFragmentOpenedAsAPageIsAnsweredAsUtf8()
+        {
+            HttpClient client = SignIn("zhangsan");
+            HttpResponseMessage response = client.GetAsync("Project/MyProjectList").Result;
+
+            Assert.Equal("text/html", response.Content.Headers.ContentType.MediaType);
+            Assert.Equal("utf-8", response.Content.Headers.ContentType.CharSet, StringComparer.OrdinalIgnoreCase);
+        }
+
+        [Fact]
         public void TheAdministratorSignsInAndSeesItsName()
         {
             string page = PostLogin("admin", "Admin@123");
