@@ -265,6 +265,22 @@ namespace Brivivel.Tests
         }
 
         [Fact]
+        public void AnAdvertisementEnabledInTheHomePositionShowsOnTheHomeAndDisabledDoesNot()
+        {
+            string name = Unique("广告");
+            using (var admin = Admin())
+            using (var user = SignIn("zhangsan", "User@123", "Account/Login"))
+            {
+                Assert.Contains("创建成功", Post(admin, "ControlPanel/Operation/EditAdvertising", "Id", "0", "Name", name, "Body", "正文" + name, "IsEnable", "true", "PositionIds", "HomeRight"));
+                Assert.Contains("正文" + name, Get(user, "Home"));
+                long id = IdAfter(Get(admin, "ControlPanel/Operation/ManageAdvertisings?pageSize=1000"), name, "advertisingId");
+                Assert.Contains("设置成功", Post(admin, "ControlPanel/Operation/_SetAdvertisingStatus?advertisingId=" + id + "&isEnable=false"));
+                Assert.DoesNotContain(name, Get(user, "Home"));
+                Post(admin, "ControlPanel/Operation/_DeleteAdvertising?advertisingId=" + id);
+            }
+        }
+
+        [Fact]
         public void TheRecommendationsListAnswersWithItsFilter()
         {
             using (var admin = Admin())

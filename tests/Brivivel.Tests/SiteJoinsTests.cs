@@ -40,6 +40,17 @@ namespace Brivivel.Tests
         }
 
         [Fact]
+        public void TheHomesQuickPublishAndInformationFlowListOnlyTheItemsOfItsArea()
+        {
+            string home = Site.Get(Site.SignIn("zhangsan"), "Home");
+
+            // 发通知 and 通知 are shown in the home's area; the team library of the information flow only in a group's.
+            Assert.Contains("isNotice=True", home);
+            Assert.Contains("activityItemKey=CreateNotice", home);
+            Assert.DoesNotContain("TeamKnowledgeBaseInTab", home);
+        }
+
+        [Fact]
         public void ADiscussionRenamedOnTheSiteReachesItsMembersClient()
         {
             var received = ZhangsansClient();
