@@ -26,4 +26,5 @@ INSERT IGNORE INTO `KnowledgeTemplate` (`Id`, `Name`, `Body`, `Description`, `Lo
 
 INSERT IGNORE INTO `AttitudeSetting` (`Id`, `TenantTypeId`, `Mode`, `Style`, `AllowReverse`) VALUES
 (1, 'Wiki', 1, 0, 1),
-(2, 'Attachment', 0, 0, 0);
+(2, 'Attachment', 0, 0, 0),
+(3, 'Microblog', 0, 0, 1);

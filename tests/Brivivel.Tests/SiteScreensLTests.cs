@@ -201,6 +201,22 @@ namespace Brivivel.Tests
         }
 
         [Fact]
+        public void TheUserPageCarriesTheFollowState()
+        {
+            var zhangsan = SignIn("zhangsan", "User@123");
+            // The shown button of lisi's page (the hidden one follows it) and the address it posts to.
+            Func<Match> shown = () => Regex.Match(Get(zhangsan, "User/3"), "<span class=\"follow-button\"><a title='([^']*)'[^>]* data-href='([^']*)'");
+            PostText(zhangsan, "Common/_CancelFollowUser", "followedUserId", "3");
+            var button = shown();
+            Assert.Equal("关注", button.Groups[1].Value);
+            Assert.Contains("关注用户成功", PostText(zhangsan, button.Groups[2].Value.TrimStart('/')));
+            button = shown();
+            Assert.Equal("取消关注", button.Groups[1].Value);
+            Assert.Contains("取消关注用户成功", PostText(zhangsan, button.Groups[2].Value.TrimStart('/')));
+            Assert.Equal("关注", shown().Groups[1].Value);
+        }
+
+        [Fact]
         public void ThePagesCarryTheHeaderAndFooterWidgetsAndAMissingPageReachesError404()
         {
             var client = SignIn("zhangsan", "User@123");
