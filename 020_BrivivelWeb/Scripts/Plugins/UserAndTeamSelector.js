@@ -16,9 +16,10 @@
             panel.hide();
         };
         if (!panel.children().length) {
-            panel.load(box.find('.open-user-and-team-selector').attr('href'));
+            panel.load(box.find('.open-user-and-team-selector').attr('href')).show();
+        } else {
+            panel.toggle();
         }
-        panel.toggle();
     }
 
     $(document).off('.userAndTeamSelector')

@@ -21,11 +21,11 @@
         if (topNumber == 1) {
             items.remove();
         } else if (topNumber > 1 && items.length >= topNumber) {
-            box.find('.user-selector-results').empty().append($('<li/>').text('最多只能选择' + topNumber + '个'));
+            box.find('.user-selector-results').text('最多只能选择' + topNumber + '个');
             return;
         }
         $('<span class="selected-item"/>').attr('data-type', type).attr('data-id', item.Id).text(item.Name + ' ')
-            .append('<a href="#" class="remove" title="移除">×</a>').appendTo(box.find('.selected-items'));
+            .append('<a href="#" class="remove" title="移除">×</a>').appendTo(box.find('.selected-items')).after(' ');
         sync(box);
     }
 
@@ -41,11 +41,11 @@
             }
             results.empty();
             if (!data || !data.length) {
-                results.append($('<li/>').text('没有找到'));
+                results.text('没有找到');
             }
             $.each(data || [], function (i, item) {
                 var desc = $.grep([item.Desc1, item.Desc], function (d) { return !!d; }).join('，');
-                $('<a href="#"/>').text(item.Name + (desc ? '（' + desc + '）' : '')).data('item', item).appendTo($('<li/>').appendTo(results));
+                $('<a href="#"/>').text(item.Name + (desc ? '（' + desc + '）' : '')).data('item', item).appendTo(results).after(' ');
             });
         });
     }
