@@ -16,17 +16,18 @@
         var topNumber = parseInt(box.attr('data-top-number'), 10) || 0;
         var items = box.find('.selected-item');
         if (items.filter('[data-type=' + type + '][data-id=' + item.Id + ']').length) {
-            return;
+            return true;
         }
         if (topNumber == 1) {
             items.remove();
         } else if (topNumber > 1 && items.length >= topNumber) {
             box.find('.user-selector-results').text('最多只能选择' + topNumber + '个');
-            return;
+            return false;
         }
         $('<span class="selected-item"/>').attr('data-type', type).attr('data-id', item.Id).text(item.Name + ' ')
             .append('<a href="#" class="remove" title="移除">×</a>').appendTo(box.find('.selected-items')).after(' ');
         sync(box);
+        return true;
     }
 
     function search(box) {
@@ -65,9 +66,10 @@
         })
         .on('click.userSelector', '.user-selector-results a', function () {
             var box = $(this).closest('.user-selector');
-            pick(box, $(this).data('item'));
-            box.find('.user-selector-keyword').val('');
-            box.find('.user-selector-results').empty();
+            if (pick(box, $(this).data('item'))) {
+                box.find('.user-selector-keyword').val('');
+                box.find('.user-selector-results').empty();
+            }
             return false;
         })
         .on('click.userSelector', '.user-selector .remove', function () {
