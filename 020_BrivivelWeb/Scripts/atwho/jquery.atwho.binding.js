@@ -1,4 +1,4 @@
-// @ 提到：在有 data-atwho-url 的文本框里输入 @ 和姓名，按该地址（Common/SearchAtUsers?q=姓名）列出匹配的人和部门，
+// @ 提到：在有 data-atwho-url 的文本框里输入（按键或输入法）@ 和姓名，按该地址（Common/SearchAtUsers?q=姓名）列出匹配的人和部门，
 // 点选一个，把“@姓名”换成 @姓名[uid:用户Id]（部门为 @部门名[oid:部门Id]），即 AtUserBodyProcessor 读取的写法。
 // （第三方的 atwho 插件不随项目提供，这里只用 jQuery。）
 (function ($) {
@@ -8,7 +8,7 @@
         $(textarea).next('ul.atwho-list').remove();
     }
 
-    $(document).off('keyup.atwho').on('keyup.atwho', 'textarea[data-atwho-url]', function (e) {
+    $(document).off('keyup.atwho input.atwho').on('keyup.atwho input.atwho', 'textarea[data-atwho-url]', function (e) {
         var textarea = this;
         if (e.which === 27 || !$(textarea).data('atwho-url')) {
             close(textarea);
