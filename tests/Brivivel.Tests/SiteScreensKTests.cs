@@ -333,5 +333,30 @@ namespace Brivivel.Tests
                 Assert.DoesNotContain("data-activity-id=\"1\"", newer);
             }
         }
+
+        [Fact]
+        public void AnActivityShowsItsItemThroughTheWidgetOfItsKey()
+        {
+            using (var browser = new Browser("zhangsan"))
+            {
+                string body = "动态里的分享 " + Unique();
+                Assert.Contains("分享成功", browser.Post("Microblog/Create", "microblogBody", body, "range", "AllUsers", "tenantTypeId", "User").Content.ReadAsStringAsync().Result);
+                string stream = browser.GetString("Activity/_MoreActivities?ownerTenantTypeId=User&ownerId=2");
+                Assert.Contains(body, stream);
+            }
+        }
+
+        [Fact]
+        public void AFavoriteShowsItsItemThroughTheWidgetOfItsKey()
+        {
+            using (var zhangsan = new Browser("zhangsan"))
+            using (var lisi = new Browser("lisi"))
+            {
+                string body = "收藏的分享 " + Unique();
+                string id = (string)zhangsan.PostJson("Microblog/Create", "microblogBody", body, "range", "AllUsers", "tenantTypeId", "User")["id"];
+                Assert.Equal("收藏成功", (string)lisi.PostJson("Favorite/_Favorite", "objectId", id, "tenantTypeId", "Microblog", "favoriteItemKey", "MicroblogFavorite")["MessageContent"]);
+                Assert.Contains(body, lisi.GetString("Favorite/_FavoriteList"));
+            }
+        }
     }
 }
