@@ -215,6 +215,31 @@ namespace Brivivel.Tests
         }
 
         [Fact]
+        public void ATasksReminderSetThroughItsPageIsStored()
+        {
+            var zhangsan = SignIn("zhangsan");
+            int day = 200 + new Random().Next(300);
+            long taskId = CreateTask(zhangsan, Zhangsan, CoreFixture.Unique("提醒"), Date(day), Date(day + 2), Zhangsan);
+            string page = Get(zhangsan, "Task/_Detail?taskId=" + taskId);
+            Assert.Contains("未设置提醒", page);
+
+            // What the page's reminder form posts: its hidden fields and the chosen lead time (1小时前).
+            Match form = Regex.Match(page, @"<form class=""ajax reminder"" method=""post"" action=""([^""]+)""[\s\S]*?</form>");
+            Assert.True(form.Success, "no reminder form");
+            var fields = new List<string>();
+            foreach (Match input in Regex.Matches(form.Value, @"<input type=""hidden"" name=""(\w+)"" value=""([^""]*)"""))
+            {
+                fields.Add(input.Groups[1].Value);
+                fields.Add(WebUtility.HtmlDecode(input.Groups[2].Value));
+            }
+            fields.AddRange(new[] { "reminderType", "60" });
+            Assert.Contains("\"MessageType\":1", Post(zhangsan, form.Groups[1].Value.TrimStart('/'), fields.ToArray()));
+
+            Assert.Contains("提醒：1小时前", Get(zhangsan, "Task/_Detail?taskId=" + taskId));
+            Assert.Contains("Task " + taskId + "<", Get(zhangsan, "MessageCenter/_ReminderList"));
+        }
+
+        [Fact]
         public void FinishingAProjectFinishesItsTasksAndDeletingItDeletesThem()
         {
             var zhangsan = SignIn("zhangsan");
