@@ -56,14 +56,14 @@ namespace Brivivel.Tests
 
             long firstId = ScheduleId(lisi, "3", day, first);
             ScheduleId(lisi, "3", day, second);
-            Assert.Contains("提醒：FifteenMinutesAgo", Get(zhangsan, "Schedule/ScheduleDetail?scheduleId=" + firstId));
+            Assert.Contains("提醒：15分钟前", Get(zhangsan, "Schedule/ScheduleDetail?scheduleId=" + firstId));
 
             string detail = Get(lisi, "Schedule/ScheduleDetail?scheduleId=" + firstId);
             Assert.Contains(first, detail);
             Assert.Contains("未设置提醒", detail);
             Post(lisi, "MessageCenter/Reminder", "tenantId", firstId.ToString(), "tenantTypeId", "Schedule",
                 "dateTime", day.AddHours(10).ToString("yyyy-MM-dd HH:mm"), "reminderType", "30");
-            Assert.Contains("提醒：ThirtyMinutesAgo", Get(lisi, "Schedule/ScheduleDetail?scheduleId=" + firstId));
+            Assert.Contains("提醒：30分钟前", Get(lisi, "Schedule/ScheduleDetail?scheduleId=" + firstId));
         }
 
         [Fact]
