@@ -166,20 +166,22 @@ namespace Brivivel.Tests
         }
 
         [Fact]
-        public void RemindersAreSetListedAndDeletedAndOneWithoutAnObjectIsRefused()
+        public void RemindersAreSetListedByTheirObjectAndDeletedAndOneWithoutAnObjectIsRefused()
         {
             using (var browser = new Browser("lisi"))
             {
-                string objectId = Unique();
-                Assert.Equal(1, (int)browser.PostJson("MessageCenter/Reminder", "tenantId", objectId, "tenantTypeId", "User", "dateTime", DateTime.Now.AddDays(3).ToString("yyyy-MM-dd HH:mm"), "reminderType", "None")["MessageType"]);
+                string name = "提醒的日程 " + Unique(), day = DateTime.Today.AddDays(3).ToString("yyyy-MM-dd");
+                browser.Post("Schedule/CreateSchedule", "Id", "0", "Name", name, "DateTimeStart", day + " 10:00", "DateTimeEnd", day + " 11:00", "UserInCharge_UserId", "3");
+                string scheduleId = Regex.Match(browser.Post("Schedule/GetSchedules", "startDate", day, "endDate", day, "memberIds", "3").Content.ReadAsStringAsync().Result, "\"id\":(\\d+),\"title\":\"" + name + "\"").Groups[1].Value;
+                Assert.Equal(1, (int)browser.PostJson("MessageCenter/Reminder", "tenantId", scheduleId, "tenantTypeId", "Schedule", "dateTime", day + " 10:00", "reminderType", "None")["MessageType"]);
                 string list = browser.GetString("MessageCenter/_ReminderList");
-                Assert.Contains("User " + objectId, list);
+                Assert.Contains("日程 <a href=\"/Schedule/ScheduleDetail?scheduleId=" + scheduleId + "\">" + name + "</a>", list);
 
                 Assert.Equal(-1, (int)browser.PostJson("MessageCenter/Reminder", "tenantId", "0", "tenantTypeId", "User", "dateTime", DateTime.Now.AddDays(3).ToString("yyyy-MM-dd HH:mm"), "reminderType", "None")["MessageType"]);
 
-                string reminderId = Regex.Match(list, "User " + objectId + "[\\s\\S]*?name=\"reminderId\" value=\"(\\d+)\"").Groups[1].Value;
+                string reminderId = Regex.Match(list, name + "[\\s\\S]*?name=\"reminderId\" value=\"(\\d+)\"").Groups[1].Value;
                 Assert.Equal("删除成功", (string)browser.PostJson("MessageCenter/DeleteReminder", "reminderId", reminderId)["MessageContent"]);
-                Assert.DoesNotContain("User " + objectId, browser.GetString("MessageCenter/_ReminderList"));
+                Assert.DoesNotContain(name, browser.GetString("MessageCenter/_ReminderList"));
             }
         }
 
@@ -320,17 +322,21 @@ namespace Brivivel.Tests
         }
 
         [Fact]
-        public void TheActivityStreamShowsTheCompanysActivitiesAndOnlyTheNewerOnesAsNew()
+        public void TheActivityStreamShowsTheUsersActivitiesAndOnlyTheNewerOnesAsNew()
         {
             using (var browser = new Browser("zhangsan"))
             {
-                string stream = browser.GetString("Activity/_Activities?ownerTenantTypeId=User&activityItemKey=JoinOrganization");
-                Assert.Contains("data-activity-id=\"1\"", stream);
-                Assert.Contains("data-activity-id=\"2\"", stream);
+                string older = "较早的分享 " + Unique(), newer = "较新的分享 " + Unique();
+                browser.Post("Microblog/Create", "microblogBody", older, "range", "AllUsers", "tenantTypeId", "User");
+                browser.Post("Microblog/Create", "microblogBody", newer, "range", "AllUsers", "tenantTypeId", "User");
+                string stream = browser.GetString("Activity/_Activities?ownerTenantTypeId=User");
+                string olderId = Regex.Match(stream, "data-activity-id=\"(\\d+)\"((?!data-activity-id)[\\s\\S])*" + older).Groups[1].Value;
+                Assert.NotEmpty(olderId);
+                Assert.Contains(newer, stream);
 
-                string newer = browser.GetString("Activity/_NewActivities?ownerTenantTypeId=User&activityItemKey=JoinOrganization&lastActivityId=1");
-                Assert.Contains("data-activity-id=\"2\"", newer);
-                Assert.DoesNotContain("data-activity-id=\"1\"", newer);
+                string newActivities = browser.GetString("Activity/_NewActivities?ownerTenantTypeId=User&lastActivityId=" + olderId);
+                Assert.Contains(newer, newActivities);
+                Assert.DoesNotContain(older, newActivities);
             }
         }
 
