@@ -219,7 +219,8 @@ namespace Brivivel.Tests
         {
             var zhangsan = SignIn("zhangsan");
             int day = 200 + new Random().Next(300);
-            long taskId = CreateTask(zhangsan, Zhangsan, CoreFixture.Unique("提醒"), Date(day), Date(day + 2), Zhangsan);
+            string name = CoreFixture.Unique("提醒");
+            long taskId = CreateTask(zhangsan, Zhangsan, name, Date(day), Date(day + 2), Zhangsan);
             string page = Get(zhangsan, "Task/_Detail?taskId=" + taskId);
             Assert.Contains("未设置提醒", page);
 
@@ -236,7 +237,7 @@ namespace Brivivel.Tests
             Assert.Contains("\"MessageType\":1", Post(zhangsan, form.Groups[1].Value.TrimStart('/'), fields.ToArray()));
 
             Assert.Contains("提醒：1小时前", Get(zhangsan, "Task/_Detail?taskId=" + taskId));
-            Assert.Contains("Task " + taskId + "<", Get(zhangsan, "MessageCenter/_ReminderList"));
+            Assert.Contains(">" + name + "</a>", Get(zhangsan, "MessageCenter/_ReminderList"));
         }
 
         [Fact]
