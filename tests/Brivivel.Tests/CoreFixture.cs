@@ -2,6 +2,7 @@ using System;
 using System.Configuration;
 using System.Linq;
 using System.Reflection;
+using Brivivel.Core.Components.SystemTasks;
 using Brivivel.Database;
 using Brivivel.Web;
 
@@ -12,7 +13,7 @@ namespace Brivivel.Tests
     /// and start sequence (event modules, count registers, task scheduler) over the loaded
     /// Brivivel assemblies, against the test database of test.sh (Brivivel.Tests.dll.config).
     /// </summary>
-    public class CoreFixture
+    public class CoreFixture : IDisposable
     {
         public CoreFixture()
         {
@@ -28,6 +29,15 @@ namespace Brivivel.Tests
             {
                 typeof(MvcApplication).GetMethod(step, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(application, new object[] { assemblies });
             }
+        }
+
+        /// <summary>
+        /// Stops the task scheduler: under Mono, the runner's unload of the test domain can wait
+        /// for ever on Quartz's scheduler thread.
+        /// </summary>
+        public void Dispose()
+        {
+            TaskSchedulerFactory.GetScheduler().Stop();
         }
 
         private static int next;
