@@ -328,13 +328,14 @@ namespace Brivivel.Tests
             {
                 string older = "较早的分享 " + Unique(), newer = "较新的分享 " + Unique();
                 browser.Post("Microblog/Create", "microblogBody", older, "range", "AllUsers", "tenantTypeId", "User");
-                // Newer means modified in a later second (the times are stored to the second).
-                System.Threading.Thread.Sleep(1100);
-                browser.Post("Microblog/Create", "microblogBody", newer, "range", "AllUsers", "tenantTypeId", "User");
+                // Read at once: the first page holds ten activities, and the tests running beside
+                // this one make more.
                 string stream = browser.GetString("Activity/_Activities?ownerTenantTypeId=User");
                 string olderId = Regex.Match(stream, "data-activity-id=\"(\\d+)\"((?!data-activity-id)[\\s\\S])*" + older).Groups[1].Value;
                 Assert.NotEmpty(olderId);
-                Assert.Contains(newer, stream);
+                // Newer means modified in a later second (the times are stored to the second).
+                System.Threading.Thread.Sleep(1100);
+                browser.Post("Microblog/Create", "microblogBody", newer, "range", "AllUsers", "tenantTypeId", "User");
 
                 string newActivities = browser.GetString("Activity/_NewActivities?ownerTenantTypeId=User&lastActivityId=" + olderId);
                 Assert.Contains(newer, newActivities);
