@@ -44,21 +44,18 @@ namespace Brivivel.Tests
         public void TheInformationCenterGivesTheNewActivitiesAndNoticesOfTwoPostsThatNameTheUser()
         {
             var mobilea = SignIn("mobilea");
-            var texts = new[] { CoreFixture.Unique("移动甲"), CoreFixture.Unique("移动乙") };
-            foreach (string text in texts)
-            {
-                Assert.Contains("分享成功", Post(mobilea, "Microblog/Create", "microblogBody", text + " @移动乙[uid:1202]", "range", "AtUsers", "tenantTypeId", "User"));
-                System.Threading.Thread.Sleep(1100);
-            }
-
             var mobileb = SignIn("mobileb");
-            var activities = Json(mobileb, "Mobile/Information/_ActivityListData");
-            Func<string, JToken> activityOf = text => activities.Single(n => ((string)n["Value"]["microblog"]?["body"] ?? "").StartsWith(text + " "));
-            string firstKey = (string)activityOf(texts[0])["Key"];
-            Assert.Equal("移动甲", (string)activityOf(texts[1])["Value"]["user"]["Name"]);
-            // Only the activities after the first post (a second later), so that other tests'
-            // activities elsewhere in the stream play no part.
-            string newActivities = mobileb.GetStringAsync("Mobile/Information/_NewActivityListData?lastActivityId=" + firstKey).Result;
+            var texts = new[] { CoreFixture.Unique("移动甲"), CoreFixture.Unique("移动乙") };
+            Func<string, string> post = text => Post(mobilea, "Microblog/Create", "microblogBody", text + " @移动乙[uid:1202]", "range", "AtUsers", "tenantTypeId", "User");
+            Assert.Contains("分享成功", post(texts[0]));
+            // Read at once, before the tests running beside this one push it off the first page.
+            var first = Json(mobileb, "Mobile/Information/_ActivityListData").Single(n => ((string)n["Value"]["microblog"]?["body"] ?? "").StartsWith(texts[0] + " "));
+            Assert.Equal("移动甲", (string)first["Value"]["user"]["Name"]);
+            // The second post a second later: only the activities after the first post, so that
+            // other tests' activities elsewhere in the stream play no part.
+            System.Threading.Thread.Sleep(1100);
+            Assert.Contains("分享成功", post(texts[1]));
+            string newActivities = mobileb.GetStringAsync("Mobile/Information/_NewActivityListData?lastActivityId=" + (string)first["Key"]).Result;
             Assert.Contains(texts[1], newActivities);
             Assert.DoesNotContain(texts[0], newActivities);
             string notices = mobileb.GetStringAsync("Mobile/Information/_NoticeListData").Result;
