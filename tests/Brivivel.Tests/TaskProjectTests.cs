@@ -66,6 +66,13 @@ namespace Brivivel.Tests
             CreateProjectTask(zhangsan, projectId, CoreFixture.Unique("任务"), Zhangsan);
 
             Assert.Contains("_Detail?taskId=" + lisisTask + "'", Get(lisi, "MessageCenter/_NoticeList"));
+            // The notice's link opens the task as a page on the site layout with the task script; loaded by script, the detail alone.
+            string page = Get(lisi, "Task/_Detail?taskId=" + lisisTask);
+            Assert.Contains("<ul class=\"menu\">", page);
+            Assert.Contains("id=\"task-message\"", page);
+            var byScript = new HttpRequestMessage(HttpMethod.Get, "Task/_Detail?taskId=" + lisisTask);
+            byScript.Headers.Add("X-Requested-With", "XMLHttpRequest");
+            Assert.DoesNotContain("<ul class=\"menu\">", lisi.SendAsync(byScript).Result.Content.ReadAsStringAsync().Result);
             Assert.Contains("_Detail?taskId=" + lisisTask + "\"", Get(lisi, "Task/_UserCalendarTaskPanel?date=" + DateTime.Now.AddDays(2).ToString("yyyy-MM-dd")));
 
             Assert.Contains("操作成功", Post(lisi, "Task/_Submit?taskId=" + lisisTask));
