@@ -30,12 +30,18 @@ namespace Brivivel.CommunicationServer
 
         public long[] GetMembers(long sessionId)
         {
-            if (membersDic.ContainsKey(sessionId))
+            long[] cached = null;
+            lock (this)
             {
-                lock (this)
+                List<long> existing;
+                if (membersDic.TryGetValue(sessionId, out existing))
                 {
-                    return membersDic[sessionId].ToArray();
+                    cached = existing.ToArray();
                 }
+            }
+            if (cached != null)
+            {
+                return cached;
             }
             else
             {
@@ -59,9 +65,9 @@ namespace Brivivel.CommunicationServer
 
         public void UpdateMembers(long sessionId)
         {
-            if (membersDic.ContainsKey(sessionId))
+            lock (this)
             {
-                lock (this)
+                if (membersDic.ContainsKey(sessionId))
                 {
                     membersDic.Remove(sessionId);
                 }
