@@ -50,6 +50,8 @@ namespace Brivivel.CommunicationServer.SocketDelegate
                         return false;
                     }
                     break;
+                default:
+                    return false;
             }
 
 
