@@ -131,8 +131,8 @@ namespace Brivivel.CommunicationService
         /// </summary>
         TKDictionary<string, ClientType, TSocket> s_dic = new TKDictionary<string, ClientType, TSocket>();
         /// <summary>
-        /// The multi-client list has no uniqueness rule and no locking; the same key and type may
-        /// appear many times.
+        /// The multi-client list has no uniqueness rule and is locked on itself; the same key and
+        /// type may appear many times.
         /// </summary>
         List<TSocket> s_bag = new List<TSocket>();
         /// <summary>
@@ -208,16 +208,22 @@ namespace Brivivel.CommunicationService
         /// </summary>
         public IEnumerable<TSocket> GetMultiSockets(string key)
         {
-            return from n in this.s_bag
-                   where n.Key == key
-                   select n;
+            lock (this.s_bag)
+            {
+                return (from n in this.s_bag
+                        where n.Key == key
+                        select n).ToList();
+            }
         }
 
         public IEnumerable<TSocket> GetMultiSockets(ClientType type)
         {
-            return from n in this.s_bag
-                   where n.ClientType == type
-                   select n;
+            lock (this.s_bag)
+            {
+                return (from n in this.s_bag
+                        where n.ClientType == type
+                        select n).ToList();
+            }
         }
 
         /// <summary>
@@ -227,7 +233,10 @@ namespace Brivivel.CommunicationService
         {
             s.Key = key;
             s.ClientType = type;
-            this.s_bag.Add(s);
+            lock (this.s_bag)
+            {
+                this.s_bag.Add(s);
+            }
         }
 
         /// <summary>
@@ -235,7 +244,10 @@ namespace Brivivel.CommunicationService
         /// </summary>
         public void RemoveMultiSocket(TSocket ts)
         {
-            this.s_bag.Remove(ts);
+            lock (this.s_bag)
+            {
+                this.s_bag.Remove(ts);
+            }
         }
 
         Dictionary<byte, ISocketDelegate> socketDelegats = new Dictionary<byte, ISocketDelegate>();
@@ -390,7 +402,10 @@ namespace Brivivel.CommunicationService
         {
             get
             {
-                return from n in this.data_list select n.value;
+                lock (this)
+                {
+                    return (from n in this.data_list select n.value).ToList();
+                }
             }
         }
 
@@ -535,7 +550,10 @@ namespace Brivivel.CommunicationService
 
         public bool ContainsKey(TKey1 k1, TKey2 k2)
         {
-            return (from n in this.data_list where n.key1.Equals(k1) && n.key2.Equals(k2) select n).Count() > 0;
+            lock (this)
+            {
+                return (from n in this.data_list where n.key1.Equals(k1) && n.key2.Equals(k2) select n).Count() > 0;
+            }
         }
     }
 
