@@ -163,7 +163,7 @@ namespace Brivivel.ControlPanel.Controllers
                     dayTimes.Add(time);
                 }
 
-                for (var time = beginDate; time <= endDate; time = time.AddMonths(1))
+                for (var time = new DateTime(beginDate.Year, beginDate.Month, 1); time <= endDate; time = time.AddMonths(1))
                 {
                     xAxisHints.Add(time.ToString("MM"));
                 }
@@ -393,9 +393,9 @@ namespace Brivivel.ControlPanel.Controllers
             else //月
             {
                 statisticType = StatisticType.Month;
-                // Monthly points here begin at the month after beginDate's month, at its first day
+                // Monthly points here begin at beginDate's month, at its first day
                 // in UTC, and run through endDate's month.
-                for (var time = new DateTime(beginDate.Year, beginDate.Month, 1).AddMonths(1).ToUniversalTime();
+                for (var time = new DateTime(beginDate.Year, beginDate.Month, 1).ToUniversalTime();
                     time <= new DateTime(endDate.Year, endDate.Month, 1).ToUniversalTime();
                     time = time.AddMonths(1))
                 {
@@ -407,8 +407,8 @@ namespace Brivivel.ControlPanel.Controllers
                     groupKnowledgeCounts.Add(groupCount);
                 }
 
-                // Month labels step from beginDate, keeping its day of month.
-                for (var time = beginDate; time <= endDate; time = time.AddMonths(1))
+                // Month labels step from the first day of beginDate's month.
+                for (var time = new DateTime(beginDate.Year, beginDate.Month, 1); time <= endDate; time = time.AddMonths(1))
                 {
                     xAxisHints.Add(time.ToString("MM"));
                 }
@@ -685,7 +685,12 @@ namespace Brivivel.ControlPanel.Controllers
         {
             // Expiring the admin token on the response drops back-office access. The
             // forms-authentication sign-in is not ended here.
-            Response.Cookies.Get(UserContext.COOKIE_ADMINUSER_TOKEN).Expires = DateTime.Now;
+            var cookie = Response.Cookies.Get(UserContext.COOKIE_ADMINUSER_TOKEN);
+            cookie.Expires = DateTime.Now;
+            if (!String.IsNullOrEmpty(FormsAuthentication.CookieDomain))
+            {
+                cookie.Domain = FormsAuthentication.CookieDomain;
+            }
             return Redirect(SiteUrls.Instance().AdminLogin());
         }
         #endregion
