@@ -373,8 +373,8 @@ namespace Brivivel.ControlPanel.Controllers
                 vm.Id = advertising.Id;
                 vm.Name = advertising.Name;
                 vm.Body = advertising.Body;
-                vm.StartDate = advertising.StartDate;
-                vm.EndDate = advertising.EndDate;
+                vm.StartDate = advertising.StartDate.HasValue ? advertising.StartDate.Value.ToLocalTime() : (DateTime?)null;
+                vm.EndDate = advertising.EndDate.HasValue ? advertising.EndDate.Value.ToLocalTime() : (DateTime?)null;
                 vm.IsEnable = advertising.IsEnable;
                 // Only the position ids are passed to the view, for preselecting the position
                 // checkboxes.
