@@ -120,7 +120,7 @@ namespace Brivivel.ControlPanel.Controllers
             int signIndex = vm.EmailAddress.IndexOf('@');
             string domain = vm.EmailAddress.Substring(signIndex + 1);
             var outbox = emailService.GetOutboxDefaultConfig(domain);
-            vm.UserName = vm.EmailAddress.Substring(0, vm.EmailAddress.Length - domain.Length - 1);
+            vm.UserName = signIndex >= 0 ? vm.EmailAddress.Substring(0, signIndex) : vm.EmailAddress;
             if (outbox != null)
             {             
                 vm.Host = outbox.Host;
