@@ -112,9 +112,10 @@ namespace Brivivel.Core.Communication
 
             // If a send fails or there is no connection, the message is queued rather than
             // dropped, to be resent by CheckQueue.
-            if (connected)
+            var client = socketClient;
+            if (connected && client != null)
             {
-                if (!socketClient.Send(socketData))
+                if (!client.Send(socketData))
                 {
                     messageQueue.Enqueue(socketData);
                 }
@@ -205,9 +206,10 @@ namespace Brivivel.Core.Communication
             {
                 // Peek before dequeue keeps a failed message at the head, so messages go out in
                 // order and are retried every second until sent.
-                if (connected && messageQueue.TryPeek(out socketData))
+                var client = socketClient;
+                if (connected && client != null && messageQueue.TryPeek(out socketData))
                 {
-                    if (socketClient.Send(socketData))
+                    if (client.Send(socketData))
                     {
                         messageQueue.TryDequeue(out socketData);
                     }
