@@ -155,7 +155,7 @@ namespace Brivivel.Core.Components.Activities.Repositories
 
         public PagingDataSet<Activity> GetUserTenantTypeActivities(long userId, long visitorId, string activityItemKey, int pageSize, int pageIndex)
         {
-            string cacheKey = string.Format("UserTenantTypeActivities::UserId-{0}:VisitorId-{1};", userId, visitorId);
+            string cacheKey = string.Format("UserTenantTypeActivities::UserId-{0}:VisitorId-{1}:ActivityItemKey-{2};", userId, visitorId, activityItemKey);
 
             // The owner is always the User tenant type. The visitor sees site-box activities plus
             // those in the visitor's own inbox, newest first.
