@@ -124,6 +124,7 @@ namespace Brivivel.Core.Components.Attachments
 
             using (Stream fileStream = file.InputStream)
             {
+                storeProvider.AddOrUpdateFile(attachment.StorePath, attachment.FullStoreName, fileStream);
                 // This only reads the image to check for animation; the resize below reads the
                 // same stream again.
                 Image image = Image.FromStream(fileStream);
@@ -131,8 +132,7 @@ namespace Brivivel.Core.Components.Attachments
                 {
                     // Animated GIFs are not resized, so only the original file is stored for them.
                     Stream imageStream = ImageProcessor.Resize(fileStream, imageWidth, imageHeight, ResizeMethod.AutoCrop);
-                    // Only the resized copy is written here; the original file is never stored,
-                    // unlike in Upload.
+                    // The resized copy is written next to the original file stored above.
                     storeProvider.AddOrUpdateFile(attachment.StorePath, storeProvider.GetSizeImageName(attachment.FullStoreName, new Size(imageWidth, imageHeight), ResizeMethod.AutoCrop), imageStream);
                     if (imageStream != fileStream)
                     {
@@ -738,11 +738,11 @@ namespace Brivivel.Core.Components.Attachments
                 {
                     using (PdfReader reader = new PdfReader(filePath))                    
                     {
-                        ITextExtractionStrategy strategy = new SimpleTextExtractionStrategy();
-                        // PDF page numbers start at 1. The same strategy object is reused for
-                        // every page, so its text builds up across pages.
+                        // PDF page numbers start at 1. Each page gets its own strategy, since a
+                        // strategy's text builds up across pages.
                         for (int i = 1; i <= reader.NumberOfPages; i++)                        
                         {
+                            ITextExtractionStrategy strategy = new SimpleTextExtractionStrategy();
                             string line = PdfTextExtractor.GetTextFromPage(reader, i, strategy);                            
                             if (!string.IsNullOrEmpty(line))                            
                             {
