@@ -88,13 +88,14 @@ namespace Brivivel.Core.Components.Attachments.Repositories
 				var dateTime = dateTimes.ElementAt(i);
 				if (statisticType == StatisticType.Day)
 				{
-					sql.Append("select @2 as Orderby, count(*) as Count from Attachment where DateCreated >= @0 and DateCreated< @1", dateTime, dateTime.AddDays(1), i);
+					sql.Append("select @2 as Orderby, count(*) as Count from Attachment where DateCreated >= @0 and DateCreated< @1 and ReferenceId = 0", dateTime, dateTime.AddDays(1), i);
 				}
 				else
 				{
-					sql.Append("select @2 as Orderby, count(*) as Count from Attachment where DateCreated >= @0 and DateCreated< @1", dateTime, dateTime.AddMonths(1), i);
+					sql.Append("select @2 as Orderby, count(*) as Count from Attachment where DateCreated >= @0 and DateCreated< @1 and ReferenceId = 0", dateTime, dateTime.AddMonths(1), i);
 				}
 			}
+			if (dateTimes.Any()) sql.Append("order by Orderby");
             var result = CreateDAO().Fetch<dynamic>(sql).Select(s => s.Count).Cast<int>();
             return result;
 		}
