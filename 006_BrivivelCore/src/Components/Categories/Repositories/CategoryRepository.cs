@@ -70,7 +70,8 @@ namespace Brivivel.Core.Components.Categories.Repositories
         {
             var priKeyCacheKey = new StringBuilder(RealTimeCacheHelper.GetListCacheKeyPrefix(CacheVersionType.Area, "ParentId", parentId));
             var cacheKey = priKeyCacheKey.AppendFormat("GetChildCategories::includeDescendant-{0}", includeDescendant).ToString();
-            var results = cacheService.Get<IEnumerable<Category>>(cacheKey);
+            // Descendant lists span many ParentId areas, so they are always read from the database.
+            var results = includeDescendant ? null : cacheService.Get<IEnumerable<Category>>(cacheKey);
             if (results == null)
             {
                 var sql = Sql.Builder;
