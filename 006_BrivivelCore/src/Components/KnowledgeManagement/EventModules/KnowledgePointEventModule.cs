@@ -97,9 +97,13 @@ namespace Brivivel.Core.Components.KnowledgeManagement.EventModules
                     }
 
                 }
-                // The team deduction runs without the draft or ReferenceId checks used for the
-                // user deduction.
-                pointService.AddTeamPoint(kb.OwnerId, kb.TenantTypeId, pointItemKey1);
+                // The team deduction skips drafts and items with a positive ReferenceId, matching
+                // the create path, which awards no team points for them.
+                Wiki deletedWiki = eventArgs.Knowledge as Wiki;
+                if (eventArgs.Knowledge.ReferenceId <= 0 && (deletedWiki == null || !deletedWiki.IsDraft))
+                {
+                    pointService.AddTeamPoint(kb.OwnerId, kb.TenantTypeId, pointItemKey1);
+                }
             }
         }
 
