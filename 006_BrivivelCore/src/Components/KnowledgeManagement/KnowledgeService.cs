@@ -348,16 +348,16 @@ namespace Brivivel.Core.Components.KnowledgeManagement
                 } else if (permissionItemKey == PermissionItemKeys.Instance().KB_AddKnowledge())
                 {
                     if (!permissionService.CheckUserPermission(userId,
-                            PermissionItemKeys.Instance().Attachment_Upload(), kbId,
+                            PermissionItemKeys.Instance().Attachment_Upload(), childKB.Id,
                             TenantTypeIds.Instance().KnowledgeBase(),
                             () => userService.IsTeamMember(currentUser.UserId, childKB.OwnerId))
                         && !permissionService.CheckUserPermission(userId, PermissionItemKeys.Instance().Wiki_Create(),
-                            kbId, TenantTypeIds.Instance().KnowledgeBase(),
+                            childKB.Id, TenantTypeIds.Instance().KnowledgeBase(),
                             () => userService.IsTeamMember(currentUser.UserId, childKB.OwnerId)))
                         continue;
                     permitedKbs.Add(childKB);
                 }
-                else if (permissionService.CheckUserPermission(userId, permissionItemKey, kbId,
+                else if (permissionService.CheckUserPermission(userId, permissionItemKey, childKB.Id,
                     TenantTypeIds.Instance().KnowledgeBase(),
                     () => userService.IsTeamMember(currentUser.UserId, childKB.OwnerId)))
                 {
@@ -438,9 +438,10 @@ namespace Brivivel.Core.Components.KnowledgeManagement
                 }
             }
 
+            RemoviKnowledgePermission(knowledgeInBase);
             knowledgeInBase.KBId = kbId;
             // A moved item goes back to inheriting, and the target category's permissions are
-            // copied onto it. Permissions it held from the old category are not removed here.
+            // copied onto it. Permissions it held from the old category are removed first.
             knowledgeInBase.InheritPermission = true;
             knowledgeInBaseRepository.Update(knowledgeInBase);
             InitKnowledgePermission(knowledgeInBase);
