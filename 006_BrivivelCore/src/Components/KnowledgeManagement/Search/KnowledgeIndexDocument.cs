@@ -258,6 +258,7 @@ namespace Brivivel.Core.Components.KnowledgeManagement.Search
                                 // flushed into its own Body field.
                                 for (int i = 1; i <= reader.NumberOfPages; i++)
                                 {
+                                    textStrategy = new SimpleTextExtractionStrategy();
                                     string charForPage = PdfTextExtractor.GetTextFromPage(reader, i, textStrategy);
                                     if (!string.IsNullOrEmpty(charForPage))
                                     {
