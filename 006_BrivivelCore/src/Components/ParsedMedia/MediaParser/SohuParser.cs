@@ -20,7 +20,7 @@ namespace Brivivel.Core.Components.ParsedMedia.MediaParser
 
             // A personal "pw" address carries no usable video id, so its page is fetched to read
             // the real one and rewrite the address to the "vw" form.
-            Regex regex = new Regex(@"http://my.tv.sohu.com/u/pw/\d+_\d+_\d+", RegexOptions.IgnoreCase);
+            Regex regex = new Regex(@"^http://my\.tv\.sohu\.com/u/pw/\d+_\d+_\d+", RegexOptions.IgnoreCase);
             Match match = regex.Match(url);
 
             if (match.Success)
