@@ -24,7 +24,7 @@ namespace Brivivel.Core.Components.ParsedMedia.MediaParser
             Regex reg = new Regex(pattern, RegexOptions.IgnoreCase);
             var match = reg.Match(url);
 
-           var pattern2 = @"http://www.tudou.com/listplay/(?<specialId>[^/]*?).html";
+           var pattern2 = @"^http://www.tudou.com/listplay/(?<specialId>[^/]*?).html";
            Regex reg2 = new Regex(pattern2, RegexOptions.IgnoreCase);
            var match2 = reg2.Match(url);
             // Album and list links name a collection, not a video; the page is fetched to find the
