@@ -40,7 +40,7 @@ namespace Brivivel.Core.Components.Permissions
         {
             var oldRole = GetRole(role.RoleName);
             // Built-in roles cannot be changed through this method; it returns false for them.
-            if (role.IsBuiltIn)
+            if (oldRole != null && oldRole.IsBuiltIn)
             {
                 return false;
             }
@@ -58,7 +58,7 @@ namespace Brivivel.Core.Components.Permissions
         {
             var role = GetRole(roleName);
             // Built-in roles are never deleted here.
-            if (role.IsBuiltIn)
+            if (role == null || role.IsBuiltIn)
             {
                 return false;
             }
