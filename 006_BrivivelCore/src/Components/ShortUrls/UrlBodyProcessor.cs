@@ -36,10 +36,7 @@ namespace Brivivel.Core.Components.ShortUrls
 
             }
 
-            foreach (string url in urls)
-            {
-                body = body.Replace(url, string.Format("<a href=\"{0}\" target=\"_blank\">{0}</a>", url));
-            }
+            body = regExp.Replace(body, m => urls.Contains(m.Value) ? string.Format("<a href=\"{0}\" target=\"_blank\">{0}</a>", m.Value) : m.Value);
             return body;
         }
     }
