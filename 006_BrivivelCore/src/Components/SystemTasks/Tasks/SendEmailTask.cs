@@ -23,10 +23,10 @@ namespace Brivivel.Core.Components.SystemTasks.Tasks
             var successEmails = new List<int>();
             var failedEmails = new List<int>();
 
-            RWLock.EnterWriteLock();
-
             var smtpSetting = DIContainer.Resolve<ISettingsManager<EmailSendSetting>>();
             var emailSendSetting = smtpSetting.Get();
+
+            RWLock.EnterWriteLock();
 
             try
             {
@@ -50,9 +50,21 @@ namespace Brivivel.Core.Components.SystemTasks.Tasks
             {
                 // Runs in finally, so mails already sent are deleted and failures are passed on
                 // with the retry interval and try count, even if a later send throws.
-                emailService.SendFailed(failedEmails,emailSendSetting.SendTimeInterval,emailSendSetting.NumberOfTries);
-                emailService.Delete(successEmails);
-                RWLock.ExitWriteLock();
+                try
+                {
+                    emailService.SendFailed(failedEmails,emailSendSetting.SendTimeInterval,emailSendSetting.NumberOfTries);
+                }
+                finally
+                {
+                    try
+                    {
+                        emailService.Delete(successEmails);
+                    }
+                    finally
+                    {
+                        RWLock.ExitWriteLock();
+                    }
+                }
 
             }
         }
