@@ -120,9 +120,9 @@ namespace Brivivel.Core.Components.Users.Repositories
         /// <returns>按加入日期倒序的人员列表</returns>
         public IEnumerable<User> GetNewUsersOrderByUserCreateDateDesc(int topNumber, long userId)
         {
-            // The cache key is constant and does not include userId or topNumber, so the first
-            // cached result is served to every caller until it expires.
-            return GetPagingEntities(topNumber, 1, CachingExpirationType.FrequentlyModifiedObjectCollection, () => { return "GetNewUsersOrderByUserCreateDateDesc::"; },
+            // The cache key includes userId and topNumber, so each combination is cached
+            // separately until it expires.
+            return GetPagingEntities(topNumber, 1, CachingExpirationType.FrequentlyModifiedObjectCollection, () => { return string.Format("GetNewUsersOrderByUserCreateDateDesc::topNumber:{0}-userId:{1}", topNumber, userId); },
                 () =>
                 {
                     // In LIKE, "_" is a single-character wildcard, so this excludes any name
