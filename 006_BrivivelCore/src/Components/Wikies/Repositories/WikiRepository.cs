@@ -145,11 +145,12 @@ namespace Brivivel.Core.Components.Wikies.Repositories {
                 DateTime dateTime = dateTimes.ElementAt(i);
 
                 if (statisticType == StatisticType.Day) {
-                    sql.Append("select @2 as Orderby, count(*) as Count from Wiki where DateCreated >= @0 and DateCreated< @1", dateTime, dateTime.AddDays(1), i);
+                    sql.Append("select @2 as Orderby, count(*) as Count from Wiki where DateCreated >= @0 and DateCreated< @1 and ReferenceId = 0 and IsDraft = 0", dateTime, dateTime.AddDays(1), i);
                 } else {
-                    sql.Append("select @2 as Orderby, count(*) as Count from Wiki where DateCreated >= @0 and DateCreated< @1", dateTime, dateTime.AddMonths(1), i);
+                    sql.Append("select @2 as Orderby, count(*) as Count from Wiki where DateCreated >= @0 and DateCreated< @1 and ReferenceId = 0 and IsDraft = 0", dateTime, dateTime.AddMonths(1), i);
                 }
             }
+            sql.Append("order by Orderby");
             return CreateDAO().Fetch<dynamic>(sql).Select(n => n.Count).Cast<int>();
         }
     }
