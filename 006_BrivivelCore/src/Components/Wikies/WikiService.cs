@@ -250,6 +250,8 @@ namespace Brivivel.Core.Components.Wikies {
             from.Name = to.Name;
             from.Summary = to.Summary;
             from.Body = to.Body;
+            ResolveLogo(from);
+            from.Attachment = ResolveAttachmentForEdit(from.Body);
             from.UserCreated = to.UserCreated;
             from.UserModified = to.UserModified;
             from.DateCreated = to.DateCreated;
