@@ -501,7 +501,7 @@ namespace Brivivel.Core.Security.Authorize
                 }
                 //判断原附件是否有查看权限
                 var att = attachmentService.Get(attachment.ReferenceId);
-                return Attachment_View(att, userId);
+                return att != null && Attachment_View(att, userId);
             }
             //检查权限（附件类型是最底层的，因为附件一定会在任意一个知识库中）
             return checkKnowledgePermission(
@@ -548,7 +548,7 @@ namespace Brivivel.Core.Security.Authorize
                 }
                 //判断原附件是否有下载权限
                 var att = attachmentService.Get(attachment.ReferenceId);
-                return Attachment_Download(att);
+                return att != null && Attachment_Download(att);
             }
             //检查权限（附件类型是最底层的，因为附件一定会在任意一个知识库中）
             return checkKnowledgePermission(
@@ -577,7 +577,7 @@ namespace Brivivel.Core.Security.Authorize
                 }
                 //判断原附件是否有删除权限
                 var att = attachmentService.Get(attachment.ReferenceId);
-                return Attachment_Delete(att);
+                return att != null && Attachment_Delete(att);
             }
             //检查权限（附件类型是最底层的，因为附件一定会在任意一个知识库中）
             return checkKnowledgePermission(
@@ -638,7 +638,7 @@ namespace Brivivel.Core.Security.Authorize
                 
                 //判断原文章是否有查看权限
                 var temp = wikiService.Get(wiki.ReferenceId);
-                return Wiki_View(temp, userId);
+                return temp != null && Wiki_View(temp, userId);
             }
             //检查权限（文章类型是最底层的，因为文章一定会在任意一个知识库中）
             return checkKnowledgePermission(
@@ -684,7 +684,7 @@ namespace Brivivel.Core.Security.Authorize
             if (wiki.ReferenceId > 0)
             {
                 var temp = wikiService.Get(wiki.ReferenceId);
-                return Wiki_Edit(temp);
+                return temp != null && Wiki_Edit(temp);
             }
 
             //检查权限（文章类型是最底层的，因为文章一定会在任意一个知识库中）
@@ -723,7 +723,7 @@ namespace Brivivel.Core.Security.Authorize
                 }
 
                 var temp = wikiService.Get(wiki.ReferenceId);
-                return Wiki_Delete(temp);
+                return temp != null && Wiki_Delete(temp);
             }
 
             //检查权限（文章类型是最底层的，因为文章一定会在任意一个知识库中）
