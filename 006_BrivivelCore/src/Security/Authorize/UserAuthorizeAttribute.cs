@@ -43,9 +43,9 @@ namespace Brivivel.Core.Security.Authorize
 
             if (!isAuthenticated)
             {
-                // POST is tested before the child-action and AJAX checks. An anonymous post
-                // therefore always gets the login redirect or a JSON hint, never an empty result.
-                if (filterContext.RequestContext.HttpContext.Request.HttpMethod.Equals("post",StringComparison.OrdinalIgnoreCase))
+                // POST is tested before the AJAX checks; child actions fall through to the empty result.
+                // An anonymous post to a non-child action gets the login redirect or a JSON hint.
+                if (filterContext.RequestContext.HttpContext.Request.HttpMethod.Equals("post",StringComparison.OrdinalIgnoreCase) && !filterContext.IsChildAction)
                 {
                     if (filterContext.RequestContext.HttpContext.Request.IsAjaxRequest())
                     {
@@ -75,7 +75,7 @@ namespace Brivivel.Core.Security.Authorize
                 {
                     // Only AJAX callers that sent JSON get a JSON hint. Other AJAX requests are
                     // redirected to the login page.
-                    if (filterContext.RequestContext.HttpContext.Request.ContentType.Equals("application/json", StringComparison.OrdinalIgnoreCase))
+                    if (filterContext.RequestContext.HttpContext.Request.ContentType.StartsWith("application/json", StringComparison.OrdinalIgnoreCase))
                     {
                         filterContext.Result = new JsonResult
                         {
@@ -133,7 +133,7 @@ namespace Brivivel.Core.Security.Authorize
 
                 if (filterContext.RequestContext.HttpContext.Request.IsAjaxRequest())
                 {
-	                if (filterContext.RequestContext.HttpContext.Request.ContentType.Equals("application/json", StringComparison.OrdinalIgnoreCase))
+	                if (filterContext.RequestContext.HttpContext.Request.ContentType.StartsWith("application/json", StringComparison.OrdinalIgnoreCase))
 	                {
 		                filterContext.Result = new JsonResult
 			                {
