@@ -54,9 +54,9 @@ namespace System.Web.Mvc
             {
                 //已选所属知识库
                 KnowledgeBase selectedKB = kbService.GetKB(selectedKBId.Value);
-                // Ancestors are looked up for rootKB, and the selected category's name is appended
+                // Ancestors are looked up for selectedKB, and the selected category's name is appended
                 // after them.
-                var ancentorKBs = kbService.GetAncestorKBs(rootKB.Id);
+                var ancentorKBs = kbService.GetAncestorKBs(selectedKB.Id);
                 string kbSelectHtml=string.Empty;
                 // A null or empty ancestor list leaves only the selected name in the path.
                 if (ancentorKBs != null && ancentorKBs.Count()>0)
