@@ -120,6 +120,11 @@ namespace Brivivel.Core.TenantTypes
         {
             // Deletes rows in tableName whose referenced tenant object no longer exists, per
             // tenant type found in the table.
+            if (string.IsNullOrEmpty(referenceTenantTypeFieldName))
+            {
+                return;
+            }
+
             PetaPocoDatabase db = PetaPocoDatabase.CreateInstance();
             var sql = Sql.Builder.Select("distinct " + referenceTenantTypeFieldName).From(tableName);
             var tenantTypes = db.Fetch<string>(sql);
