@@ -33,7 +33,7 @@ namespace Brivivel.Core.ViewModels
         [Display(Name = "昵称")]
         [Required(ErrorMessage = "请输入昵称")]
         [StringLength(32, MinimumLength = 2, ErrorMessage = "允许输入2-32个字符")]
-        [RegularExpression("^[\\w|u4e00-\\u9fa5|-]{1,64}$", ErrorMessage = "只能是字母、数字、汉字、下换线和-")]
+        [RegularExpression("^[\\w|\\u4e00-\\u9fa5|-]{1,64}$", ErrorMessage = "只能是字母、数字、汉字、下换线和-")]
         public string NickName { get; set; }
 
         /// <summary>性别</summary>
