@@ -47,7 +47,7 @@ namespace Brivivel.Core.Components.Documentes.EventModules
                     }
                     // The notice goes from the commenter to the attachment's creator and is tied
                     // to the attachment id and its tenant type.
-                    var noticeMessage = string.Format("{0} 评论了你的文档，{1}。",UserContext.GetTrueNameByUserId(comment.UserId), linkText);
+                    var noticeMessage = string.Format("{0} 评论了你的文档，{1}。",System.Web.HttpUtility.HtmlEncode(UserContext.GetTrueNameByUserId(comment.UserId)), linkText);
                     this.noticeService.Send(comment.UserId, attachment.UserCreated, noticeMessage, requestUrl, statusCode , attachment.Id, TenantTypeIds.Instance().Attachment());
                 }
             }
