@@ -79,6 +79,10 @@ namespace Brivivel.Document.Controllers
             if (kbId == 0)
             {//获取当前登录人所属的知识库
                 kb = knowledgeService.GetUserKB(user.UserId);
+                if (kb == null)
+                {
+                    return HttpNotFound();
+                }
             }
             else
             {
@@ -278,6 +282,7 @@ namespace Brivivel.Document.Controllers
         /// Moving needs manage permission on both the source and the target folder. Each denial
         /// message names the folder that failed the check.
         /// </summary>
+        [HttpPost]
         public ActionResult _MoveDocument(long knowledgeId, long targetKBId)
         {
             var knowledgeInBase = this.knowledgeService.GetKnowledgeInBaseByKnowledgeId(knowledgeId);
@@ -306,6 +311,7 @@ namespace Brivivel.Document.Controllers
         /// The service does the move, and any exception it throws is turned into a failure message
         /// instead of an error page.
         /// </summary>
+        [HttpPost]
         public ActionResult _MoveDirectory(long kbId, long targetKBId)
         {
             if (!Authorizer.Instance().KB_Manage(kbId))
