@@ -20,7 +20,7 @@ namespace Brivivel.Document.Providers
         {
             // The caller's route values are copied so that adding activityTenantTypeId does not
             // change the dictionary that was passed in.
-            var newRouteValues = new RouteValueDictionary(routeValues);
+            var newRouteValues = routeValues != null ? new RouteValueDictionary(routeValues) : new RouteValueDictionary();
             newRouteValues.Add("activityTenantTypeId", TenantTypeIds.Instance().Wiki());
             // Order 3 sets this entry's position within the information flow menu.
             builder.Add("文章", 3, item => item.Action("_Activities", "Activity", string.Empty, newRouteValues).AddDisplayArea("Brivivel.Home"));
