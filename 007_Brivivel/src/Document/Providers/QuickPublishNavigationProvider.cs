@@ -17,10 +17,10 @@ namespace Brivivel.Document.Providers
         {
             // Each entry gets its own copy of the route values, because both add the "type" key
             // and sharing one dictionary would make the second Add throw.
-            var wikiRouteValues = new RouteValueDictionary(routeValues);
+            var wikiRouteValues = new RouteValueDictionary(routeValues ?? new RouteValueDictionary());
             wikiRouteValues.Add("type", "Wiki");
             builder.Add("写文章", 6, item => item.Action("_SelectKB", "Knowledge", string.Empty, wikiRouteValues).TargetBlank().AddDisplayArea("Brivivel.Home"));
-            var attachmentRouteValues = new RouteValueDictionary(routeValues);
+            var attachmentRouteValues = new RouteValueDictionary(routeValues ?? new RouteValueDictionary());
             attachmentRouteValues.Add("type", "Attachment");
             builder.Add("传文件", 7, item => item.Action("_SelectKB", "Knowledge", string.Empty, attachmentRouteValues).TargetBlank().AddDisplayArea("Brivivel.Home"));
         }
