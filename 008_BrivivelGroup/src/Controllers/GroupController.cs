@@ -172,6 +172,11 @@ namespace Brivivel.Group.Controllers
         
         public PartialViewResult _AnnouncementList(long groupId, int pageIndex = 1)
         {
+            var group = groupService.Get(groupId);
+            if (group == null || !Authorizer.Instance().Group_View(group))
+            {
+                return this.NoPermissionResult() as PartialViewResult;
+            }
             int pageSize = 3;
             var announcements = this.announcementService.GetOwnerAnnouncements(TenantTypeIds.Instance().Group(), groupId, pageSize, pageIndex);
             ViewData["groupId"] = groupId;
@@ -589,6 +594,11 @@ namespace Brivivel.Group.Controllers
         #region 群成员相关
         public PartialViewResult _MemberList(long groupId, int pageIndex = 1)
         {
+            var group = groupService.Get(groupId);
+            if (group == null || !Authorizer.Instance().Group_View(group))
+            {
+                return this.NoPermissionResult() as PartialViewResult;
+            }
             int pageSize = 20;
             var pagingUserInGroupData = this.userService.GetPagingUserInTeams(new long[] { groupId }, null, pageSize, pageIndex);
             var userIds = pagingUserInGroupData.Select(n => n.UserId).Distinct();//根据UserIds只用来查找用户
