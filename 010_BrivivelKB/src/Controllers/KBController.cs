@@ -442,7 +442,7 @@ namespace Brivivel.KB.Controllers
                     return this.HttpNotFound();
                 }
                 //选中文件夹的兄弟文件夹（被选中节点及父节点都要展开）
-                IEnumerable<KnowledgeBase> childList = this.knowledgeService.GetChildKBs(selectedKB.ParentId, false);
+                IEnumerable<KnowledgeBase> childList = this.knowledgeService.GetPermitedChildKBs(selectedKB.ParentId, PermissionItemKeys.Instance().KB_View(), UserContext.CurrentUser.UserId);
                 kbList2.AddRange(childList);
 
                 IEnumerable<KnowledgeBase> ancestorKBs = this.knowledgeService.GetAncestorKBs(selectedKBId.Value);
@@ -451,7 +451,7 @@ namespace Brivivel.KB.Controllers
                     if (kb.ParentId != 0 && kb.ParentId != rootKB.Id)
                     {
                         //选中文件夹的任何一级父文件夹的兄弟文件夹
-                        IEnumerable<KnowledgeBase> lst = this.knowledgeService.GetChildKBs(kb.ParentId, false);
+                        IEnumerable<KnowledgeBase> lst = this.knowledgeService.GetPermitedChildKBs(kb.ParentId, PermissionItemKeys.Instance().KB_View(), UserContext.CurrentUser.UserId);
                         kbList2.AddRange(lst);
                     }
                 }
@@ -964,6 +964,7 @@ namespace Brivivel.KB.Controllers
             return Json(new SystemMessageData(SystemMessageType.Success, "知识权限设置成功"));
         }
 
+        [HttpPost]
         public ActionResult _MoveKnowledge(long knowledgeId, long targetKBId)
         {
             KnowledgeInBase kib = this.knowledgeService.GetKnowledgeInBaseByKnowledgeId(knowledgeId);
@@ -989,6 +990,7 @@ namespace Brivivel.KB.Controllers
             return this.Json(new SystemMessageData(SystemMessageType.Success, "移动文件成功"));
         }
 
+        [HttpPost]
         public ActionResult _MoveKB(long kbId, long targetKBId)
         {
             if (!Authorizer.Instance().KB_Manage(kbId))
@@ -1466,7 +1468,7 @@ namespace Brivivel.KB.Controllers
                     }
                     else
                     {
-                        sourceText = string.Format("来自[<a href=\"{0}\" target=\"_blank\" title=\"{1}\">{2}</a>]", SiteUrls.Instance().OrganizationHome(organization.Id, "teamActivities", null), organization.Name, StringUtility.Trim(organization.Name, 10));
+                        sourceText = string.Format("来自[<a href=\"{0}\" target=\"_blank\" title=\"{1}\">{2}</a>]", SiteUrls.Instance().OrganizationHome(organization.Id, "teamActivities", null), HttpUtility.HtmlEncode(organization.Name), HttpUtility.HtmlEncode(StringUtility.Trim(organization.Name, 10)));
                     }
                 }
                 else
@@ -1476,7 +1478,7 @@ namespace Brivivel.KB.Controllers
                     string tenantUrl = this.tenantTypeService.GetTenantUrl(kb.TenantTypeId, kb.OwnerId);
                     if (!string.IsNullOrEmpty(tenantName))
                     {
-                        sourceText = string.Format("来自{0}[<a href=\"{1}\" target=\"_blank\" title=\"{2}\">{3}</a>]", tenantTypeName, tenantUrl, tenantName, StringUtility.Trim(tenantName, 10));
+                        sourceText = string.Format("来自{0}[<a href=\"{1}\" target=\"_blank\" title=\"{2}\">{3}</a>]", tenantTypeName, tenantUrl, HttpUtility.HtmlEncode(tenantName), HttpUtility.HtmlEncode(StringUtility.Trim(tenantName, 10)));
                     }
                     else
                     {
