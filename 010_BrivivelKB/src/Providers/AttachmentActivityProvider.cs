@@ -73,14 +73,16 @@ namespace Brivivel.KB.Providers
         /// <returns></returns>
         public KeyValuePair<long, object> GetActivityData(Activity activity)
         {
-            // Each lookup here uses the previous result without a null check, so an attachment
-            // with no knowledge-base link stops the whole entry.
+            // Each lookup here checks the previous result for null, so an attachment
+            // with no knowledge-base link gives an entry without a base label.
             var attachment = attachmentService.Get(activity.SourceId);
+            if (attachment == null)
+                return new KeyValuePair<long, object>(activity.Id, null);
             // The attachment's own Id is used as the knowledge Id to find its base.
             var kbInfo = knowledgeService.GetKnowledgeInBaseByKnowledgeId(attachment.Id);
-            var kb = knowledgeService.GetKB(kbInfo.KBId);
+            var kb = kbInfo == null ? null : knowledgeService.GetKB(kbInfo.KBId);
             // This formatted label is never read; ShareFrom below uses GetSourceText instead.
-            var sourceText = string.Format("来自 [{0}]", kb.Name);
+            var sourceText = string.Format("来自 [{0}]", kb == null ? null : kb.Name);
             var currentUser = UserContext.CurrentUser;
             var viewData = new
             {
@@ -98,7 +100,7 @@ namespace Brivivel.KB.Providers
                     MediaType = attachment.MediaType.ToString(),
                     CommentURI = SiteUrls.Instance()._CreateComment(attachment.Id, TenantTypeIds.Instance().Attachment(), attachment.UserCreated),
                     DeleteURI = SiteUrls.Instance()._AttachmentDelete(attachment.Id),
-                    Tag = new { TagId = kb.Id, TagName = kb.Name }
+                    Tag = kb == null ? null : new { TagId = kb.Id, TagName = kb.Name }
                 }
             };
             return new KeyValuePair<long, object>(activity.Id, viewData);
