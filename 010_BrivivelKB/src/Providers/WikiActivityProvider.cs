@@ -68,11 +68,13 @@ namespace Brivivel.KB.Providers
         /// <returns></returns>
         public KeyValuePair<long, object> GetActivityData(Activity activity)
         {
-            // The wiki, its base link and the base are loaded in a chain with no null checks, so
-            // an article outside any base cannot be shown.
+            // The wiki, its base link and the base are loaded in a chain; an article outside any
+            // base is shown without a base label.
             var wiki = wikiService.Get(activity.SourceId);
+            if (wiki == null)
+                return new KeyValuePair<long, object>(activity.Id, null);
             var kbInfo = knowledgeService.GetKnowledgeInBaseByKnowledgeId(wiki.Id);
-            var kb = knowledgeService.GetKB(kbInfo.KBId);
+            var kb = kbInfo == null ? null : knowledgeService.GetKB(kbInfo.KBId);
 
             var currentUser = UserContext.CurrentUser;
             // Field names and casing are read by the shared activity template script, so renaming
@@ -94,7 +96,7 @@ namespace Brivivel.KB.Providers
                     DetailURI = SiteUrls.Instance().MobileWikiDetailData(wiki.Id),
                     CommentURI = SiteUrls.Instance()._CreateComment(wiki.Id, TenantTypeIds.Instance().Wiki(), wiki.UserCreated),
                     DeleteURI = SiteUrls.Instance()._WikiDelete(wiki.Id),
-                    Tag = new { TagId = kb.Id, TagName = kb.Name }
+                    Tag = kb == null ? null : new { TagId = kb.Id, TagName = kb.Name }
                 }
             };
             return new KeyValuePair<long, object>(activity.Id, viewData);
