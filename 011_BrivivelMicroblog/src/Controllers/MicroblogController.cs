@@ -169,6 +169,11 @@ namespace Brivivel.Microblog.Controllers
             {
                 //将引用的资料加到分享中
                 var attachment = attachmentService.Get(objectId.Value);
+                if (!Authorizer.Instance().Attachment_View(attachment))
+                {
+                    return this.NoPermissionResult();
+                }
+
                 if (attachment.MediaType == MediaType.Image)
                 {
                     if (imageIds == null)
@@ -631,7 +636,7 @@ namespace Brivivel.Microblog.Controllers
                     var org = organizationService.Get(microblog.OwnerId);
                     if (org != null)
                     {
-                        sourceText = string.Format("来自[<a href=\"{0}\" title=\"{1}\">{2}</a>]", SiteUrls.Instance().OrganizationHome(org.Id, "teamActivities"), org.Name, StringUtility.Trim(org.Name, 10));
+                        sourceText = string.Format("来自[<a href=\"{0}\" title=\"{1}\">{2}</a>]", SiteUrls.Instance().OrganizationHome(org.Id, "teamActivities"), HttpUtility.HtmlEncode(org.Name), HttpUtility.HtmlEncode(StringUtility.Trim(org.Name, 10)));
                     }
                     else
                     {
@@ -645,7 +650,7 @@ namespace Brivivel.Microblog.Controllers
                     var tenantUrl = tenantTypeService.GetTenantUrl(microblog.TenantTypeId, microblog.OwnerId);
                     if (!string.IsNullOrEmpty(tenantName))
                     {
-                        sourceText = string.Format("来自{0}[<a href=\"{1}\" title=\"{2}\">{3}</a>]", tenantType, tenantUrl, tenantName, StringUtility.Trim(tenantName, 10));
+                        sourceText = string.Format("来自{0}[<a href=\"{1}\" title=\"{2}\">{3}</a>]", tenantType, tenantUrl, HttpUtility.HtmlEncode(tenantName), HttpUtility.HtmlEncode(StringUtility.Trim(tenantName, 10)));
                     }
                     else
                     {
