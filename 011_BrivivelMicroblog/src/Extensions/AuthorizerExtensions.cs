@@ -92,7 +92,7 @@ namespace Brivivel.Microblog.Extensions
 
             if (microblog.TenantTypeId == TenantTypeIds.Instance().User())
             {
-                if (microblog.Range == ShareRange.AllUsers || microblog.Range == ShareRange.Private)
+                if (microblog.Range == ShareRange.AllUsers)
                     return true;
             }
             else
