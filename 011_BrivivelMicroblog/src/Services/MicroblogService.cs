@@ -192,6 +192,10 @@ namespace Brivivel.Microblog.Services
         public PagingDataSet<MicroblogEntity> GetMicroblogsByTagName(string tagName, long? ownerId, string tenantTypeId, int pageSize, int pageIndex)
         {
             Tag tag = tagService.Get(tagName, ownerId, tenantTypeId);
+            if (tag == null)
+            {
+                return new PagingDataSet<MicroblogEntity>(new List<MicroblogEntity>()) { TotalRecords = 0, PageSize = pageSize, PageIndex = pageIndex };
+            }
             PagingDataSet<TagReference> tagReferences = tagService.GetReferencesByTagId(tag.Id, TenantTypeIds.Instance().Microblog(), pageSize, pageIndex);
             IEnumerable<MicroblogEntity> microblogs = this.GetMicroblogs(tagReferences.Select(n => n.ReferenceId));
 
@@ -203,6 +207,10 @@ namespace Brivivel.Microblog.Services
         public PagingDataSet<MicroblogEntity> GetMicroblogsByTagId(long tagId, int pageSize, int pageIndex)
         {
             Tag tag = tagService.Get(tagId);
+            if (tag == null)
+            {
+                return new PagingDataSet<MicroblogEntity>(new List<MicroblogEntity>()) { TotalRecords = 0, PageSize = pageSize, PageIndex = pageIndex };
+            }
             PagingDataSet<TagReference> tagReferences = tagService.GetReferencesByTagId(tag.Id, TenantTypeIds.Instance().Microblog(), pageSize, pageIndex);
             IEnumerable<MicroblogEntity> microblogs = this.GetMicroblogs(tagReferences.Select(n => n.ReferenceId));
             PagingDataSet<MicroblogEntity> result = new PagingDataSet<MicroblogEntity>(microblogs) { TotalRecords = tagReferences.TotalRecords, PageSize = pageSize, PageIndex = pageIndex };
