@@ -7,6 +7,7 @@ namespace Brivivel.Microblog
     using Brivivel.Microblog.Extensions;
     using Brivivel.Core.Components.Users;
     using System.Text.RegularExpressions;
+    using System.Collections.Generic;
     /// <summary>
     /// Turns #name# in a post into topic links, only for tags referenced by that post.
     /// </summary>
@@ -39,6 +40,7 @@ namespace Brivivel.Microblog
                         {
                             int i = 0;
                             int lastindex = -1;
+                            var replacedValues = new HashSet<string>();
                             while (tagMatch != null)
                             {
                                 // Every second match is skipped, since the closing '#' of one
@@ -56,7 +58,8 @@ namespace Brivivel.Microblog
                                 }
                                 if (!string.IsNullOrEmpty(tagMatch.Value))
                                 {
-                                    body = body.Replace("#" + tagMatch.Value + "#", TopicGenerate(tag, tagMatch.Value, tenantTypeId, ownerId));
+                                    if (replacedValues.Add(tagMatch.Value))
+                                        body = body.Replace("#" + tagMatch.Value + "#", TopicGenerate(tag, tagMatch.Value, tenantTypeId, ownerId));
                                     tagMatch = tagMatch.NextMatch();
                                     i++;
                                 }
