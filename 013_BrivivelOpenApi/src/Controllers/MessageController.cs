@@ -46,13 +46,21 @@ namespace Brivivel.OpenApi.Controllers
 		public OpenApiResult GetSession(long sessionId)
 		{
             var session = messageService.GetSession(sessionId);
-            if (session != null && session.OwnerType == TenantTypeIdsExtensions.User(TenantTypeIds.Instance()))
+            if (session == null)
+            {
+                return new OpenApiResult(false, null);
+            }
+            if (session.OwnerType == TenantTypeIdsExtensions.User(TenantTypeIds.Instance()))
             {
                 var currentUserId = UserContext.CurrentUser.UserId;
                 if ((currentUserId != session.UserId) && (currentUserId != session.OwnerId))
                 {
                     return new OpenApiResult(false, "无权操作");
                 }
+            }
+            else if (!userService.IsTeamMember(UserContext.CurrentUser.UserId, session.OwnerId))
+            {
+                return new OpenApiResult(false, "无权操作");
             }
             var result = GetSessionModel(session);
 
@@ -104,7 +112,7 @@ namespace Brivivel.OpenApi.Controllers
             else
             {
                 var teamService = teamServices.FirstOrDefault(n => n.TenantTypeId == session.OwnerType);
-                var team = teamService.Get(session.OwnerId);
+                var team = teamService != null ? teamService.Get(session.OwnerId) : null;
                 if (team == null)
                 {
                     return null;
@@ -193,6 +201,10 @@ namespace Brivivel.OpenApi.Controllers
             else
             {
                 var teamService = teamServices.FirstOrDefault(n => n.TenantTypeId == ownerType);
+                if (teamService == null)
+                {
+                    return new OpenApiResult(false, "会话已失效");
+                }
                 var team = teamService.Get(ownerId);
                 if (team == null)
                 {
@@ -315,6 +327,10 @@ namespace Brivivel.OpenApi.Controllers
             else
             {
                 var teamService = teamServices.FirstOrDefault(n => n.TenantTypeId == ownerType);
+                if (teamService == null)
+                {
+                    return new OpenApiResult(false, "会话已失效");
+                }
                 var team = teamService.Get(ownerId);
                 if (team == null)
                 {
