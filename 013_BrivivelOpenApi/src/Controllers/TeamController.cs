@@ -72,6 +72,11 @@ namespace Brivivel.OpenApi.Controllers
         [Route("api/Team/GetDiscussion")]
         public OpenApiResult GetDiscussion(long discussionId)
         {
+            if (!userService.IsTeamMember(UserContext.CurrentUser.UserId, discussionId))
+            {
+                return new OpenApiResult(false, "无权操作", null);
+            }
+
             Discussion discussion = discussionService.Get(discussionId);
 
             return new OpenApiResult(true, "操作成功", new DiscussionVM(discussion));
@@ -81,10 +86,10 @@ namespace Brivivel.OpenApi.Controllers
         [Route("api/Team/CreateDiscussion")]
         public OpenApiResult CreateDiscussion(string userIds)
         {
-            string[] userIdArr = userIds.Split(',');
+            string[] userIdArr = (userIds ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             if (!userIdArr.Any())
             {
-                return new OpenApiResult(true, "成员列表不能为空", null);
+                return new OpenApiResult(false, "成员列表不能为空", null);
             }
 
             long creatUserId = UserContext.CurrentUser.UserId;
