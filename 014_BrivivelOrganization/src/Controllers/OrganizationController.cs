@@ -121,9 +121,13 @@ namespace Brivivel.Organization.Controllers
 
         #region 组织成员列表
 
-        public ViewResult OrganizationMemberList(long id, int pageIndex = 1)
+        public ActionResult OrganizationMemberList(long id, int pageIndex = 1)
         {
             var organization = organizationService.Get(id);
+            if (!Authorizer.Instance().Organization_View(organization))
+            {
+                return this.NoPermissionResult();
+            }
             //子組織列表
             var childOrganizations = organizationService.GetChildOrganizations(id, true, true).
                                     Where(n => n.Id != organizationService.GetLeavedId()); ;
@@ -335,6 +339,11 @@ namespace Brivivel.Organization.Controllers
         }
         public PartialViewResult _AnnouncementList(long organizationId, int pageIndex = 1)
         {
+            var organization = organizationService.Get(organizationId);
+            if (organization == null || !Authorizer.Instance().Organization_View(organization))
+            {
+                return this.NoPermissionResult() as PartialViewResult;
+            }
             int pageSize = 3;
             var announcements = announcementService.GetOwnerAnnouncements(TenantTypeIds.Instance().Organization(), organizationId, pageSize, pageIndex);
             ViewData["organizationId"] = organizationId;
@@ -380,7 +389,7 @@ namespace Brivivel.Organization.Controllers
             {
                 return Json(new SystemMessageData(SystemMessageType.Error, "删除失败"));
             }
-            if (!Authorizer.Instance().Organization_Manage(announcement.OwnerId))
+            if (announcement.TenantTypeId != TenantTypeIds.Instance().Organization() || !Authorizer.Instance().Organization_Manage(announcement.OwnerId))
             {
                 return this.NoPermissionResult() as JsonResult;
             }
