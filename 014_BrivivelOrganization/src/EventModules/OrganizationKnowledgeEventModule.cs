@@ -105,7 +105,8 @@ namespace Brivivel.Organization.EventModules
                         this.knowledgeService.UpdateKB(archKB);
                     }
                     var parentKB = this.knowledgeService.GetTeamKB(org.ParentId, TenantTypeIds.Instance().Organization());
-                    this.knowledgeService.MoveKB(kb.Id, parentKB.Id);
+                    if (parentKB != null)
+                        this.knowledgeService.MoveKB(kb.Id, parentKB.Id);
                 }
                 else
                 {
