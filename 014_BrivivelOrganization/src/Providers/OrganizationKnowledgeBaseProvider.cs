@@ -40,6 +40,10 @@ namespace Brivivel.Organization.Providers
         public bool IsKBLeader(long ownerId, long userId)
         {
             var organization = this.organizationService.Get(ownerId);
+            if (organization == null)
+            {
+                return false;
+            }
             if (organization.UserInCharge != null)
             {
                 if (organization.UserInCharge.Value == userId)
