@@ -357,6 +357,7 @@ namespace Brivivel.Project.Controllers
 		/// </summary>
 		/// <param name="projectId"></param>
 		/// <returns></returns>
+		[HttpPost]
 		public JsonResult _DeleteProject(long projectId)
 		{
 			var currentUser = UserContext.CurrentUser;
@@ -452,10 +453,9 @@ namespace Brivivel.Project.Controllers
 
 			var allManagerIds = userService.GetTeamManagerIds(projectId, false);
 
-			// The limit is checked against the managers already stored, not the submitted list.
-			// With three stored managers, every request is refused, including one that only
-			// removes managers.
-			if (allManagerIds.Count() >= 3)
+			// The limit is checked against the submitted list, which is the full set of managers
+			// wanted after this request.
+			if (managerIds_UserId.Count() > 3)
 			{
 				return Json(new SystemMessageData(SystemMessageType.Error, "管理员最多可设置三人"));
 			}
