@@ -35,10 +35,10 @@ namespace Brivivel.Project.Providers
         /// <returns></returns>
         public bool IsKBLeader(long ownerId, long userId)
         {
-            // Get is not null-checked, so an unknown ownerId makes the UserInCharge access throw.
+            // Get returns null for an unknown ownerId.
             var project = projectService.Get(ownerId);
             // Only the person in charge counts as leader. The creator and team managers do not.
-            if (project.UserInCharge == userId)
+            if (project != null && project.UserInCharge == userId)
             {
                 return true;
             }
