@@ -344,9 +344,9 @@ namespace Brivivel.Project.Services
 
         public IEnumerable<ProjectEntity> GetUserRelatedProjects(long userId, ProjectUserRelation projectUserRelation)
         {
-           // The relation argument is ignored; this always returns Related projects, all on one
+           // Returns the projects for the given relation, all on one
            // page.
-           return projectRepository.GetUserNotFinishedProjects(userId, ProjectUserRelation.Related, int.MaxValue, 1);
+           return projectRepository.GetUserNotFinishedProjects(userId, projectUserRelation, int.MaxValue, 1);
         }
 
         public PagingDataSet<ProjectEntity> GetUserRelatedProjects(long userId, int pageSize, int pageIndex)
