@@ -44,8 +44,8 @@ namespace Brivivel.Projects.EventModules
                 var userIds = userService.GetTeamMemberIds(project.Id);
                 if (!project.Status.Equals(eventArgs.OutdatedProject.Status))
                 {
-                    // Only Started and Finished set content. Any other new status still sends a
-                    // notice, with an empty body.
+                    // Only Started and Finished set content. Any other new status sends no
+                    // notice.
                     switch (project.Status)
                     {
                         case ProjectStatus.Started:
@@ -65,7 +65,8 @@ namespace Brivivel.Projects.EventModules
                             break;
                     }
                     //发送通知
-                    noticeService.BatchSend(eventArgs.OperatorId, userIds, content, projectUrl, 0);
+                    if (!string.IsNullOrEmpty(content))
+                        noticeService.BatchSend(eventArgs.OperatorId, userIds, content, projectUrl, 0);
                 }
                 else if (project.Name != eventArgs.OutdatedProject.Name || project.Description != eventArgs.OutdatedProject.Description || project.Progress != eventArgs.OutdatedProject.Progress)
                 {
