@@ -55,12 +55,14 @@ namespace Brivivel.Report.Services
 		}
 		
 		/// <summary>
-		/// Removal uses the old AuditorId with isAuditor false, so it only deletes a
-		/// plain-recipient row for that user; the new auditor is skipped if already a recipient.
+		/// Removal deletes the old auditor's flagged row; a plain-recipient row of the new
+		/// auditor is replaced by a row flagged as auditor.
 		/// </summary>
 		public void UpdateAuditor( ReportEntity report, long auditorId )
 		{
-			RemoveReceiver( report.Id, report.AuditorId );
+			RemoveReceiver( GetReceiverRecord( report.Id, report.AuditorId, true ) );
+			
+			RemoveReceiver( report.Id, auditorId );
 			
 			AddReceiver( report.Id, auditorId, true );
 			
