@@ -45,7 +45,7 @@ namespace Brivivel.Schedule.Controllers
         /// <returns></returns>
         public JsonResult GetSchedules(DateTime startDate, DateTime endDate, string memberIds, string orgIds)
         {
-            string[] strMemberIds = memberIds.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] strMemberIds = (memberIds ?? "").Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             List<long> lstMemberIds = strMemberIds.Select(n => Convert.ToInt64(n)).ToList();
 
             if (!string.IsNullOrEmpty(orgIds))
