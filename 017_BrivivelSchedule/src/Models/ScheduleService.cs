@@ -45,6 +45,7 @@ namespace Brivivel.Schedule.Models
 
         public bool UpdateSchedule(ScheduleEntity schedule, long operatorUserId)
         {
+            validateRepeatProperty(schedule);
             // The event's "outdated" copy is read from the database, which still holds the values
             // from before this update (the entity of this session already holds the new ones).
             ScheduleEntity outdatedSchedule;
@@ -204,18 +205,21 @@ namespace Brivivel.Schedule.Models
                     if (schedule.RepeatEndType == RepeatEndType.ByCount 
                         && schedule.RepeatCount <= i) break;
                     if (newDateTime >= endDateUtc) break;
-                    // Occurrences that begin before the range are skipped but still counted in i,
+                    // Occurrences that end before the range are skipped but still counted in i,
                     // so ByCount counts from the first occurrence.
-                    if (newDateTime<=endDateUtc && newDateTime>= starDateUtc)
+                    if (schedule.RepeatType == RepeatType.Week || (newDateTime<=endDateUtc && newDateTime.Add(schedule.DateTimeEnd - schedule.DateTimeStart)>= starDateUtc))
                     {
                         if (schedule.RepeatType == RepeatType.Week)
                         {
                             // For a weekly repeat, each interval step covers the 7 days after it;
-                            // a day is emitted when its bit is set, with Monday as bit 0, for
+                            // a day overlapping the range is emitted when its bit is set, with
+                            // Monday as bit 0, for
                             // example Sunday gives 6, which is 64.
                             for (int j = 0; j < 7; j++)
                             {
-                                var day = newDateTime.AddDays(j).ToLocalTime();
+                                var dayUtc = newDateTime.AddDays(j);
+                                if (dayUtc >= endDateUtc || dayUtc.Add(schedule.DateTimeEnd - schedule.DateTimeStart) < starDateUtc) continue;
+                                var day = dayUtc.ToLocalTime();
                                 int week = (int)day.DayOfWeek == 0 ? 6 : (int)day.DayOfWeek - 1;
                                 var currentDay = Convert.ToInt32(Math.Pow(2, week));
                                 if ((schedule.RepeatWeekDay & currentDay) == currentDay)
