@@ -34,6 +34,10 @@ namespace Brivivel.Task.EventModules
             EventBus<TaskEntity, TaskUpdateManagerEventArgs>.Instance().After += AfterTaskUpdateManager;
             #endregion
 
+            #region 任务状态变更
+            EventBus<TaskEntity, TaskUpdateStatusEventArgs>.Instance().After += AfterTaskUpdateStatus;
+            #endregion
+
             #region 任务删除之后
             EventBus<TaskEntity>.Instance().After += TaskDelete_After;
             #endregion
@@ -102,7 +106,7 @@ namespace Brivivel.Task.EventModules
             var comment = this.CreateSystemComment(task.Id);
 
             var userName = String.Format("<a href='javascript:;' data-href='{0}' class='pageslide' data-page-width='580'>{1}</a>",
-                          SiteUrls.Instance().UserProfile(task.UserIncharge), UserContext.GetTrueNameByUserId(task.UserIncharge));
+                          SiteUrls.Instance().UserProfile(task.UserIncharge), System.Web.HttpUtility.HtmlEncode(UserContext.GetTrueNameByUserId(task.UserIncharge)));
 
             comment.Body = String.Format("{0} 成为了任务的负责人。", userName);
             this.commentService.Create(comment);
@@ -158,7 +162,7 @@ namespace Brivivel.Task.EventModules
             var comment = this.CreateSystemComment(task.Id);
 
             var usernameWithLink = String.Format("<a href='javascript:;' data-href='{0}' class='pageslide' data-page-width='580'>{1}</a>",
-                                SiteUrls.Instance().UserProfile((member.UserId)), UserContext.GetTrueNameByUserId(member.UserId));
+                                SiteUrls.Instance().UserProfile((member.UserId)), System.Web.HttpUtility.HtmlEncode(UserContext.GetTrueNameByUserId(member.UserId)));
 
             if (eventArgs.EventOperationType.Equals(EventOperationType.Instance().Create()))
             {

@@ -183,6 +183,7 @@ namespace Brivivel.Task.Services
                 return;
             }
 
+            var outdateStatus = task.Status;
             task.Status = TaskStatus.Started;
             // Restarting moves the start to now and clears the due date, so the task cannot count
             // as overdue right away.
@@ -190,6 +191,7 @@ namespace Brivivel.Task.Services
             task.DateToFinish = null;
             this.Update(task, operatorId);
             EventBus<TaskEntity>.Instance().OnAfter(task, new CommonEventArgs(EventOperationType.Instance().StartTask()));
+            EventBus<TaskEntity, TaskUpdateStatusEventArgs>.Instance().OnAfter(task, new TaskUpdateStatusEventArgs(outdateStatus));
         }
 
         /// <summary>
@@ -219,12 +221,14 @@ namespace Brivivel.Task.Services
                 return;
             }
 
+            var outdateStatus = task.Status;
             task.Status = TaskStatus.Finished;
             task.DateFinished = DateTime.UtcNow;
             task.DateToFinish = DateTime.UtcNow;
             this.Update(task, operatorId);
 
             EventBus<TaskEntity>.Instance().OnAfter(task, new CommonEventArgs(EventOperationType.Instance().FinishTask()));
+            EventBus<TaskEntity, TaskUpdateStatusEventArgs>.Instance().OnAfter(task, new TaskUpdateStatusEventArgs(outdateStatus));
         }
 
         /// <summary>
