@@ -54,9 +54,9 @@ namespace Brivivel.Task.Providers
 		/// <returns>工作名</returns>
 		public string TenantName(long objectId)
 		{
-			// If the task is not found, reading Name on the null result throws.
+			// If the task is not found, an empty name is returned.
 			var task = taskService.Get(objectId);
-			return task.Name;
+			return task == null ? string.Empty : task.Name;
 		}
 
 		/// <summary>
