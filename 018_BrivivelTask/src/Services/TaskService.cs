@@ -611,7 +611,7 @@ namespace Brivivel.Task.Services
 
             if (users != null && users.Any())
             {
-                foreach (var user in users)
+                foreach (var user in users.Distinct())
                 {
                     var userTasks = this.GetUserTasks(user.UserId, date);
                     tasks.Add(user, userTasks);
