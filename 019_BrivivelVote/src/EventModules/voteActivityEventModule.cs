@@ -100,10 +100,10 @@ namespace Brivivel.Vote.EventModules
                             list.AddRange(childOrganization);
                         }
                     }
-                    // Teams matching the owner's type or id are skipped so the owning team gets no
+                    // The team matching both the owner's type and id is skipped so the owning team gets no
                     // duplicate entry. The same team reached through two parents still gets two
                     // entries.
-                    foreach (var team in list.Where(n => n.TenantTypeId != activity.OwnerType && n.Id != activity.OwnerId).ToList())
+                    foreach (var team in list.Where(n => n.TenantTypeId != activity.OwnerType || n.Id != activity.OwnerId).ToList())
                     {
                         // Each team gets its own cloned activity re-owned as an Organization, and
                         // its own notice.
