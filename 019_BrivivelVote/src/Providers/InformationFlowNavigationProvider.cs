@@ -17,7 +17,7 @@ namespace Brivivel.Vote.Providers
         {
             // The copy is made so that adding the key leaves the caller's routeValues untouched.
             // Add throws if routeValues already holds activityTenantTypeId.
-            var newRouteValues = new RouteValueDictionary(routeValues);
+            var newRouteValues = routeValues == null ? new RouteValueDictionary() : new RouteValueDictionary(routeValues);
             newRouteValues.Add("activityTenantTypeId", TenantTypeIds.Instance().Vote());
             // Feed filter tab at position 2 that lists only vote activities.
             builder.Add("投票", 2,
