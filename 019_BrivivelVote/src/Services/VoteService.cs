@@ -244,13 +244,10 @@ namespace Brivivel.Vote.Services
                 DateCreated = DateTime.UtcNow
             });
 
-            // The counter is read, incremented and written back, so two casts on the same option
-            // at the same moment can both read the same starting value.
-            var option = GetOption(optionId);
-
-            option.Count += 1;
-
-            UpdateOption(option);
+            // The counter is incremented by a single update statement in the database, so two
+            // casts on the same option at the same moment each add one.
+            voteOptionRespository.Table.Where(n => n.Id == optionId)
+                .Update(n => new VoteOption { Count = n.Count + 1 });
         }
 
         /// <summary>
