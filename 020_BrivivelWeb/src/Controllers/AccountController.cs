@@ -214,7 +214,8 @@ namespace Brivivel.Web.Controllers
 				else
 				{
 					string verifyCode = this.emailService.CreateVerifyCode();
-					string vcEncode = TokenEncryptor.EncryptUserToken(1.0, long.Parse(verifyCode)) + "|" + TokenEncryptor.EncryptUserToken(1.0, user.UserId);
+					string vcEncode = TokenEncryptor.EncryptUserToken(1.0, long.Parse(verifyCode));
+					base.Session["__FindPasswordVerify"] = vcEncode + "|" + TokenEncryptor.EncryptUserToken(1.0, user.UserId);
 					dynamic emailPropert = new ExpandoObject();
 					emailPropert.VerifyCode = verifyCode;
 					emailPropert.SiteName = this.siteSettingManager.Get().SiteName;
@@ -262,7 +263,7 @@ namespace Brivivel.Web.Controllers
 			{
 				return base.Redirect(SiteUrls.Instance().FindPassword(null));
 			}
-			string vCEncode = HttpUtility.UrlDecode(vm.VCEncode);
+			string vCEncode = base.Session["__FindPasswordVerify"] as string ?? string.Empty;
 			string[] vcParts = vCEncode.Split('|');
 			if (vcParts.Length != 2)
 			{
