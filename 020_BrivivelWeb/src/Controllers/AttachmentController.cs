@@ -491,11 +491,13 @@ namespace Brivivel.Web.Controllers
         public ActionResult History(long id)
         {
             Attachment attachment = attachmentService.Get(id);
+            if (attachment == null) { return HttpNotFound(); }
+            if (!Authorizer.Instance().Attachment_View(attachment)) { return this.NoPermissionResult(); }
             KnowledgeInBase kbInBase = knowledgeService.GetKnowledgeInBaseByKnowledgeId(id);
 
             IEnumerable<Attachment> historys = attachmentService.GetHistories(id, int.MaxValue);
             ViewData["attachment"] = attachment;
-            ViewData["kbId"] = kbInBase.KBId;
+            ViewData["kbId"] = kbInBase != null ? (object)kbInBase.KBId : null;
             return View(historys);
         }
         #endregion
