@@ -208,10 +208,13 @@ namespace Brivivel.Web.Controllers
 		[HttpPost]
 		public JsonResult Comment(CommentVM vm)
 		{
-			// The result of Create is not checked here; SUCCESS is always reported, and the delete
-			// URL uses whatever Id the comment has afterwards.
+			// SUCCESS is reported only when Create succeeds; the delete URL uses the Id the comment
+			// has afterwards.
 			Comment comment = vm.AsComment();
-			commentService.Create(comment);
+			if (!commentService.Create(comment))
+			{
+				return Json(new SystemMessageData(SystemMessageType.ERROR, "发表评论失败！"));
+			}
 			var cur = UserContext.CurrentUser;
 
 
@@ -264,8 +267,11 @@ namespace Brivivel.Web.Controllers
 					 Body = body
 				};
 
-			// As in Comment, success is reported whatever Create returns.
-			commentService.Create(comment);
+			// As in Comment, success is reported only when Create succeeds.
+			if (!commentService.Create(comment))
+			{
+				return Json(new SystemMessageData(SystemMessageType.ERROR, "回复失败！"));
+			}
 
 			return Json(new
 			{
