@@ -89,7 +89,7 @@ namespace Brivivel.Web.Controllers
             // Without view permission the view receives a null model.
             if (!Authorizer.Instance().KB_View(kb))
                 return this.PartialView(knowledges);
-            if (!String.IsNullOrEmpty(keyword))
+            if (String.IsNullOrEmpty(keyword))
             {
                 knowledges = this.knowledgeService.GetKnowledgeList(kbId, mediaType, Brivivel.Search.OrderBy.DateModified_Desc);
             }
@@ -97,7 +97,7 @@ namespace Brivivel.Web.Controllers
             {
                 // A page size of 10000 on page 1 effectively fetches the whole library in one
                 // call.
-                knowledges = this.knowledgeSearcher.Search(kbId, false, null, mediaType, KnowledgeSearchRange.KB, Brivivel.Search.OrderBy.DateCreated_Desc, 10000, 1);
+                knowledges = this.knowledgeSearcher.Search(kbId, false, null, mediaType, KnowledgeSearchRange.KB, Brivivel.Search.OrderBy.DateCreated_Desc, 10000, 1, keyword);
             }
             var attachments = attachmentService.Gets(knowledges.Select(n => n.Id));
             ViewData["keyword"] = keyword;
@@ -190,7 +190,7 @@ namespace Brivivel.Web.Controllers
             //如果开启个人文库，判断是否当前用户的文库，且未开启
             if (tenantTypeId == TenantTypeIds.Instance().User())
             {
-                var kb = knowledgeService.GetUserKB(userId);
+                var kb = knowledgeService.GetUserKB(ownerId);
                 if (null == kb)
                 {
                     // A personal library may be opened only by its owner or by an administrator.
@@ -349,7 +349,7 @@ namespace Brivivel.Web.Controllers
                     ownerId = UserId;
                     manageKB = true;
                 }
-                else if (userService.IsTeamLeader(UserId, ownerId.Value) || userService.IsTeamManager(UserId, ownerId.Value) || Authorizer.Instance().IsAdministrator(UserId))
+                else if (ownerId != null && (userService.IsTeamLeader(UserId, ownerId.Value) || userService.IsTeamManager(UserId, ownerId.Value) || Authorizer.Instance().IsAdministrator(UserId)))
                 {
                     manageKB = true;
                 }
