@@ -192,6 +192,14 @@ namespace Brivivel.Web.Controllers
 
 				if (wiki.IsDraft)
 				{
+					if (wiki.ReferenceId > 0 && !Authorizer.Instance().Wiki_Edit(wikiService.Get(wiki.ReferenceId)))
+					{
+						return this.NoPermissionResult();
+					}
+					if (wiki.ReferenceId == 0 && !Authorizer.Instance().Wiki_Create(this.knowledgeService.GetKB(vm.KBId)))
+					{
+						return this.NoPermissionResult();
+					}
 					wikiService.Delete(wiki);
 
 					if (wiki.ReferenceId > 0)
@@ -208,7 +216,7 @@ namespace Brivivel.Web.Controllers
 				{
 					if (kbInWiki.KBId != vm.KBId)
 					{
-						knowledgeService.DeleteKnowledge(kbInWiki.KBId);
+						knowledgeService.DeleteKnowledge(wiki.Id);
 						knowledgeService.AddKnowledge(wiki.Id, TenantTypeIds.Instance().Wiki(), vm.KBId);
 					}
 					UpdateWiki(vm, wiki);
@@ -350,7 +358,7 @@ namespace Brivivel.Web.Controllers
 			if (vm.Id > 0)
 			{
 				var wiki = wikiService.Get(vm.Id);
-				if (wiki.IsDraft)
+				if (wiki != null && wiki.IsDraft && wiki.UserCreated == user.UserId)
 				{
 					draft.Id = wiki.Id;
 				}
