@@ -172,6 +172,7 @@ namespace Brivivel.Microblog.Repositories
                     builder.Append("select @2 as Orderby, count(*) as Count from Microblog where DateCreated >= @0 and DateCreated< @1", datetime, datetime.AddMonths(1), i);
                 }
             }
+            if (dateTimes.Any()) builder.Append("order by Orderby");
             return (CreateDAO().Fetch<dynamic>(builder).Select(n => n.Count)).Cast<int>();
         }
 
