@@ -42,7 +42,8 @@ namespace Brivivel.Core.Components.KnowledgeManagement.Repositories
             StringBuilder cacheKeyBuilder = new StringBuilder(RealTimeCacheHelper.GetListCacheKeyPrefix(CacheVersionType.Item, "ParentId", kbId));
 
             string cacheKey = cacheKeyBuilder.AppendFormat("GetChildKBs::includeDescendant-{0}", includeDescendant).ToString();
-            var data = cacheService.Get<IEnumerable<KnowledgeBase>>(cacheKey);
+            // Descendant lists span many ParentId versions, so they are always read from the database.
+            var data = includeDescendant ? null : cacheService.Get<IEnumerable<KnowledgeBase>>(cacheKey);
             if (data == null)
             {
                 Sql sql = new Sql();
@@ -95,7 +96,8 @@ namespace Brivivel.Core.Components.KnowledgeManagement.Repositories
         {
             StringBuilder cacheKeyBuilder = new StringBuilder(RealTimeCacheHelper.GetListCacheKeyPrefix(CacheVersionType.Item, "ParentId", kbId));
             string cacheKey = cacheKeyBuilder.AppendFormat("GetKBTree::kbId-{0};", kbId).ToString();
-            var data = cacheService.Get<List<KnowledgeBase>>(cacheKey);
+            // The tree spans many ParentId versions, so it is always read from the database.
+            List<KnowledgeBase> data = null;
             if (data == null)
             {
                 data = new List<KnowledgeBase>();
