@@ -77,7 +77,7 @@ namespace Brivivel.ControlPanel
                         }
                         else if (filterContext.RequestContext.HttpContext.Request.IsAjaxRequest())
                         {
-                            if (filterContext.RequestContext.HttpContext.Request.ContentType.Equals("application/json", StringComparison.OrdinalIgnoreCase))
+                            if (filterContext.RequestContext.HttpContext.Request.ContentType.StartsWith("application/json", StringComparison.OrdinalIgnoreCase))
                             {
                                 filterContext.Result = new JsonResult { Data = new SystemMessageData(SystemMessageType.Hint, "您必须先以管理员身份登录后台，才能继续操作") };
                             }
@@ -121,7 +121,7 @@ namespace Brivivel.ControlPanel
                         {
                             if (filterContext.RequestContext.HttpContext.Request.IsAjaxRequest())
                             {
-                                if (filterContext.RequestContext.HttpContext.Request.ContentType.Equals("application/json", StringComparison.OrdinalIgnoreCase))
+                                if (filterContext.RequestContext.HttpContext.Request.ContentType.StartsWith("application/json", StringComparison.OrdinalIgnoreCase))
                                 {
                                     filterContext.Result = new JsonResult { Data = new SystemMessageData(SystemMessageType.Error, "无权操作") };
                                 }
