@@ -37,7 +37,7 @@ namespace Brivivel.Microblog.EventModules
             if (eventArgs.EventOperationType == EventOperationType.Instance().Create())
             {
                 var url = SiteUrls.Instance().MicroblogDetail(microblog.Id);
-                string userName = Core.Components.Users.UserContext.GetTrueNameByUserId(microblog.UserId);
+                string userName = System.Web.HttpUtility.HtmlEncode(Core.Components.Users.UserContext.GetTrueNameByUserId(microblog.UserId));
 
                 //处理用户通知。
                 var noticeUserIds = bodyProcessor.GetAtOrNoticeUserIds(microblog.NoticeUser);
@@ -81,7 +81,7 @@ namespace Brivivel.Microblog.EventModules
                 var microblog = microblogService.Get(comment.ReferenceId);
                 var tip = string.Empty;
 
-                string userName = Core.Components.Users.UserContext.GetTrueNameByUserId(comment.UserId);
+                string userName = System.Web.HttpUtility.HtmlEncode(Core.Components.Users.UserContext.GetTrueNameByUserId(comment.UserId));
                 var url = SiteUrls.Instance().MicroblogDetail(microblog.Id);
                 if (string.IsNullOrEmpty(microblog.NoticeUser))
                 {

@@ -37,7 +37,7 @@ namespace Brivivel.Report.EventModules
                 var report = reportService.Get(receiver.ReportId);
                 var creator = string.Empty;
                 var description = string.Empty;
-                var title = UserContext.GetTrueNameByUserId(report.AuthorId);
+                var title = System.Web.HttpUtility.HtmlEncode(UserContext.GetTrueNameByUserId(report.AuthorId));
                 var url = SiteUrls.Instance()._ReportDetail(report.Id);
                 // The description is a link the front end opens in a side panel 580 wide. The same
                 // width is passed to the notice.

@@ -47,7 +47,7 @@ namespace Brivivel.Vote.EventModules
                 // Url and title are encoded separately because the link is sent as HTML; an
                 // unencoded title could inject markup into the notice.
                 string voteLink = string.Format(@"<a class='pageslide notice-handle' href='javascript:;' data-href='{0}' data-page-width='580'>{1}</a>", HttpUtility.HtmlAttributeEncode(voteUrl), HttpUtility.HtmlEncode(vote.Title));
-                string noticeContent = string.Format("{0} 在投票中@了你，{1}。", UserContext.GetTrueNameByUserId(vote.UserId), voteLink);  
+                string noticeContent = string.Format("{0} 在投票中@了你，{1}。", HttpUtility.HtmlEncode(UserContext.GetTrueNameByUserId(vote.UserId)), voteLink);  
                 // 580 matches the data-page-width in the link, so the detail page opens at the
                 // same width either way.
                 noticeService.BatchSend(vote.UserId, atIds, noticeContent, voteUrl,580);

@@ -32,7 +32,7 @@ namespace Brivivel.Core.Components.Comments.EventModules
             {
                 var noticeTemplate = string.Empty;
                 var toUsersInfo = tenantTypeService.GetTenantUrl(comment.ReferenceTenantTypeId, comment.ReferenceId);
-                var createUser = UserContext.GetTrueNameByUserId(comment.UserId);
+                var createUser = System.Web.HttpUtility.HtmlEncode(UserContext.GetTrueNameByUserId(comment.UserId));
                 var detailSlide = tenantTypeService.GetTenantPageTarget(comment.ReferenceTenantTypeId, comment.ReferenceId);
                 var pageWidth = tenantTypeService.GetTenantPageWidth(comment.ReferenceTenantTypeId, comment.ReferenceId);
 
