@@ -36,14 +36,13 @@ namespace Brivivel.Schedule.Providers
         }
 
         /// <summary>
-        /// If no schedule exists for objectId, reading Name throws unless GetSchedule returns a
-        /// non-null value.
+        /// If no schedule exists for objectId, an empty name is returned.
         /// </summary>
         public string TenantName(long objectId)
         {
             var schedule = scheduleService.GetSchedule(objectId);
 
-            return schedule.Name;
+            return schedule == null ? string.Empty : schedule.Name;
         }
 
         public string TenantUrl(long objectId)

@@ -34,7 +34,7 @@ namespace Brivivel.Core.Components.Attachments
 		public string TenantName(long objectId)
 		{
 			var attachment = attachmentService.Get(objectId);
-			return attachment.Name;
+			return attachment == null ? string.Empty : attachment.Name;
 		}
 
 		public string TenantUrl(long objectId)
