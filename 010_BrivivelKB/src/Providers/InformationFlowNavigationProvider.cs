@@ -23,7 +23,7 @@ namespace Brivivel.KB.Providers
         {
             // Copies routeValues so adding the activity filter does not change the caller's
             // dictionary.
-            var newRouteValues = new RouteValueDictionary(routeValues);
+            var newRouteValues = routeValues != null ? new RouteValueDictionary(routeValues) : new RouteValueDictionary();
             // Limits the activity list to wiki articles.
             newRouteValues.Add("activityTenantTypeId", TenantTypeIds.Instance().Wiki());
             builder.Add("文章", 3, item =>

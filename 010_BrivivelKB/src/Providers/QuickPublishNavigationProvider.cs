@@ -17,7 +17,7 @@ namespace Brivivel.KB.Providers
         public void BuildMenu(NavigationBuilder builder, RouteValueDictionary routeValues = null)
         {
             //知识库快速发布文章
-            var wikiRouteValues = new RouteValueDictionary(routeValues); wikiRouteValues.Add("type", "Wiki");
+            var wikiRouteValues = new RouteValueDictionary(routeValues ?? new RouteValueDictionary()); wikiRouteValues.Add("type", "Wiki");
             // Both entries open the same KB picker; only the "type" value tells articles from
             // files.
             builder.Add("写文章", 6, item =>
@@ -30,7 +30,7 @@ namespace Brivivel.KB.Providers
             });
 
             //知识库快速发布文件
-            var attachmentRouteValues = new RouteValueDictionary(routeValues); attachmentRouteValues.Add("type", "Attachment");
+            var attachmentRouteValues = new RouteValueDictionary(routeValues ?? new RouteValueDictionary()); attachmentRouteValues.Add("type", "Attachment");
             builder.Add("传文件", 7, item =>
             {
                 item.Action("_SelectKB", "Knowledge", string.Empty, attachmentRouteValues, false)

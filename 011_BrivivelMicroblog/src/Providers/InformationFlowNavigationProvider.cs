@@ -21,7 +21,7 @@ namespace Brivivel.Microblog.Providers
         {
             // Copies the incoming values so the caller's dictionary is never modified; Add throws
             // if either key is already present.
-            RouteValueDictionary newRouteValues = new RouteValueDictionary(routeValues);
+            RouteValueDictionary newRouteValues = new RouteValueDictionary(routeValues ?? new RouteValueDictionary());
             newRouteValues.Add("activityTenantTypeId", TenantTypeIds.Instance().Microblog());
             newRouteValues.Add("activityItemKey", ActivityItemKeys.Instance().CreateNotice());
 

@@ -19,7 +19,7 @@ namespace Brivivel.Microblog.Providers
         {
             builder.Add("写分享", 1, item => item.Action("_Create", "Microblog", RouteRegistration.Area, routeValues).Selected());
             // A copy keeps the isNotice flag out of the first entry's route values.
-            RouteValueDictionary newRouteValues = new RouteValueDictionary(routeValues);
+            RouteValueDictionary newRouteValues = new RouteValueDictionary(routeValues ?? new RouteValueDictionary());
             newRouteValues.Add("isNotice", true);
             builder.Add("发通知", 4, item => item.Action("_Create", "Microblog", RouteRegistration.Area, newRouteValues).AddDisplayArea("Brivivel.Home"));
         }
