@@ -206,6 +206,35 @@ namespace Brivivel.Tests
         }
 
         [Fact]
+        public void AnOutboxAddressIsCompletedAlsoBeforeItsAtSign()
+        {
+            using (var admin = Admin())
+            {
+                Assert.Matches("name=\"UserName\"[^>]*value=\"cpbox\"", Post(admin, "ControlPanel/Settings/_AutoCompleteOutboxSetting", "EmailAddress", "cpbox"));
+            }
+        }
+
+        [Fact]
+        public void MonthlyChartsHaveAValueForEachMonthLabel()
+        {
+            using (var admin = Admin())
+            {
+                string home = Get(admin, "ControlPanel/Home?riseBeginDate=2024-01-31&riseEndDate=2024-03-15&buildBeginDate=2024-01-15&buildEndDate=2024-04-20");
+                foreach (string chart in new[] { "knowledgeRiseChart", "knowledgeBuildChart" })
+                {
+                    var rows = Regex.Matches(Regex.Match(home, "<div id=\"" + chart + "\".*?</table>", RegexOptions.Singleline).Value, "<tr>(.*?)</tr>", RegexOptions.Singleline);
+                    Assert.True(rows.Count > 1, chart);
+                    int labels = Regex.Matches(rows[0].Groups[1].Value, "<th>").Count - 1;
+                    Assert.True(labels >= 3, chart);
+                    for (int i = 1; i < rows.Count; i++)
+                    {
+                        Assert.Equal(labels, Regex.Matches(rows[i].Groups[1].Value, "<td>").Count);
+                    }
+                }
+            }
+        }
+
+        [Fact]
         public void TagsAreCreatedADuplicateNameIsToldAndATagWithChildrenIsKept()
         {
             string parent = Unique("标签"), child = Unique("子标签");

@@ -107,6 +107,26 @@ namespace Brivivel.Tests
         }
 
         [Fact]
+        public void APrivateGroupsMembersAndAnnouncementsAreRefusedToANonMember()
+        {
+            string name = Unique("私密群组");
+            using (var zhangsan = SignIn("zhangsan", "User@123"))
+            using (var lisi = SignIn("lisi", "User@123"))
+            {
+                Assert.Contains("创建成功", Post(zhangsan, "Group/_CreateGroup", "Id", "0", "Name", name, "Description", "d", "IsPublic", "false", "JoinMethod", "Apply"));
+                string id = Regex.Match(Get(zhangsan, "Group"), "href=\"/Group/(\\d+)\">" + name + "<").Groups[1].Value;
+                string body = Unique("公告");
+                Assert.Contains(body, Post(zhangsan, "Group/_CreateAnnouncement", "groupId", id, "announcementBody", body));
+
+                Assert.Contains("<td>张三</td>", Get(zhangsan, "Group/_MemberList?groupId=" + id));
+                string members = Get(lisi, "Group/_MemberList?groupId=" + id);
+                Assert.DoesNotContain("<td>张三</td>", members);
+                Assert.Contains("无权操作", members);
+                Assert.DoesNotContain(body, Get(lisi, "Group/_AnnouncementList?groupId=" + id));
+            }
+        }
+
+        [Fact]
         public void TheAdministratorFindsAndDeletesAGroupInGroupManagement()
         {
             string name = Unique("管理群组");

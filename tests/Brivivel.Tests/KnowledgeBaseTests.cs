@@ -161,6 +161,9 @@ namespace Brivivel.Tests
                 "permissionItemKey_2", "KB_View", "permissionItemKey_2", "Attachment_View"));
             Assert.Contains("/SystemMessage", lisi.Send(HttpMethod.Get, "KB/" + toId).Headers.Location.ToString());
             Assert.Equal(HttpStatusCode.OK, zhangsan.Send(HttpMethod.Get, "KB/" + toId).StatusCode);
+            Assert.Contains(toName, zhangsan.ChildKBs(companyKBId).Keys);
+            Assert.DoesNotContain(toName, lisi.ChildKBs(companyKBId).Keys);
+            Assert.DoesNotContain(toName, lisi.Get("KB/_ZTreeRootKBs?rootKBId=" + companyKBId + "&selectedKBId=" + kbId));
             Assert.Contains("共 0 条", lisi.Get("KB/Search?keyword=" + word));
             Assert.Contains("共 1 条", zhangsan.Get("KB/Search?keyword=" + word));
             Assert.Equal("false", lisi.Get("KB/_ValidateKBPermission?kbId=" + toId));

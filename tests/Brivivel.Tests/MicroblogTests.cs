@@ -37,6 +37,16 @@ namespace Brivivel.Tests
         }
 
         [Fact]
+        public void APostLinksEachAddressOnceAlsoWhenOneBeginsAnother()
+        {
+            var zhangsan = SignIn("zhangsan");
+            long id = Create(zhangsan, "http://example.test/ http://example.test/page " + CoreFixture.Unique("links"));
+            string page = zhangsan.GetStringAsync("Microblog/Detail/" + id).Result;
+            Assert.Contains("<a href=\"http://example.test/page\" target=\"_blank\">http://example.test/page</a>", page);
+            Assert.Contains("<a href=\"http://example.test/\" target=\"_blank\">http://example.test/</a>", page);
+        }
+
+        [Fact]
         public void ATopicListsThePostThatNamesIt()
         {
             var zhangsan = SignIn("zhangsan");

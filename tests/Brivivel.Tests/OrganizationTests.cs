@@ -134,6 +134,22 @@ namespace Brivivel.Tests
         }
 
         [Fact]
+        public void APrivateDepartmentsMembersAndAnnouncementsAreRefusedToOthers()
+        {
+            var admin = SignInAdmin();
+            string name = CoreFixture.Unique("私密部门");
+            Assert.Contains("添加成功", Post(admin, Admin + "_EditOrganization", "Name", name, "ParentOrganizationId", "1", "IsPublic", "false"));
+            string tree = admin.GetStringAsync("Organization/_OrgsTreeData").Result;
+            string id = Regex.Match(tree, "\"id\":\"(\\d+)\",\"pId\":\"1\",\"name\":\"" + name + "\"").Groups[1].Value;
+
+            var lisi = SignIn("lisi");
+            string members = lisi.GetStringAsync("Organization/OrganizationMemberList?id=" + id).Result;
+            Assert.Contains("无权操作", members);
+            Assert.DoesNotContain(name, members);
+            Assert.Contains("无权操作", lisi.GetStringAsync("Organization/_AnnouncementList?organizationId=" + id).Result);
+        }
+
+        [Fact]
         public void AFollowGroupIsCreatedRenamedAndDeletedWithinEightCharacters()
         {
             var user = SignIn("lisi");

@@ -56,6 +56,8 @@ namespace Brivivel.Tests
 
             long firstId = ScheduleId(lisi, "3", day, first);
             ScheduleId(lisi, "3", day, second);
+            // By organization alone: the company (1) holds both users.
+            Assert.Contains(second, Post(lisi, "Schedule/GetSchedules", "startDate", day.ToString("yyyy-MM-dd"), "endDate", day.ToString("yyyy-MM-dd"), "orgIds", "1"));
             Assert.Contains("提醒：15分钟前", Get(zhangsan, "Schedule/ScheduleDetail?scheduleId=" + firstId));
 
             string detail = Get(lisi, "Schedule/ScheduleDetail?scheduleId=" + firstId);
@@ -78,6 +80,17 @@ namespace Brivivel.Tests
                 "DateTimeStart", day.AddHours(11).ToString("yyyy-MM-dd HH:mm"), "DateTimeEnd", day.AddHours(10).ToString("yyyy-MM-dd HH:mm")));
             CreateSchedule(zhangsan, name, day.AddHours(9));
             long id = ScheduleId(zhangsan, "2", day, name);
+            try
+            {
+                Assert.Contains("必须指定重复类型", Post(zhangsan, "Schedule/EditSchedule", "Id", id.ToString(), "Name", name, "DateTimeStart", day.AddHours(9).ToString("yyyy-MM-dd HH:mm"),
+                    "DateTimeEnd", day.AddHours(10).ToString("yyyy-MM-dd HH:mm"), "UserInCharge_UserId", "2", "IsRepeat", "true"));
+            }
+            finally
+            {
+                // A repeating schedule stored without its type would keep every later calendar query of its members busy.
+                Post(zhangsan, "Schedule/EditSchedule", "Id", id.ToString(), "Name", name, "DateTimeStart", day.AddHours(9).ToString("yyyy-MM-dd HH:mm"),
+                    "DateTimeEnd", day.AddHours(10).ToString("yyyy-MM-dd HH:mm"), "UserInCharge_UserId", "2", "IsRepeat", "false");
+            }
 
             Assert.Contains("已设置为私密日程", Post(zhangsan, "Schedule/EditScheduleInLine?id=" + id + "&propertyName=IsPrivate", "IsPrivate", "true"));
             Assert.Contains("私密日程", Post(lisi, "Schedule/GetSchedules", "startDate", day.ToString("yyyy-MM-dd"), "endDate", day.ToString("yyyy-MM-dd"), "memberIds", "2"));
@@ -149,6 +162,13 @@ namespace Brivivel.Tests
 
             Assert.Contains("未选择任何附件", Post(zhangsan, "Report/_UploadAttachments?reportId=" + id, "attachmentIds", ""));
             Assert.Contains("没有找到要移除的附件", Post(zhangsan, "Report/_RemoveAttachment?reportId=" + id, "attachmentId", "1"));
+
+            // A receiver made the auditor leaves the receivers.
+            Post(zhangsan, "Report/_AddReceivers?reportId=" + id, "receiverIds", "1");
+            Post(zhangsan, "Report/_UpdateAuditor", "reportId", id.ToString(), "auditorId", "1");
+            string page = Get(zhangsan, detail);
+            Assert.Contains("审批人：<span class=\"report-auditor\">管理员</span>", page);
+            Assert.DoesNotContain("管理员", Regex.Match(page, "report-receivers\">(.*?)</ul>", RegexOptions.Singleline).Groups[1].Value);
 
             Assert.Contains("删除成功", Post(zhangsan, "Report/_Delete?reportId=" + id));
             Assert.Contains("没有找到要操作的报告", Post(zhangsan, "Report/_Delete?reportId=" + id));

@@ -161,6 +161,7 @@ namespace Brivivel.Tests
 
             Assert.Contains("操作成功", Post(zhangsan, "Task/_UploadTaskAttachments?taskId=" + taskId, "attachmentIds", attachmentId.ToString()));
             Assert.Contains(fileName, Get(zhangsan, "Task/_Detail?taskId=" + taskId));
+            Assert.Contains(fileName + ".txt 的历史版本", Get(zhangsan, "Attachment/History?id=" + attachmentId));
             Assert.Contains("移除成功", Post(zhangsan, "Task/_RemoveTaskAttachment?taskId=" + taskId + "&attachmentId=" + attachmentId));
             Assert.DoesNotContain(fileName, Get(zhangsan, "Task/_Detail?taskId=" + taskId));
             Assert.Contains("没有找到要移除的附件", Post(zhangsan, "Task/_RemoveTaskAttachment?taskId=" + taskId + "&attachmentId=1"));
@@ -182,10 +183,12 @@ namespace Brivivel.Tests
             Assert.Contains("操作成功", Post(zhangsan, "Task/_Finish" + url));
             Assert.Contains("任务已完成，请勿重复操作", Post(zhangsan, "Task/_Finish" + url));
             Assert.Contains("已完成", Get(zhangsan, "Task/_Detail" + url));
+            Assert.Contains("任务完成了（状态：已完成）", Get(zhangsan, "Task/_Detail" + url));
             Assert.True(Regex.Matches(Get(lisi, "MessageCenter/_NoticeList"), "_Detail\\?taskId=" + taskId + "'").Count >= 2);
 
             Assert.Contains("操作成功", Post(zhangsan, "Task/_Start" + url));
             Assert.Contains("进行中", Get(zhangsan, "Task/_Detail" + url));
+            Assert.Contains("任务重新开始了（状态：进行中）", Get(zhangsan, "Task/_Detail" + url));
         }
 
         [Fact]
