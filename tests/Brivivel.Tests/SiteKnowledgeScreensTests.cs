@@ -13,11 +13,11 @@ using static Brivivel.Tests.Site;
 namespace Brivivel.Tests
 {
     /// <summary>
-    /// The site's screens of issue L (knowledge, wiki, recommendations, announcements, advertising,
-    /// common and shared pages, the conversion callback, the 404 page) over HTTP, against the site
-    /// that test.sh starts.
+    /// The site's screens of knowledge and content (knowledge, wiki, recommendations, announcements,
+    /// advertising, common and shared pages, the conversion callback, the 404 page) over HTTP,
+    /// against the site that test.sh starts.
     /// </summary>
-    public class SiteScreensLTests
+    public class SiteKnowledgeScreensTests
     {
         private static readonly string siteUrl = TestSettings.SiteUrl;
 

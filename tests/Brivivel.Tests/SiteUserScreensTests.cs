@@ -10,10 +10,10 @@ using Xunit;
 namespace Brivivel.Tests
 {
     /// <summary>
-    /// The site's own screens of issue K (user, user-ship, message center, comments, favorites,
+    /// The site's own screens of users (user, user-ship, message center, comments, favorites,
     /// attachments, search, activities) over HTTP, signed in as the seeded users.
     /// </summary>
-    public class SiteScreensKTests
+    public class SiteUserScreensTests
     {
         private static readonly string siteUrl = TestSettings.SiteUrl;
 
