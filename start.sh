@@ -5,7 +5,7 @@ set -euo pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
 mkdir -p .data
-bin=020_BrivivelWeb/bin
+bin=Brivivel.Web/bin
 if [ ! -f "$bin/Brivivel.CommunicationServer.Host.exe" ] || [ -n "$(find . -name '*.cs' -newer "$bin/Brivivel.CommunicationServer.Host.exe" -not -path './.data/*' | head -n 1)" ]; then
     dotnet build Brivivel.sln -nologo -v q -clp:ErrorsOnly
 fi
@@ -22,6 +22,6 @@ start_site "$port" "${BRIVIVEL_FASTCGI_PORT:-9000}"
 
 echo "MariaDB:              127.0.0.1:${BRIVIVEL_DB_PORT:-3307} (database brivivel, user brivivel)"
 echo "Communication server: 127.0.0.1:$(grep -o 'CommunicationServerPort" value="[0-9]*' "$bin/Brivivel.CommunicationServer.Host.exe.config" | grep -o '[0-9]*$') (log: .data/communication-server.log)"
-echo "Site:                 http://127.0.0.1:$port/ (log: .data/site.log, 020_BrivivelWeb/App_Data/Logs)"
+echo "Site:                 http://127.0.0.1:$port/ (log: .data/site.log, Brivivel.Web/App_Data/Logs)"
 echo "Administrator:        admin / Admin@123"
 wait

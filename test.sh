@@ -13,7 +13,7 @@ start_mariadb mariadb "${BRIVIVEL_DB_PORT:-3307}" brivivel_test fresh
 trap 'kill $(jobs -p) 2>/dev/null || true; mariadb-admin --socket="$MARIADB_SOCKET" -uroot shutdown >/dev/null 2>&1 || true' EXIT
 # The site as start.sh starts it, for the tests over HTTP (tests/Brivivel.Tests/App.config names the ports).
 # The communication server as start.sh starts it, asking the test site for member lists.
-mono 020_BrivivelWeb/bin/Brivivel.CommunicationServer.Host.exe http://127.0.0.1:8090/ >.data/communication-server.log 2>&1 &
+mono Brivivel.Web/bin/Brivivel.CommunicationServer.Host.exe http://127.0.0.1:8090/ >.data/communication-server.log 2>&1 &
 . scripts/site.sh
 start_site 8090 9010
 packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: *//')

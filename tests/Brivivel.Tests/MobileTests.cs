@@ -197,7 +197,7 @@ namespace Brivivel.Tests
 
     /// <summary>
     /// Colleagues and requests of mobilea, mobileb and mobilec (1201-1203, 移动甲乙丙), seeded by
-    /// database/012_BrivivelMobile.sql for these jobs alone; the site indexes a user when the
+    /// database/012_Brivivel.Mobile.sql for these jobs alone; the site indexes a user when the
     /// administrator saves it.
     /// </summary>
     public class MobileColleagueTests

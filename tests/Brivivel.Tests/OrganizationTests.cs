@@ -12,7 +12,7 @@ namespace Brivivel.Tests
     /// <summary>
     /// Organization (014), its administration, the address book (002) and the personal home (009)
     /// over HTTP against the site that test.sh starts. wangwu (1401) and zhaoliu (1402) are seeded
-    /// by database/014_BrivivelOrganization.sql for these tests alone.
+    /// by database/014_Brivivel.Organization.sql for these tests alone.
     /// </summary>
     public class OrganizationTests
     {

@@ -30,7 +30,7 @@ namespace Brivivel.Tests
         [Fact]
         public void TheStartRanToItsEndAndTheLoginPageAnswers()
         {
-            string log = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../020_BrivivelWeb/App_Data/Logs/log.txt"));
+            string log = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../Brivivel.Web/App_Data/Logs/log.txt"));
             Assert.Contains("站点已启动", log);
 
             using (var client = new HttpClient { BaseAddress = new Uri(siteUrl) })
