@@ -13,8 +13,8 @@ namespace Brivivel.DeviceTokeService
             {
                 // Removes any old token first so the insert below leaves a single row; its result
                 // is ignored because having nothing to delete is normal.
-                service.DelegateUserDeviceToken(userId);
-                return service.AddTokeService(userId, token);
+                service.DeleteUserDeviceToken(userId);
+                return service.AddUserDeviceToken(userId, token);
             }
             return false;
         }
@@ -31,10 +31,10 @@ namespace Brivivel.DeviceTokeService
             return string.Empty;
         }
 
-        public static bool DelegateUserDeviceToken(DeviceType type, long userId)
+        public static bool DeleteUserDeviceToken(DeviceType type, long userId)
         {
             IDeviceTokeService service = GetDeviceTokeService(type);
-            return service != null && service.DelegateUserDeviceToken(userId);
+            return service != null && service.DeleteUserDeviceToken(userId);
         }
 
         public static bool UpdateUserDeviceToken(DeviceType type, long userId, string token)

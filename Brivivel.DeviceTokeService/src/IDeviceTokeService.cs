@@ -10,9 +10,9 @@ namespace Brivivel.DeviceTokeService
 
     public interface IDeviceTokeService
     {
-        bool AddTokeService(long userId, string token);
+        bool AddUserDeviceToken(long userId, string token);
         string GetUserToken(long userId);
-        bool DelegateUserDeviceToken(long userId);
+        bool DeleteUserDeviceToken(long userId);
         bool UpdateUserDeviceToken(long userId, string token);
     }
 }

@@ -8,9 +8,9 @@ namespace Brivivel.DeviceTokeService
         /// </summary>
         private const string helperKey = "IOS";
 
-        public bool AddTokeService(long userId, string token)
+        public bool AddUserDeviceToken(long userId, string token)
         {
-            return SqliteHelper.DefaultHelper(helperKey).AddTokeService(userId, token);
+            return SqliteHelper.DefaultHelper(helperKey).AddUserDeviceToken(userId, token);
         }
 
         public string GetUserToken(long userId)
@@ -18,9 +18,9 @@ namespace Brivivel.DeviceTokeService
             return SqliteHelper.DefaultHelper(helperKey).GetUserToken(userId);
         }
 
-        public bool DelegateUserDeviceToken(long userId)
+        public bool DeleteUserDeviceToken(long userId)
         {
-            return SqliteHelper.DefaultHelper(helperKey).DelegateUserDeviceToken(userId);
+            return SqliteHelper.DefaultHelper(helperKey).DeleteUserDeviceToken(userId);
         }
 
         public bool UpdateUserDeviceToken(long userId, string token)

@@ -66,7 +66,7 @@ namespace Brivivel.DeviceTokeService
             }
         }
 
-        internal bool AddTokeService(long userId, string token)
+        internal bool AddUserDeviceToken(long userId, string token)
         {
             bool result = false;
             OpenShareConn();
@@ -109,7 +109,7 @@ namespace Brivivel.DeviceTokeService
             return result;
         }
 
-        internal bool DelegateUserDeviceToken(long userId)
+        internal bool DeleteUserDeviceToken(long userId)
         {
             bool result = false;
             OpenShareConn();

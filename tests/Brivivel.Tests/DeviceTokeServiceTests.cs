@@ -9,7 +9,7 @@ namespace Brivivel.Tests
         public void AddsReadsUpdatesAndDeletesAnIosToken()
         {
             const long userId = 4242;
-            DeviceTokeService.DeviceTokeService.DelegateUserDeviceToken(DeviceType.IOS, userId);
+            DeviceTokeService.DeviceTokeService.DeleteUserDeviceToken(DeviceType.IOS, userId);
 
             Assert.True(DeviceTokeService.DeviceTokeService.AddUserDeviceToken(DeviceType.IOS, userId, "token-a"));
             Assert.Equal("token-a", DeviceTokeService.DeviceTokeService.GetUserDeviceToken(DeviceType.IOS, userId));
@@ -17,7 +17,7 @@ namespace Brivivel.Tests
             Assert.True(DeviceTokeService.DeviceTokeService.UpdateUserDeviceToken(DeviceType.IOS, userId, "token-b"));
             Assert.Equal("token-b", DeviceTokeService.DeviceTokeService.GetUserDeviceToken(DeviceType.IOS, userId));
 
-            Assert.True(DeviceTokeService.DeviceTokeService.DelegateUserDeviceToken(DeviceType.IOS, userId));
+            Assert.True(DeviceTokeService.DeviceTokeService.DeleteUserDeviceToken(DeviceType.IOS, userId));
             Assert.Null(DeviceTokeService.DeviceTokeService.GetUserDeviceToken(DeviceType.IOS, userId));
             Assert.False(DeviceTokeService.DeviceTokeService.UpdateUserDeviceToken(DeviceType.IOS, userId, "token-c"));
         }

@@ -38,7 +38,7 @@ namespace Brivivel.CommunicationServer.SocketDelegate
                 return false;
             }
 
-            DeviceTokeService.DeviceTokeService.DelegateUserDeviceToken(model.DeviceType,model.UserId);
+            DeviceTokeService.DeviceTokeService.DeleteUserDeviceToken(model.DeviceType,model.UserId);
                 
                 if (model.Operation==Operation.Add && !DeviceTokeService.DeviceTokeService.UpdateUserDeviceToken(model.DeviceType, model.UserId, model.Token))
                 {
