@@ -30,10 +30,10 @@ namespace Brivivel.CommunicationServer
         public void Anouncement(string message)
         {
             SocketServer server = CommunicationServer.GetServer();
-            var bubbleTargetToSockets = server.SocketHelper.GetSockets(ClientType.BulletinBoard).ToArray();
-            if (bubbleTargetToSockets != null)
+            var bulletinBoardSockets = server.SocketHelper.GetSockets(ClientType.BulletinBoard).ToArray();
+            if (bulletinBoardSockets != null)
             {
-                foreach (var s in bubbleTargetToSockets)
+                foreach (var s in bulletinBoardSockets)
                 {
                     var r=SocketHelper.SocketSendData(s.Socket, new SocketData(10, message));
                     Console.WriteLine(string.Format("zhuanfa   {0} {1} {2}", r, s.ClientType, s.Key));

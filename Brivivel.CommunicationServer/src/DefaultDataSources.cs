@@ -14,8 +14,8 @@ namespace Brivivel.CommunicationServer
         
         public bool ValidateTokenForUser(string token, long userId)
         {
-            var ht = new Security.HashEncrypt();
-            return token.Equals(ht.Encrypt(HBDataSources.TokenForService, userId.ToString()));
+            var hashEncrypt = new Security.HashEncrypt();
+            return token.Equals(hashEncrypt.Encrypt(HBDataSources.TokenForService, userId.ToString()));
         }
 
         public bool ValidateTokenForDataServer(string token, long itemId)

@@ -49,14 +49,14 @@ namespace Brivivel.CommunicationServer.SocketDelegate
 
             // The status change (type 6) goes to every connection of the item first, then to all
             // admin connections, before anything is closed.
-            TSocket[] dataSocket = helper.GetSockets(lscModel.ItemId.ToString()).ToArray();
-            foreach (TSocket socket2 in dataSocket)
+            TSocket[] itemSockets = helper.GetSockets(lscModel.ItemId.ToString()).ToArray();
+            foreach (TSocket socket2 in itemSockets)
             {
                 SocketHelper.SocketSendData(socket2.Socket, lscData);
             }
 
-            TSocket[] bbsSocket = helper.GetSockets(ClientType.Admin).ToArray();
-            foreach (TSocket socket2 in bbsSocket)
+            TSocket[] adminSockets = helper.GetSockets(ClientType.Admin).ToArray();
+            foreach (TSocket socket2 in adminSockets)
             {
                 SocketHelper.SocketSendData(socket2.Socket, lscData);
             }

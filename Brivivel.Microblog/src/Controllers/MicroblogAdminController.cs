@@ -28,9 +28,9 @@ namespace Brivivel.Microblog.Controllers
         [HttpPost]
         public JsonResult _DeleteMicroblog(List<long> microblogId)
         {
-            foreach (var bbsId in microblogId)
+            foreach (var id in microblogId)
             {
-                microblogService.Delete(bbsId);
+                microblogService.Delete(id);
             }
             return Json(new SystemMessageData(SystemMessageType.Success, "删除成功"));
         }

@@ -498,23 +498,23 @@ namespace Brivivel.Microblog.Controllers
             IEnumerable<long> imageIds = null;
             IEnumerable<long> videoIds = null;
             IEnumerable<long> fileIds = null;
-            IEnumerable<long> musicSids = null;
+            IEnumerable<long> musicIds = null;
             microblogService.GetAttachments(microblog, out imageIds,
-                out videoIds, out musicSids, out fileIds);
+                out videoIds, out musicIds, out fileIds);
 
             ViewData["imageIds"] = imageIds;
             ViewData["videoIds"] = videoIds;
             ViewData["fileIds"] = fileIds;
-            ViewData["musicIds"] = musicSids;
+            ViewData["musicIds"] = musicIds;
 
-            if (fileIds != null && fileIds.Count() == 1 && (imageIds == null || imageIds.Count() <= 0) && (videoIds == null || videoIds.Count() <= 0) && (musicSids == null || musicSids.Count() <= 0))
+            if (fileIds != null && fileIds.Count() == 1 && (imageIds == null || imageIds.Count() <= 0) && (videoIds == null || videoIds.Count() <= 0) && (musicIds == null || musicIds.Count() <= 0))
             {
                 ViewData["firstAttachment"] = attachmentService.Get(fileIds.First());
             }
 
-            if (musicSids != null && musicSids.Count() == 1 && (imageIds == null || imageIds.Count() <= 0) && (videoIds == null || videoIds.Count() <= 0) && (fileIds == null || fileIds.Count() <= 0))
+            if (musicIds != null && musicIds.Count() == 1 && (imageIds == null || imageIds.Count() <= 0) && (videoIds == null || videoIds.Count() <= 0) && (fileIds == null || fileIds.Count() <= 0))
             {
-                ViewData["firstAttachment"] = attachmentService.Get(musicSids.First());
+                ViewData["firstAttachment"] = attachmentService.Get(musicIds.First());
             }
 
             _notice(microblog);
@@ -548,8 +548,8 @@ namespace Brivivel.Microblog.Controllers
                 IEnumerable<long> imageIds = null;
                 IEnumerable<long> videoIds = null;
                 IEnumerable<long> fileIds = null;
-                IEnumerable<long> musicSids = null;
-                microblogService.GetAttachments(microblog, out imageIds, out videoIds, out musicSids, out fileIds);
+                IEnumerable<long> musicIds = null;
+                microblogService.GetAttachments(microblog, out imageIds, out videoIds, out musicIds, out fileIds);
                 if (imageIds != null && imageIds.Any())
                 {
                     var first = attachmentService.Get(imageIds.First());
@@ -560,9 +560,9 @@ namespace Brivivel.Microblog.Controllers
                     var first = attachmentService.Get(videoIds.First());
                     attachmentInMicroblogDic[microblog.Id] = first;
                 }
-                else if (musicSids != null && musicSids.Any())
+                else if (musicIds != null && musicIds.Any())
                 {
-                    var first = attachmentService.Get(musicSids.First());
+                    var first = attachmentService.Get(musicIds.First());
                     attachmentInMicroblogDic[microblog.Id] = first;
                 }
                 else if (fileIds != null && fileIds.Any())
@@ -754,7 +754,7 @@ namespace Brivivel.Microblog.Controllers
             var imageIds = new List<long>(); // 本地图片
             var videoIds = new List<long>(); // 本地视频
             var fileIds = new List<long>(); // 文件
-            var musicSids = new List<long>();
+            var musicIds = new List<long>();
             Dictionary<string, IEnumerable<long>> dic = new Dictionary<string, IEnumerable<long>>();
             if (attachments != null)
             {
@@ -763,7 +763,7 @@ namespace Brivivel.Microblog.Controllers
                     switch (att.MediaType)
                     {
                         case MediaType.Audio:
-                            musicSids.Add(att.Id);
+                            musicIds.Add(att.Id);
                             break;
 
                         case MediaType.Video:
@@ -781,8 +781,8 @@ namespace Brivivel.Microblog.Controllers
                 }
             }
 
-            if (musicSids.Any())
-                dic.Add("music", musicSids);
+            if (musicIds.Any())
+                dic.Add("music", musicIds);
             if (videoIds.Any())
                 dic.Add("video", videoIds);
             if (imageIds.Any())

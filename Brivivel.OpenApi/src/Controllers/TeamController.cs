@@ -44,8 +44,8 @@ namespace Brivivel.OpenApi.Controllers
                     {
                         displayName = GetDiscussionDisplayName(groupItem.OwnerId);
                     }
-                    var tteam = new { TeamId = groupItem.OwnerId, TeamType = groupItem.TenantTypeId, TeamName = tenantName, Logo = tenantLogo, DisplayName = displayName };
-                    tlist.Add(tteam);
+                    var teamModel = new { TeamId = groupItem.OwnerId, TeamType = groupItem.TenantTypeId, TeamName = tenantName, Logo = tenantLogo, DisplayName = displayName };
+                    tlist.Add(teamModel);
                 }
                 teams.Add(item.Key, tlist);
             }

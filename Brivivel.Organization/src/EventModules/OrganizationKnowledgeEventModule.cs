@@ -98,11 +98,11 @@ namespace Brivivel.Organization.EventModules
                     this.knowledgeService.UpdateKB(kb);
                     // Descendants are switched to inherit as well, so the whole archived subtree
                     // follows the new parent's permissions.
-                    var cacheKbs = this.knowledgeService.GetChildKBs(kb.Id, true);
-                    foreach (var archKB in cacheKbs)
+                    var childKBs = this.knowledgeService.GetChildKBs(kb.Id, true);
+                    foreach (var childKB in childKBs)
                     {
-                        archKB.InheritPermission = true;
-                        this.knowledgeService.UpdateKB(archKB);
+                        childKB.InheritPermission = true;
+                        this.knowledgeService.UpdateKB(childKB);
                     }
                     var parentKB = this.knowledgeService.GetTeamKB(org.ParentId, TenantTypeIds.Instance().Organization());
                     if (parentKB != null)

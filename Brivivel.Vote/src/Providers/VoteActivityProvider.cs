@@ -52,17 +52,17 @@ namespace Brivivel.Vote.Providers
 
             IEnumerable<long> pictureAttachmentIds = null, fileAttachmentIds = null, imageAttachmentIds = null, videoAttachmentIds = null;
             voteService.GetAttachments(vote, out pictureAttachmentIds, out fileAttachmentIds, out imageAttachmentIds,out videoAttachmentIds);
-            List<long> ats, notices;
+            List<long> visibleUserIds, visibleOrganizationIds;
             // Splits VoteVisible into named users (shown as vote_visible) and teams (shown as
             // receivers).
-            bodyProcessor.GetAtOrNoticeIds(vote.VoteVisible, out ats, out notices);
+            bodyProcessor.GetAtOrNoticeIds(vote.VoteVisible, out visibleUserIds, out visibleOrganizationIds);
             bool voted = false;
-            var vortids = voteService.GetVorterIds(vote.Id);
+            var voterIds = voteService.GetVorterIds(vote.Id);
             // voted only becomes true when the current user is among the voters; with no voters it
             // stays false.
-            if (vortids != null && vortids.Any())
+            if (voterIds != null && voterIds.Any())
             {
-                voted = vortids.Contains(user.UserId);
+                voted = voterIds.Contains(user.UserId);
             }
             // The options and allselectedResultsCount fields sum the per-option counts. For
             // options counted 3 and 2, the total is 5, independent of vote.Count.
@@ -83,8 +83,8 @@ namespace Brivivel.Vote.Providers
                     image_attachments = MobileViewModelAdapter.GetAttachmentListModel(imageAttachmentIds),
                     video_attachments = MobileViewModelAdapter.GetAttachmentListModel(videoAttachmentIds),
                     expired_time = vote.DateExpired.ToFriendlyDate(),
-                    vote_visible = MobileViewModelAdapter.GetUserViewModel(ats),
-                    receivers = organizationService.GetOrganizationData(notices),
+                    vote_visible = MobileViewModelAdapter.GetUserViewModel(visibleUserIds),
+                    receivers = organizationService.GetOrganizationData(visibleOrganizationIds),
                     visibleText = vote.GetVisibleText(),
                     resultVisible = vote.ResultVisible,
                     anonymous = vote.IsAnonymous,

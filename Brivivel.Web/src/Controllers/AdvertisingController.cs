@@ -23,8 +23,7 @@ namespace Brivivel.Web.Controllers
 			
 			// The result is passed to the view unchecked, so an unknown id gives the view a null
 			// model.
-			Advertising ersing = advertisingService.GetAdvertising(advertisingId);
-			return View(ersing);
+			return View(advertisingService.GetAdvertising(advertisingId));
 		}
 
 	}

@@ -25,8 +25,7 @@ namespace Brivivel.Web.Controllers
 		{
 			// The service takes page size before page index, the reverse of this action's
 			// parameter order.
-			PagingDataSet<Announcement> pagetem = announcementService.GetSiteAnnouncements(pageSize,pageIndex);
-			return View(pagetem);
+			return View(announcementService.GetSiteAnnouncements(pageSize,pageIndex));
 		}
 
 		/// <summary>
@@ -50,8 +49,7 @@ namespace Brivivel.Web.Controllers
 		public ActionResult _AnnouncementItem()
 		{
 			// A page size of int.MaxValue on page 1 returns every site announcement in one page.
-			var anncous = announcementService.GetSiteAnnouncements(int.MaxValue,1);
-			return View(anncous);
+			return View(announcementService.GetSiteAnnouncements(int.MaxValue,1));
 		}
 	}
 }

@@ -691,7 +691,7 @@ namespace Brivivel.Web.Controllers
                 attachment = attachmentService.Upload(currentUserId, file);
             }
 
-            object gg = new
+            return Json(new
             {
                 id = attachment.Id,
                 name = attachment.FullTrueName,
@@ -700,8 +700,7 @@ namespace Brivivel.Web.Controllers
                 imageUrl = attachment.MediaType == MediaType.Image ? SiteUrls.Instance().ImageUrl(attachment, "Medium", true, "~/Content/images/default-image.png") : string.Empty,
                 thumbImageUrl = attachment.MediaType == MediaType.Image ? SiteUrls.Instance().ImageUrl(attachment, "Small", true, "~/Content/images/default-image.png") : SiteUrls.Instance().AttachmentThumbnailUrl(attachment, true),
                 detailUrl = SiteUrls.Instance().AttachmentDetail(attachment.Id)
-            };
-            return Json(gg);
+            });
         }
         #endregion
 
@@ -739,15 +738,14 @@ namespace Brivivel.Web.Controllers
             }
             Attachment attachment = attachmentService.ImageUpload(UserContext.CurrentUser.UserId, imageWidth,imageHeight,file);
 
-            object gg = new
+            return Json(new
             {
                 id = attachment.Id,
                 name = attachment.FullTrueName,
                 mediaType = attachment.MediaType.ToString(),
                 fileIconName = attachment.IconName(),
                 imageUrl = SiteUrls.Instance().ImageUrl(attachment.Id,imageWidth,imageHeight,true,"~/Content/images/default-image.png")
-            };
-            return Json(gg);
+            });
         }
         #endregion
 

@@ -244,8 +244,8 @@ namespace Brivivel.Web.Controllers
 			// so replies stay one level below the root; ReplyId records which comment was
 			// answered. Example: replying to comment 7 whose ParentId is 3 gives ParentId 3,
 			// ReplyId 7.
-			var repchild = commentService.Get(commentId);
-			if(repchild==null)
+			var repliedComment = commentService.Get(commentId);
+			if(repliedComment==null)
 			{
 				return Json(new SystemMessageData(SystemMessageType.ERROR, "要回复的评论不存在！"));
 
@@ -257,11 +257,11 @@ namespace Brivivel.Web.Controllers
 			// cannot post under another name.
 			Comment comment = new Comment()
 				{
-					 ParentId = repchild.ParentId,
-					 ReplyId = repchild.Id,
-					 ReferenceId = repchild.ReferenceId,
-					 ReferenceOwnerId = repchild.ReferenceOwnerId,
-					 ReferenceTenantTypeId = repchild.ReferenceTenantTypeId,
+					 ParentId = repliedComment.ParentId,
+					 ReplyId = repliedComment.Id,
+					 ReferenceId = repliedComment.ReferenceId,
+					 ReferenceOwnerId = repliedComment.ReferenceOwnerId,
+					 ReferenceTenantTypeId = repliedComment.ReferenceTenantTypeId,
 					 UserId = cur.UserId,
 					 Author = cur.TrueName,
 					 Body = body
@@ -278,7 +278,7 @@ namespace Brivivel.Web.Controllers
 				MessageType = SystemMessageType.SUCCESS,
 				MessageContent = comment.Body,
 				User = MobileViewModelAdapter.GetUserViewModel(cur.UserId),
-				repto = MobileViewModelAdapter.GetUserViewModel(repchild.UserId),
+				repto = MobileViewModelAdapter.GetUserViewModel(repliedComment.UserId),
 				DelUrl = SiteUrls.Instance()._DeleteComment(comment.Id)
 			});
 		}

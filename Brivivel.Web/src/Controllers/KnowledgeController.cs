@@ -264,13 +264,13 @@ namespace Brivivel.Web.Controllers
 
 
                         //  判断特殊权限。
-                        ITeamService tin = teamServices.FirstOrDefault(n => n.TenantTypeId == tenantTypeId); //  获取对应团队类型的服务
+                        ITeamService teamService = teamServices.FirstOrDefault(n => n.TenantTypeId == tenantTypeId); //  获取对应团队类型的服务
                         // Assumes a team service is registered for tenantTypeId and that the team
                         // exists, otherwise this dereferences null after the library and member
                         // grants are already saved.
-                        var t = tin.Get(ownerId);                                                            //根据团队类型及ID获取团队
+                        var team = teamService.Get(ownerId);                                                            //根据团队类型及ID获取团队
 
-                        if (t.IsPublic)
+                        if (team.IsPublic)
                         {                                                                             //如果是公开的团队
                             AddPublicRole(kbId);                                                      // 开启文库权限
                         }

@@ -429,10 +429,10 @@ namespace Brivivel.Core.Components.KnowledgeManagement
             if (knowledgeInBase.TenantTypeId == TenantTypeIds.Instance().Attachment())
             {
                 var attachment = attachmentService.Get(knowledgeId);
-                var kibs = GetKnowledgeInBaseByKBId(kbId);
-                if (kibs != null && kibs.Count() > 0)
+                var knowledgeInBases = GetKnowledgeInBaseByKBId(kbId);
+                if (knowledgeInBases != null && knowledgeInBases.Count() > 0)
                 {
-                    var attachments = attachmentService.Gets(kibs.Select(n => n.KnowledgeId));
+                    var attachments = attachmentService.Gets(knowledgeInBases.Select(n => n.KnowledgeId));
                     if(attachments.Count(n=>n.FullTrueName==attachment.FullTrueName) > 0)
                         throw new Exception("目标分类中已有同名的文件！");
                 }

@@ -539,7 +539,7 @@ namespace Brivivel.Core.Components.Tags
         /// <returns></returns>
         public IEnumerable<User> GetTopParticipateUsers(int topNumber, long tagId)
         {
-            var userIds = tagReferenceRecordRepository.GetTopParticipateUsers(topNumber, tagId);
+            var userIds = tagReferenceRecordRepository.GetTopParticipateUserIds(topNumber, tagId);
             return userService.GetUsers(userIds);
         }
 

@@ -755,8 +755,8 @@ namespace Brivivel.Core.Components.Users
         /// <returns></returns>
         public User GetTeamLeader(long teamId)
         {
-            var staffId = userInTeamRepository.GetTeamLeaderId(teamId);
-            return userRepository.Get(staffId);
+            var leaderId = userInTeamRepository.GetTeamLeaderId(teamId);
+            return userRepository.Get(leaderId);
         }
 
         /// <summary>

@@ -303,12 +303,12 @@ namespace Brivivel.Core.Components.Wikies {
                     result.Add(attachmentId);
                 }
             }
-            long ausAttachmentId;
+            long linkedAttachmentId;
             foreach (Match match in matchACollection) {
-                ausAttachmentId = 0;
-                long.TryParse(match.Groups["attachment"].ToString(), out ausAttachmentId);
-                if (ausAttachmentId > 0) {
-                    result.Add(ausAttachmentId);
+                linkedAttachmentId = 0;
+                long.TryParse(match.Groups["attachment"].ToString(), out linkedAttachmentId);
+                if (linkedAttachmentId > 0) {
+                    result.Add(linkedAttachmentId);
                 }
             }
             return Json.Encode(result);

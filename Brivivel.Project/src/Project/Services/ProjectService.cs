@@ -131,8 +131,8 @@ namespace Brivivel.Project.Services
         /// </summary>
         /// <param name="project"></param>
         /// <param name="userIds"></param>
-        /// <param name="isBystanderIds"></param>
-        public void UpdateForUserInteam(ProjectEntity project, IEnumerable<long> userIds, IEnumerable<long> isBystanderIds)
+        /// <param name="bystanderIds"></param>
+        public void UpdateForUserInteam(ProjectEntity project, IEnumerable<long> userIds, IEnumerable<long> bystanderIds)
         {
             // The stored copy is read before Update so it still holds the old leader and fields,
             // which the leader check and the update event compare against.
@@ -223,11 +223,11 @@ namespace Brivivel.Project.Services
 
             // A null spectator list means "no spectators": every existing spectator row is removed
             // in the else branch.
-            if (isBystanderIds != null)
+            if (bystanderIds != null)
             {
-                isBystanderIds = isBystanderIds.Where(n => n != project.UserInCharge);
+                bystanderIds = bystanderIds.Where(n => n != project.UserInCharge);
 
-                var removedIds = oldBystanderIds.Except(isBystanderIds);
+                var removedIds = oldBystanderIds.Except(bystanderIds);
 
                 if (removedIds.Any())
                 {
@@ -237,7 +237,7 @@ namespace Brivivel.Project.Services
                     }
                 }
 
-                foreach (var userId in isBystanderIds)
+                foreach (var userId in bystanderIds)
                 {
                     userService.SetTeamSpectator(userId, project.Id, TenantTypeIds.Instance().Project());
                 }
@@ -248,7 +248,7 @@ namespace Brivivel.Project.Services
                 // so the spectator list wins when a user appears in both lists.
                 var allTeamMemberId = userService.GetTeamMembers(project.Id).Select(n => n.UserId);
 
-                var removedMemberIds = allTeamMemberId.Where(n => isBystanderIds.Contains(n));
+                var removedMemberIds = allTeamMemberId.Where(n => bystanderIds.Contains(n));
                 if (removedMemberIds.Any())
                 {
                     foreach (var userId in removedMemberIds)

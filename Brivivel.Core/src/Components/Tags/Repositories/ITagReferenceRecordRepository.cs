@@ -17,7 +17,7 @@ namespace Brivivel.Core.Components.Tags.Repositories
 
         void TakeoverUserData(long fromUserId, long toUserId);
 
-        IEnumerable<long> GetTopParticipateUsers(int topNumber, long tagId);
+        IEnumerable<long> GetTopParticipateUserIds(int topNumber, long tagId);
 
         /// <summary>
         /// tagId, referenceId and userId are nullable, and referenceTenantTypeId is a string.

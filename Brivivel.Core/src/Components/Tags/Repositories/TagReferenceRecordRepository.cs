@@ -64,7 +64,7 @@ namespace Brivivel.Core.Components.Tags.Repositories
         /// For example, users 5, 5, 7 with topNumber 10 give 5, 7. Older participants beyond 1000
         /// records are never seen.
         /// </summary>
-        public IEnumerable<long> GetTopParticipateUsers(int topNumber, long tagId)
+        public IEnumerable<long> GetTopParticipateUserIds(int topNumber, long tagId)
         {
             Sql sql = Sql.Builder.Select("UserId").From("TagReferenceRecord")
                        .Where("TagId = @0", tagId)
