@@ -35,7 +35,7 @@ namespace Brivivel.CommunicationServer
             {
                 foreach (var s in bulletinBoardSockets)
                 {
-                    var r=SocketHelper.SocketSendData(s.Socket, new SocketData(10, message));
+                    var r=SocketHelper.SocketSendData(s.Socket, new SocketData(SocketDataType.BULLETIN_BOARD, message));
                     Console.WriteLine(string.Format("zhuanfa   {0} {1} {2}", r, s.ClientType, s.Key));
                 }
             }

@@ -28,7 +28,7 @@ namespace Brivivel.CommunicationServer.SocketDelegate
             
             if(model==null){
 
-                var returnData = new SocketData((byte)4,new MessageResultModel(){
+                var returnData = new SocketData(SocketDataType.MESSAGE_RESULT,new MessageResultModel(){
                     IsSucess=false,
                     Message="Body Error",
                     SocketDataType=SocketType()
@@ -45,7 +45,7 @@ namespace Brivivel.CommunicationServer.SocketDelegate
                     DeviceTokeService.DeviceTokeService.AddUserDeviceToken(model.DeviceType, model.UserId, model.Token);
                 }
                  
-                var returnData1 = new SocketData((byte)4,new MessageResultModel(){
+                var returnData1 = new SocketData(SocketDataType.MESSAGE_RESULT,new MessageResultModel(){
                     IsSucess=true,
                     Message=null,
                     SocketDataType=SocketType()

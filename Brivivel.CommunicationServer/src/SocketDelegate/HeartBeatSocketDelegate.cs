@@ -6,7 +6,7 @@ namespace Brivivel.CommunicationServer.SocketDelegate
     {
         public byte SocketType()
         {
-            return 2;
+            return SocketDataType.HEART_BEAT;
         }
 
         public bool Handle(Brivivel.CommunicationService.SocketData data, System.Net.Sockets.Socket socket, SocketHelper helper)

@@ -10,7 +10,7 @@ namespace Brivivel.CommunicationServer.SocketDelegate
     {
         public byte SocketType()
         {
-            return 1;
+            return SocketDataType.SHAKE_HANDS;
         }
 
         public bool Handle(Brivivel.CommunicationService.SocketData data, System.Net.Sockets.Socket socket, SocketHelper helper)
@@ -63,7 +63,7 @@ namespace Brivivel.CommunicationServer.SocketDelegate
 
                 if (tsocket != null)
                 {
-                    var responseData = new SocketData(3, new LoginStatusChangeModel()
+                    var responseData = new SocketData(SocketDataType.CLIENT_EXIT, new LoginStatusChangeModel()
                     {
                         ClientType = model.ClientType,
                         ItemId = model.ItemId,
@@ -75,7 +75,7 @@ namespace Brivivel.CommunicationServer.SocketDelegate
             }
 
             {
-                var responseData = new SocketData(6, new LoginStatusChangeModel()
+                var responseData = new SocketData(SocketDataType.STATUS_CHANGE, new LoginStatusChangeModel()
                 {
                     ClientType = model.ClientType,
                     ItemId = model.ItemId,
@@ -127,7 +127,7 @@ namespace Brivivel.CommunicationServer.SocketDelegate
                 }
 
                 SocketHelper.SocketSendData(socket, data);
-                HBConsole.WriteLine(1, new { ClientType = model.ClientType, ItemId = model.ItemId, LoginStatus = LoginStatus.Login });
+                HBConsole.WriteLine(SocketDataType.SHAKE_HANDS, new { ClientType = model.ClientType, ItemId = model.ItemId, LoginStatus = LoginStatus.Login });
                 return true;
             }
         }

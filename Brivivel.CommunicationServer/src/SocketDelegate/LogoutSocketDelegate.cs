@@ -14,7 +14,7 @@ namespace Brivivel.CommunicationServer.SocketDelegate
     {
         public byte SocketType()
         {
-            return 3;
+            return SocketDataType.CLIENT_EXIT;
         }
 
         public bool Handle(SocketData data, Socket socket, SocketHelper helper)
@@ -25,7 +25,7 @@ namespace Brivivel.CommunicationServer.SocketDelegate
 
         public bool Handle(SocketData data, TSocket socket, SocketHelper helper)
         {
-            if (data.SocketDataType != ((ISocketDelegate)this).SocketType())
+            if (data.SocketDataType != SocketType())
             {
                 return false;
             }
@@ -36,7 +36,7 @@ namespace Brivivel.CommunicationServer.SocketDelegate
                 return false;
             }
 
-            SocketData lscData = new SocketData(6, lscModel);
+            SocketData lscData = new SocketData(SocketDataType.STATUS_CHANGE, lscModel);
 
             // Non-admin clients may only log out their own item; a mismatched ItemId is rejected.
             if (socket.ClientType != ClientType.Admin && socket.ClientType != ClientType.AdminClient)
@@ -60,7 +60,7 @@ namespace Brivivel.CommunicationServer.SocketDelegate
             {
                 SocketHelper.SocketSendData(socket2.Socket, lscData);
             }
-            HBConsole.WriteLine(3, Encoding.UTF8.GetString(data.Body));
+            HBConsole.WriteLine(SocketDataType.CLIENT_EXIT, Encoding.UTF8.GetString(data.Body));
 
             // Admins and single-client connections close the connection matching ItemId and
             // ClientType; the sender only gets the echo if that connection exists.

@@ -8,7 +8,7 @@ namespace Brivivel.CommunicationServer.SocketDelegate
     {
         public byte SocketType()
         {
-            return 16;
+            return SocketDataTypeEx.CHAT_MESSAGES;
         }
 
         public bool Handle(Brivivel.CommunicationService.SocketData data, System.Net.Sockets.Socket socket, SocketHelper helper)
@@ -102,7 +102,7 @@ namespace Brivivel.CommunicationServer.SocketDelegate
                 }
             }
 
-            HBConsole.WriteLine(16, model);
+            HBConsole.WriteLine(SocketDataTypeEx.CHAT_MESSAGES, model);
             return true;
         }
     }

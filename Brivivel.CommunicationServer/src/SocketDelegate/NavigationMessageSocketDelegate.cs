@@ -9,7 +9,7 @@ namespace Brivivel.CommunicationServer.SocketDelegate
     {
         public byte SocketType()
         {
-            return 20;
+            return SocketDataTypeEx.NAVIGATION_MESSAGE;
         }
 
         public bool Handle(SocketData data, Socket socket, SocketHelper helper)
@@ -19,7 +19,7 @@ namespace Brivivel.CommunicationServer.SocketDelegate
 
         public bool Handle(SocketData data, TSocket socket, SocketHelper helper)
         {
-            if (data.SocketDataType != ((ISocketDelegate)this).SocketType())
+            if (data.SocketDataType != SocketType())
             {
                 return false;
             }
@@ -77,7 +77,7 @@ namespace Brivivel.CommunicationServer.SocketDelegate
                     SocketHelper.SocketSendData(tSocket.Socket, data);
                 }
             }
-            HBConsole.WriteLine(((ISocketDelegate)this).SocketType(), nmModel);
+            HBConsole.WriteLine(SocketType(), nmModel);
             return true;
         }
 

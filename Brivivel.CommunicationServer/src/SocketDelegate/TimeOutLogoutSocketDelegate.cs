@@ -11,7 +11,7 @@ namespace Brivivel.CommunicationServer.SocketDelegate
     {
         public byte SocketType()
         {
-            return 8;
+            return SocketDataType.TIME_OUT_CLIENT_EXIT;
         }
 
         public bool Handle(SocketData data, Socket socket, SocketHelper helper)
@@ -21,11 +21,11 @@ namespace Brivivel.CommunicationServer.SocketDelegate
 
         public bool Handle(SocketData data, TSocket socket, SocketHelper helper)
         {
-            if (data.SocketDataType != ((ISocketDelegate)this).SocketType())
+            if (data.SocketDataType != SocketType())
             {
                 return false;
             }
-            SocketData ldata = new SocketData(8, null);
+            SocketData ldata = new SocketData(SocketDataType.TIME_OUT_CLIENT_EXIT, null);
             // Sent before Close, so the client learns why it was disconnected.
             SocketHelper.SocketSendData(socket.Socket, ldata);
             if (socket.IsMultiClient)
@@ -38,7 +38,7 @@ namespace Brivivel.CommunicationServer.SocketDelegate
             }
             socket.Socket.Close();
             // Logged as JSON text built by hand from the key and client type.
-            HBConsole.WriteLine(8, "{\"UserId\":" + socket.Key + ",\"ClientType\":\"" + socket.ClientType + "\"}");
+            HBConsole.WriteLine(SocketDataType.TIME_OUT_CLIENT_EXIT, "{\"UserId\":" + socket.Key + ",\"ClientType\":\"" + socket.ClientType + "\"}");
             return true;
         }
 

@@ -1,3 +1,4 @@
+using Brivivel.CommunicationServer;
 using Brivivel.CommunicationServer.Model;
 using Brivivel.CommunicationService;
 using Brivivel.Logging;
@@ -57,13 +58,13 @@ namespace Brivivel.Core.Communication
         {
             // The numbers passed to Send are message type codes the message server reads; add and
             // remove share one code and are told apart by MembersOperatedType.
-            Send(16, messageVM);
+            Send(SocketDataTypeEx.CHAT_MESSAGES, messageVM);
         }
 
         public static void SendNavigationMessage(long fromUserId, long toUserId, string title, string body, string url)
         {
             var navigationMessageVM = new { SenderId = fromUserId, ReceiveId = toUserId, Title = title, Body = body, Url = url };
-            Send(20, navigationMessageVM);
+            Send(SocketDataTypeEx.NAVIGATION_MESSAGE, navigationMessageVM);
         }
 
         public static void SendAddMemberMessage(long sessionId, long ownerId, string ownerType, long operatedUserId)
@@ -76,7 +77,7 @@ namespace Brivivel.Core.Communication
                 OperatedUserId = operatedUserId,
                 MembersOperatedType = MembersOperatedType.Add
             };
-            Send(18, membersChangeModel);
+            Send(SocketDataTypeEx.MEMBERS_CHANGE, membersChangeModel);
         }
 
         public static void SendRemoveMemberMessage(long sessionId, long ownerId, string ownerType, long operatedUserId)
@@ -89,13 +90,13 @@ namespace Brivivel.Core.Communication
                 OperatedUserId = operatedUserId,
                 MembersOperatedType = MembersOperatedType.Remove
             };
-            Send(18, membersChangeModel);
+            Send(SocketDataTypeEx.MEMBERS_CHANGE, membersChangeModel);
         }
 
         public static void SendDiscussionRenameMessage(long discussionId, long sessionId, string name)
         {
             var discussionRenameMessageVM = new { DiscussionId = discussionId, SessionId = sessionId, Name = name };
-            Send(17, discussionRenameMessageVM);
+            Send(SocketDataTypeEx.DISCUSSION_NAME_CHANGE, discussionRenameMessageVM);
         }
 
         /// <summary>
@@ -146,7 +147,7 @@ namespace Brivivel.Core.Communication
             var authModel = new { ClientType = ClientType.SERVICE, Token = token };
             // Type 1 carries the service token; a connection counts as up only when this first
             // send succeeds.
-            var socketData = new SocketData(1, authModel);
+            var socketData = new SocketData(SocketDataType.SHAKE_HANDS, authModel);
             try
             {
                 // A missing or non-numeric port throws here and is caught below, leaving connected
@@ -182,7 +183,7 @@ namespace Brivivel.Core.Communication
             // triggers a reconnect.
             var checkSocketData = new SocketData()
             {
-                SocketDataType = 2,
+                SocketDataType = SocketDataType.HEART_BEAT,
                 Body = null
             };
             while (true)

@@ -78,7 +78,7 @@ namespace Brivivel.Core.Components.Reminder
                     {
                         MessageCenterMessenger.SendReminderToUser(reminder);
                         //若为不重复，发送完毕后，下一轮循环，从队列里读取提醒信息
-                        if ((int)reminder.Period <= -1)
+                        if (reminder.Period <= ReminderPeriod.None)
                         {
                             goto Start;
                         }

@@ -22,7 +22,7 @@ namespace System.Web.Mvc
 
             if (reminder == null || reminder.Id <= 0)
             {
-                if((int)period > -1 && dateTime<=DateTime.Now)
+                if(period > Brivivel.Core.Components.Reminder.ReminderPeriod.None && dateTime<=DateTime.Now)
                 {
                     return MvcHtmlString.Empty;
                 }
@@ -31,7 +31,7 @@ namespace System.Web.Mvc
             }
             else
             {
-                if ((int)reminder.Period > -1 && reminder.DateRemind <= DateTime.UtcNow)
+                if (reminder.Period > Brivivel.Core.Components.Reminder.ReminderPeriod.None && reminder.DateRemind <= DateTime.UtcNow)
                 {
                     return MvcHtmlString.Empty;
                 }
