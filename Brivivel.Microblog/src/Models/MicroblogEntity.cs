@@ -156,9 +156,7 @@ namespace Brivivel.Microblog.Models
             var microblogService = DIContainer.Resolve<MicroblogService>();
             // OriginalId comes before ForwardedId; when both are 0, the lookup uses id 0.
             var id = microblog.OriginalId > 0 ? microblog.OriginalId : microblog.ForwardedId;
-            var result = microblogService.Get(id);
-
-            return result;
+            return microblogService.Get(id);
         }
     }
 }

@@ -296,8 +296,7 @@ namespace Brivivel.Schedule.Models
             // are taken.
             var scheduleIds = GetSchedules(userIds, start, end, 0).Select(n => n.id).ToList();
             if (!scheduleIds.Any()) return new List<ScheduleEntity>();
-            var result = scheduleRepository.Table.Where(n => scheduleIds.Contains(n.Id)).ToList();
-            return result;
+            return scheduleRepository.Table.Where(n => scheduleIds.Contains(n.Id)).ToList();
         }
     }
 }

@@ -216,8 +216,7 @@ namespace Brivivel.Vote.Services
         /// </summary>
         private IQueryable<VoteOption> GetOptions(long voteId)
         {
-            var query = voteOptionRespository.Fetch(n => n.VoteId == voteId);
-            return query;
+            return voteOptionRespository.Fetch(n => n.VoteId == voteId);
         }
 
         /// <summary>

@@ -140,8 +140,7 @@ namespace Brivivel.Core.Components.Comments
             // The stored row is loaded first so that counter updates use its saved ParentId and
             // ReferenceId.
             var model = commentRepository.Get(id);
-            var result = Delete(model);
-            return result;
+            return Delete(model);
         }
 
 
@@ -199,8 +198,7 @@ namespace Brivivel.Core.Components.Comments
         /// <param name="sortBy">排序方式</param>
         public PagingDataSet<Comment> GetChildComments(long parentId, int pageIndex, OrderBy sortBy)
         {
-            var set = commentRepository.GetChildComments(parentId, pageIndex, sortBy);
-            return set;
+            return commentRepository.GetChildComments(parentId, pageIndex, sortBy);
         }
 
         /// <summary>
@@ -242,8 +240,7 @@ namespace Brivivel.Core.Components.Comments
         /// <param name="orderBy">排序方式</param>
         public IEnumerable<Comment> GetComments(long referenceId, string referenceTenantTypeId, OrderBy orderBy = OrderBy.DESC)
         {
-            var result = commentRepository.GetComments(referenceId, referenceTenantTypeId, orderBy);
-            return result;
+            return commentRepository.GetComments(referenceId, referenceTenantTypeId, orderBy);
         }
         /// <summary>
         /// 获取指定的评论在根评论集合内的索引位置（评论的分页用）
