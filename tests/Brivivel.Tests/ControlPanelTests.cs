@@ -15,7 +15,10 @@ namespace Brivivel.Tests
 {
     /// <summary>
     /// The control panel (005) over HTTP, signed in at its own sign-in as the administrator.
+    /// Saving the company base's permissions passes them down to every inheriting base, so these
+    /// tests do not run beside KnowledgeBaseTests, which sets a child base's own.
     /// </summary>
+    [Collection("Knowledge permissions")]
     public class ControlPanelTests
     {
         private static readonly string siteUrl = TestSettings.SiteUrl;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
@@ -138,6 +139,22 @@ namespace Brivivel.Tests
                 Assert.DoesNotContain(name, Get(zhangsan, "Group/GroupAdmin/ManageGroups"));
                 Assert.Contains("删除成功", Post(admin, "Group/GroupAdmin/_DeleteGroup?groupId=" + id));
                 Assert.DoesNotContain("groupId=" + id, Get(admin, "Group/GroupAdmin/ManageGroups?keyword=" + Uri.EscapeDataString(name)));
+            }
+        }
+
+        /// <summary>
+        /// The first posts in a new group all add to the group's count at once, each in its own session.
+        /// </summary>
+        [Fact]
+        public void PostsSentToANewGroupAtOnceAreAllSaved()
+        {
+            using (var zhangsan = SignIn("zhangsan", "User@123"))
+            {
+                string id = CreateGroup(zhangsan, Unique("并发群组"), "Immediate");
+                var sessions = Enumerable.Range(0, 6).Select(i => SignIn("zhangsan", "User@123")).ToList();
+                var answers = sessions.AsParallel().WithDegreeOfParallelism(6).Select(client =>
+                    Post(client, "Microblog/Create", "microblogBody", Unique("群组分享"), "range", "AllUsers", "tenantTypeId", "Group", "ownerId", id)).ToList();
+                Assert.All(answers, answer => Assert.Contains("分享成功", answer));
             }
         }
     }

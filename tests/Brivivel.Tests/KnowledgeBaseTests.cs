@@ -16,6 +16,7 @@ namespace Brivivel.Tests
     /// <summary>
     /// Knowledge bases (010) and documents (007) over HTTP, on the site that test.sh starts.
     /// </summary>
+    [Collection("Knowledge permissions")]
     public class KnowledgeBaseTests
     {
         private static readonly string siteUrl = TestSettings.SiteUrl;

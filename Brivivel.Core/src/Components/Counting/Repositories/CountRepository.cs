@@ -16,31 +16,17 @@ namespace Brivivel.Core.Components.Counting.Repositories
             return CreateDAO().FirstOrDefault<int>(sql);
         }
 
+        /// <summary>
+        /// Each table takes one statement, so that two requests that count the same object at once both count.
+        /// </summary>
         public void ChangeCount(string tenantTypeId, string countType, long objectId, int changeCount, bool perDay)
         {
             countType = countType ?? string.Empty;
             PetaPocoDatabase dao = CreateDAO();
-            dao.OpenSharedConnection();
-            try
+            dao.Execute("insert into Counts (TenantTypeId, CountType, ObjectId, StatisticsCount) values (@0, @1, @2, @3) on duplicate key update StatisticsCount = StatisticsCount + @3", tenantTypeId, countType, objectId, changeCount);
+            if (perDay)
             {
-                int rows = dao.Execute("update Counts set StatisticsCount = StatisticsCount + @0 where TenantTypeId = @1 and CountType = @2 and ObjectId = @3", changeCount, tenantTypeId, countType, objectId);
-                if (rows == 0)
-                {
-                    dao.Insert(new CountEntity { TenantTypeId = tenantTypeId, CountType = countType, ObjectId = objectId, StatisticsCount = changeCount });
-                }
-                if (perDay)
-                {
-                    DateTime today = DateTime.UtcNow.Date;
-                    rows = dao.Execute("update CountsPerDay set StatisticsCount = StatisticsCount + @0 where TenantTypeId = @1 and CountType = @2 and ObjectId = @3 and ReferenceDate = @4", changeCount, tenantTypeId, countType, objectId, today);
-                    if (rows == 0)
-                    {
-                        dao.Insert(new CountPerDayEntity { TenantTypeId = tenantTypeId, CountType = countType, ObjectId = objectId, ReferenceDate = today, StatisticsCount = changeCount });
-                    }
-                }
-            }
-            finally
-            {
-                dao.CloseSharedConnection();
+                dao.Execute("insert into CountsPerDay (TenantTypeId, CountType, ObjectId, ReferenceDate, StatisticsCount) values (@0, @1, @2, @3, @4) on duplicate key update StatisticsCount = StatisticsCount + @4", tenantTypeId, countType, objectId, DateTime.UtcNow.Date, changeCount);
             }
         }
 

@@ -16,22 +16,12 @@ namespace Brivivel.Core.Components.OwnerDatas.Repositories
             return CreateDAO().FirstOrDefault<OwnerData>(sql);
         }
 
+        /// <summary>
+        /// One statement, so that two requests that add to the same owner's value at once both count.
+        /// </summary>
         public void ChangeLong(long ownerId, string tenantTypeId, string dataKey, long value)
         {
-            PetaPocoDatabase dao = CreateDAO();
-            dao.OpenSharedConnection();
-            try
-            {
-                int rows = dao.Execute("update OwnerData set LongValue = LongValue + @0 where OwnerId = @1 and TenantTypeId = @2 and DataKey = @3", value, ownerId, tenantTypeId, dataKey);
-                if (rows == 0)
-                {
-                    dao.Insert(new OwnerData { OwnerId = ownerId, TenantTypeId = tenantTypeId, DataKey = dataKey, LongValue = value });
-                }
-            }
-            finally
-            {
-                dao.CloseSharedConnection();
-            }
+            CreateDAO().Execute("insert into OwnerData (OwnerId, TenantTypeId, DataKey, LongValue) values (@0, @1, @2, @3) on duplicate key update LongValue = LongValue + @3", ownerId, tenantTypeId, dataKey, value);
         }
 
         public PagingDataSet<OwnerData> GetPagingOwnerDatas(string tenantTypeId, string dataKey, int pageSize, int pageIndex, OwnerData_SortBy sortBy)

@@ -21,15 +21,8 @@ namespace Brivivel.Core.Components.SystemDatas.Repositories
         /// </summary>
         public void Change(string dataKey, long number)
         {
-            int rows = CreateDAO().Execute("update SystemData set LongValue = LongValue + @0 where DataKey = @1", number, dataKey);
-            if (rows == 0)
-            {
-                Insert(new SystemData { DataKey = dataKey, LongValue = number });
-            }
-            else
-            {
-                cacheService.Remove(RealTimeCacheHelper.GetCacheKeyOfEntity(dataKey));
-            }
+            CreateDAO().Execute("insert into SystemData (DataKey, LongValue) values (@0, @1) on duplicate key update LongValue = LongValue + @1", dataKey, number);
+            cacheService.Remove(RealTimeCacheHelper.GetCacheKeyOfEntity(dataKey));
         }
 
         /// <summary>
@@ -37,15 +30,8 @@ namespace Brivivel.Core.Components.SystemDatas.Repositories
         /// </summary>
         public void Change(string dataKey, decimal number)
         {
-            int rows = CreateDAO().Execute("update SystemData set DecimalValue = DecimalValue + @0 where DataKey = @1", number, dataKey);
-            if (rows == 0)
-            {
-                Insert(new SystemData { DataKey = dataKey, DecimalValue = number });
-            }
-            else
-            {
-                cacheService.Remove(RealTimeCacheHelper.GetCacheKeyOfEntity(dataKey));
-            }
+            CreateDAO().Execute("insert into SystemData (DataKey, DecimalValue) values (@0, @1) on duplicate key update DecimalValue = DecimalValue + @1", dataKey, number);
+            cacheService.Remove(RealTimeCacheHelper.GetCacheKeyOfEntity(dataKey));
         }
     }
 }
