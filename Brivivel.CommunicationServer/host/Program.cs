@@ -20,6 +20,7 @@ namespace Brivivel.CommunicationServer.Host
             }
             HBDataSources.SiteUrl = args.Length > 0 ? args[0] : ConfigurationManager.AppSettings["SiteUrl"];
             HBDataSources.TokenForService = ConfigurationManager.AppSettings["TokenForService"];
+            HBDataSources.TokenForBulletinBoard = ConfigurationManager.AppSettings["TokenForBulletinBoard"];
 
             new CommunicationServer(port).Start();
             Console.WriteLine("Communication server listening on port {0}", port);

@@ -25,7 +25,7 @@ namespace Brivivel.CommunicationServer
 
         public bool ValidateTokenForBulletinBoard(string token, long itemId)
         {
-            return token == "BULLETIN_BOARD_TOKEN";
+            return token != null && token == HBDataSources.TokenForBulletinBoard;
         }
 
         public long[] GetMembers(long sessionId)
@@ -143,6 +143,12 @@ namespace Brivivel.CommunicationServer
         }
 
         public static string TokenForService
+        {
+            get;
+            set;
+        }
+
+        public static string TokenForBulletinBoard
         {
             get;
             set;

@@ -20,6 +20,7 @@ namespace Brivivel.Tests
     public class CommunicationServerFixture : IDisposable
     {
         public const string ServiceToken = "test-service-token";
+        public const string BulletinBoardToken = "test-bulletin-board-token";
         public int Port { get; private set; }
         private readonly HttpListener site = new HttpListener();
         private readonly Brivivel.CommunicationServer.CommunicationServer server;
@@ -36,6 +37,7 @@ namespace Brivivel.Tests
             server = new Brivivel.CommunicationServer.CommunicationServer(Port);
             HBDataSources.SiteUrl = string.Format("http://127.0.0.1:{0}/", sitePort);
             HBDataSources.TokenForService = ServiceToken;
+            HBDataSources.TokenForBulletinBoard = BulletinBoardToken;
             server.Start();
         }
 
@@ -181,9 +183,29 @@ namespace Brivivel.Tests
             Assert.NotNull(RecordingClient.Next(received, 4, 3000));
             Assert.Equal("device-11", DeviceTokeService.DeviceTokeService.GetUserDeviceToken(DeviceType.IOS, 11));
 
+            var othersReceived = new BlockingCollection<SocketData>();
+            var other = Login(12, UserToken(12), othersReceived);
+            Assert.NotNull(RecordingClient.Next(othersReceived, 1, 3000));
+            other.Send(new SocketData(21, new DeviceTokenModel { UserId = 11, DeviceType = DeviceType.IOS, Operation = Operation.Remove }));
+            other.Send(new SocketData(21, new DeviceTokenModel { UserId = 12, DeviceType = DeviceType.IOS, Token = "device-12", Operation = Operation.Add }));
+            Assert.NotNull(RecordingClient.Next(othersReceived, 4, 3000));
+            Assert.Equal("device-11", DeviceTokeService.DeviceTokeService.GetUserDeviceToken(DeviceType.IOS, 11));
+
             client.Send(new SocketData(21, new DeviceTokenModel { UserId = 11, DeviceType = DeviceType.IOS, Operation = Operation.Remove }));
             Assert.NotNull(RecordingClient.Next(received, 4, 3000));
             Assert.Null(DeviceTokeService.DeviceTokeService.GetUserDeviceToken(DeviceType.IOS, 11));
+        }
+
+        [Fact]
+        public void ABulletinBoardSignsInWithTheConfiguredTokenOnly()
+        {
+            var refused = new BlockingCollection<SocketData>();
+            RecordingClient.Connect(fixture.Port, refused).Send(new SocketData(1, new LoginModel { ItemId = 31, Token = "BULLETIN_BOARD_TOKEN", ClientType = ClientType.BulletinBoard }));
+            Assert.Null(RecordingClient.Next(refused, 1, 1500));
+
+            var received = new BlockingCollection<SocketData>();
+            RecordingClient.Connect(fixture.Port, received).Send(new SocketData(1, new LoginModel { ItemId = 32, Token = CommunicationServerFixture.BulletinBoardToken, ClientType = ClientType.BulletinBoard }));
+            Assert.NotNull(RecordingClient.Next(received, 1, 3000));
         }
 
         [Fact]

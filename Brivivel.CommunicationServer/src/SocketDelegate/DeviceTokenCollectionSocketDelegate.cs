@@ -38,6 +38,11 @@ namespace Brivivel.CommunicationServer.SocketDelegate
                 return false;
             }
 
+            if ((socket.ClientType == ClientType.MobileClient || socket.ClientType == ClientType.Web || socket.ClientType == ClientType.PC) && model.UserId.ToString() != socket.Key)
+            {
+                return false;
+            }
+
             DeviceTokeService.DeviceTokeService.DeleteUserDeviceToken(model.DeviceType,model.UserId);
                 
                 if (model.Operation==Operation.Add && !DeviceTokeService.DeviceTokeService.UpdateUserDeviceToken(model.DeviceType, model.UserId, model.Token))
