@@ -199,6 +199,9 @@ namespace Brivivel.Tests
             long overdue = CreateTask(zhangsan, Zhangsan, name, Date(-3), Date(-1), Zhangsan);
 
             Assert.Contains("_Detail?taskId=" + overdue + "\"", Get(zhangsan, "Task/_UserOverdueTasks?userId=2"));
+            string othersOverdue = Get(SignIn("lisi"), "Task/_UserOverdueTasks?userId=2");
+            Assert.Contains("无权操作", othersOverdue);
+            Assert.DoesNotContain("_Detail?taskId=" + overdue + "\"", othersOverdue);
             Assert.Contains("已超期", Get(zhangsan, "Task/_PartneredTasks?status=Overdue&keyword=" + Uri.EscapeDataString(name)));
             Assert.DoesNotContain(name, Get(zhangsan, "Task/_PartneredTasks?status=Started&keyword=" + Uri.EscapeDataString(name)));
 

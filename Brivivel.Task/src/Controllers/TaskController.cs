@@ -66,6 +66,10 @@ namespace Brivivel.Task.Controllers
 
         public ActionResult _UserOverdueTasks(long userId)
         {
+            if (userId != UserContext.CurrentUser.UserId)
+            {
+                return this.NoPermissionResult();
+            }
             var taskGroup = taskService.GetOverdueTasks(userId);
             return View(taskGroup);
         }
