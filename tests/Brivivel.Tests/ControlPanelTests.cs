@@ -181,6 +181,7 @@ namespace Brivivel.Tests
 
                     Assert.Contains("禁用成功", Post(admin, "ControlPanel/Settings/_ResetOutboxDailyLimit?outboxId=" + id));
                     Assert.Contains("启用成功", Post(admin, "ControlPanel/Settings/_ResetOutboxDailyLimit?outboxId=" + id));
+                    Assert.Matches(Regex.Escape(address) + @"</td>(\s*<td>[^<]*</td>){2}\s*<td>100</td>\s*<td>0</td>", Get(admin, "ControlPanel/Settings/ManageOutboxes"));
                     Assert.Contains("未找到要操作的发件箱", Post(admin, "ControlPanel/Settings/_ResetOutboxDailyLimit?outboxId=999999"));
 
                     listener.Stop();

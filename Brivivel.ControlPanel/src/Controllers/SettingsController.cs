@@ -153,9 +153,8 @@ namespace Brivivel.ControlPanel.Controllers
             }
             string message = string.Empty;
             // This toggles the outbox on and off through its send count. Setting the count to the
-            // limit marks it as used up (disabled). Setting it to minus the limit re-enables it
-            // and allows double the limit that day: with a limit of 100, a count of -100 leaves
-            // 200 sends.
+            // limit marks it as used up (disabled). Setting it to zero re-enables it with the
+            // whole limit for the day.
             if (outbox.TodaySendCount < outbox.DailyLimit)
             {
                 message = "禁用成功";
@@ -164,7 +163,7 @@ namespace Brivivel.ControlPanel.Controllers
             else if (outbox.TodaySendCount >= outbox.DailyLimit)
             {
                 message = "启用成功";
-                outbox.TodaySendCount = -outbox.DailyLimit;
+                outbox.TodaySendCount = 0;
             }
             emailService.UpdateOutbox(outbox);
             return Json(new SystemMessageData(SystemMessageType.Success, message));
