@@ -299,6 +299,10 @@ namespace Brivivel.Tests
                 Assert.Equal(text, download.Content.ReadAsStringAsync().Result);
                 Assert.Contains("note.txt", download.Content.Headers.ContentDisposition.ToString());
 
+                var plain = JObject.Parse(browser.Upload("Attachment/Upload", "README", "text/plain", System.Text.Encoding.UTF8.GetBytes(text)).Content.ReadAsStringAsync().Result);
+                Assert.Equal("README", (string)plain["name"]);
+                Assert.Contains("\"README\"", browser.Get("Attachment/Download?attachmentIds=" + plain["id"]).Content.Headers.ContentDisposition.ToString());
+
                 var refused = browser.Upload("Attachment/Upload", "run.exe", "application/octet-stream", new byte[] { 0x4D, 0x5A });
                 Assert.Equal(HttpStatusCode.InternalServerError, refused.StatusCode);
                 Assert.Contains("不允许上传类型为", refused.Content.ReadAsStringAsync().Result);

@@ -35,7 +35,7 @@ namespace Brivivel.Core.Components.Attachments
             {
                 if (!string.IsNullOrEmpty(Extension))
                     return string.Format("{0}.{1}", Name, Extension);
-                return Extension;
+                return Name;
             }
         }
         [Ignore]
@@ -59,7 +59,7 @@ namespace Brivivel.Core.Components.Attachments
         public bool CanAudioPlay
         {
             // Only mp3 and wav count as audio, compared ignoring case.
-            get { return Extension.Equals("mp3", StringComparison.OrdinalIgnoreCase) || Extension.Equals("wav", StringComparison.OrdinalIgnoreCase); }
+            get { return string.Equals(Extension, "mp3", StringComparison.OrdinalIgnoreCase) || string.Equals(Extension, "wav", StringComparison.OrdinalIgnoreCase); }
         }
         [Ignore]
         public bool CanHtmlPreview
