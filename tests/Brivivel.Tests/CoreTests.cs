@@ -4,14 +4,19 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using Brivivel.Core.Components.Attachments;
 using Brivivel.Core.Components.Email;
 using Brivivel.Core.Components.Email.Repositories;
 using Brivivel.Core.Components.Favorites;
+using Brivivel.Core.Components.KnowledgeManagement;
+using Brivivel.Core.Components.KnowledgeManagement.Models;
 using Brivivel.Core.Components.Counting;
 using Brivivel.Core.Components.Messaging;
 using Brivivel.Core.Components.Notices;
 using Brivivel.Core.Components.Organizations;
 using Brivivel.Core.Components.OwnerDatas;
+using Brivivel.Core.Components.Permissions;
+using Brivivel.Core.Components.Permissions.Models;
 using Brivivel.Core.Components.Points;
 using Brivivel.Core.Components.Points.Models;
 using Brivivel.Core.Components.SystemTasks.Tasks;
@@ -162,6 +167,42 @@ namespace Brivivel.Tests
             Assert.True(favoriteService.CancelFavorite(user.UserId, objectId, tenantTypeId, "User"));
             Assert.False(favoriteService.IsFavorited(user.UserId, objectId, tenantTypeId));
             Assert.Equal(before, countService.Get(TenantTypeIds.Instance().Favorite(), tenantTypeId, objectId));
+        }
+
+        [Fact]
+        public void AnAttachmentCountsForItsLibrarysOwnerUntilItIsDeleted()
+        {
+            var knowledgeService = DIContainer.Resolve<KnowledgeService>();
+            var attachmentService = DIContainer.Resolve<AttachmentService>();
+            var ownerDataService = DIContainer.Resolve<OwnerDataService>();
+            User user = CreateUser(organizationService.GetCompanyId());
+            var kb = new KnowledgeBase { Path = "/", OwnerId = user.UserId, TenantTypeId = TenantTypeIds.Instance().User(), Name = "我的文库", Description = "我的文库", IsBuiltIn = true,
+                UserCreated = user.UserId, UserModified = user.UserId, DateCreated = System.DateTime.UtcNow, DateModified = System.DateTime.UtcNow };
+            knowledgeService.CreateKB(kb);
+            var attachment = new Attachment { Name = CoreFixture.Unique("计划"), Extension = "txt", StoreName = CoreFixture.Unique("store"), MediaType = MediaType.Text,
+                UserCreated = user.UserId, UserModified = user.UserId, DateCreated = System.DateTime.UtcNow, DateModified = System.DateTime.UtcNow };
+            attachmentService.Create(attachment);
+            knowledgeService.AddKnowledge(attachment.Id, TenantTypeIds.Instance().Attachment(), kb.Id);
+            Assert.Equal(1, ownerDataService.GetLong(user.UserId, kb.TenantTypeId, OwnerDataKeys.Instance().KnowledgeCount()));
+
+            attachmentService.Delete(attachment);
+            Assert.Equal(0, ownerDataService.GetLong(user.UserId, kb.TenantTypeId, OwnerDataKeys.Instance().KnowledgeCount()));
+        }
+
+        [Fact]
+        public void ADeletedRoleIsGoneFromItsUsersRolesAtOnce()
+        {
+            var permissionService = DIContainer.Resolve<PermissionService>();
+            User user = CreateUser(organizationService.GetCompanyId());
+            string roleName = CoreFixture.Unique("role");
+            permissionService.CreateRole(new Role { RoleName = roleName, DisplayName = roleName });
+            permissionService.AddUserInRole(user.UserId, roleName);
+            Assert.NotNull(permissionService.GetUserInRole(user.UserId, roleName));
+            Assert.Contains(roleName, permissionService.GetUserInRoles(user.UserId).Select(n => n.RoleName));
+
+            Assert.True(permissionService.DeleteRole(roleName));
+            Assert.Null(permissionService.GetUserInRole(user.UserId, roleName));
+            Assert.DoesNotContain(roleName, permissionService.GetUserInRoles(user.UserId).Select(n => n.RoleName));
         }
 
         [Fact]

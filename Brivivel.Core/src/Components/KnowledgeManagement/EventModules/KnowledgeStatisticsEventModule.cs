@@ -73,9 +73,9 @@ namespace Brivivel.Core.Components.KnowledgeManagement.EventModules
                 else if (knowledgeInBase.TenantTypeId == Core.Components.Attachments.TenantTypeIdsExtensions.Attachment(Brivivel.Core.TenantTypes.TenantTypeIds.Instance()))
                 {
                     Attachment attachment = attachmentService.Get(knowledgeInBase.KnowledgeId);
-                    // On delete, attachments with ReferenceId 0 are not decremented, although
-                    // create counted every attachment; the attachment fetched above is not used.
-                    if (eventArgs.Knowledge.ReferenceId == 0)
+                    // History copies (ReferenceId above 0) are not counted; the attachment fetched
+                    // above is not used.
+                    if (eventArgs.Knowledge.ReferenceId != 0)
                     {
                         return;
                     }

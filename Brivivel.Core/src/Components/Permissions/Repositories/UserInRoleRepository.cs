@@ -10,9 +10,14 @@ namespace Brivivel.Core.Components.Permissions.Repositories
     {
         public void Delete(string roleName)
         {
+            var userInRoles = Gets(roleName);
             var sql = new Sql();
             sql.Append("Delete UserInRole where roleName=@0", roleName);
             CreateDAO().Execute(sql);
+            foreach (var userInRole in userInRoles)
+            {
+                RealTimeCacheHelper.IncreaseAreaVersion("UserId", userInRole.UserId);
+            }
         }
 
 
