@@ -161,8 +161,8 @@ namespace Brivivel.Core.Components.Wikies {
         }
 
         /// <summary>
-        /// Returns null when the user has no personal base. Only the tag branch is paged; the
-        /// keyword and default branches return the whole list.
+        /// Returns null when the user has no personal base. The keyword and tag branches are
+        /// paged; the default branch returns the whole list.
         /// </summary>
         public IEnumerable<Knowledge> GetPersonal(long userId, string keyword, string tagName, int pageSize, int pageIndex) {
             KnowledgeBase kb = knowledgeService.GetUserKB(userId);
@@ -171,7 +171,7 @@ namespace Brivivel.Core.Components.Wikies {
             }
             IEnumerable<Knowledge> wikis = null;
             if (!string.IsNullOrEmpty(keyword)) {
-                wikis = knowledgeService.GetKnowledgeList(kb.Id, MediaType.Wiki, OrderBy.UserModifiedDesc);
+                wikis = knowledgeSearcher.Search(kb.Id, false, null, MediaType.Wiki, KnowledgeSearchRange.All, pageSize: pageSize, pageIndex: pageIndex, keywords: keyword);
             } else if (!string.IsNullOrEmpty(tagName)) {
                 wikis = knowledgeSearcher.Search(kb.Id, false, null, MediaType.Wiki, KnowledgeSearchRange.Tag, pageSize: pageSize, pageIndex: pageIndex, tagNames: new[] { tagName });
             } else {
