@@ -49,9 +49,13 @@ namespace Brivivel.Group.Services
 
             if (group.Id > 0)
             {
-                // The creator becomes team leader only after the insert; memberIds is accepted but
-                // never read, so only the creator starts in the group.
+                // The creator becomes team leader only after the insert; the given members join
+                // after the creator.
                 userService.SetTeamLeader(group.UserInCharge, group.Id, null, TenantTypeIds.Instance().Group());
+                if (memberIds != null)
+                {
+                    AddMembers(group.Id, memberIds);
+                }
                 // Create subscribers run after the leader row exists, so they can see the creator
                 // as a member.
                 EventBus<GroupEntity>.Instance().OnAfter(group, new CommonEventArgs(EventOperationType.Instance().Create()));
