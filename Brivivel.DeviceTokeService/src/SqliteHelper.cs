@@ -70,19 +70,22 @@ namespace Brivivel.DeviceTokeService
         {
             bool result = false;
             OpenShareConn();
-            using (SQLiteCommand cmd = conn.CreateCommand())
+            try
             {
-                // Plain insert: a second row for the same user is added, not replaced; callers
-                // wanting one token per user delete first.
-                cmd.CommandText = "INSERT INTO DeviceToke(UserId,Token) VALUES (@UserId,@Token)";
-                cmd.Parameters.Add(new SQLiteParameter("@UserId", userId));
-                cmd.Parameters.Add(new SQLiteParameter("@Token", token));
-                // If the command throws, the close below is skipped and the open count stays
-                // raised.
-                result = cmd.ExecuteNonQuery() > 0;
+                using (SQLiteCommand cmd = conn.CreateCommand())
+                {
+                    // Plain insert: a second row for the same user is added, not replaced; callers
+                    // wanting one token per user delete first.
+                    cmd.CommandText = "INSERT INTO DeviceToke(UserId,Token) VALUES (@UserId,@Token)";
+                    cmd.Parameters.Add(new SQLiteParameter("@UserId", userId));
+                    cmd.Parameters.Add(new SQLiteParameter("@Token", token));
+                    result = cmd.ExecuteNonQuery() > 0;
+                }
             }
-
-            CloseShareConn();
+            finally
+            {
+                CloseShareConn();
+            }
             return result;
         }
 
@@ -91,21 +94,27 @@ namespace Brivivel.DeviceTokeService
             string result = null;
 
             OpenShareConn();
-            using (SQLiteCommand cmd = conn.CreateCommand())
+            try
             {
-                DataTable tab = new DataTable();
-                cmd.CommandText = "SELECT * FROM DeviceToke WHERE UserId = @UserId";
-                cmd.Parameters.Add(new SQLiteParameter("@UserId", userId));
-                SQLiteDataAdapter sda = new SQLiteDataAdapter(cmd);
-                sda.Fill(tab);
-                if (tab.Rows.Count > 0)
+                using (SQLiteCommand cmd = conn.CreateCommand())
                 {
-                    // Only the first matching row is read; with duplicates, which row comes first
-                    // is not specified. Returns null when the user has none.
-                    result = tab.Rows[0]["Token"].ToString();
+                    DataTable tab = new DataTable();
+                    cmd.CommandText = "SELECT * FROM DeviceToke WHERE UserId = @UserId";
+                    cmd.Parameters.Add(new SQLiteParameter("@UserId", userId));
+                    SQLiteDataAdapter sda = new SQLiteDataAdapter(cmd);
+                    sda.Fill(tab);
+                    if (tab.Rows.Count > 0)
+                    {
+                        // Only the first matching row is read; with duplicates, which row comes first
+                        // is not specified. Returns null when the user has none.
+                        result = tab.Rows[0]["Token"].ToString();
+                    }
                 }
             }
-            CloseShareConn();
+            finally
+            {
+                CloseShareConn();
+            }
             return result;
         }
 
@@ -113,14 +122,20 @@ namespace Brivivel.DeviceTokeService
         {
             bool result = false;
             OpenShareConn();
-            using (SQLiteCommand cmd = conn.CreateCommand())
+            try
             {
-                cmd.CommandText = "DELETE FROM DeviceToke WHERE UserId = @UserId";
-                cmd.Parameters.Add(new SQLiteParameter("@UserId", userId));
-                // False when no row matched, not only on failure.
-                result = cmd.ExecuteNonQuery() > 0;
+                using (SQLiteCommand cmd = conn.CreateCommand())
+                {
+                    cmd.CommandText = "DELETE FROM DeviceToke WHERE UserId = @UserId";
+                    cmd.Parameters.Add(new SQLiteParameter("@UserId", userId));
+                    // False when no row matched, not only on failure.
+                    result = cmd.ExecuteNonQuery() > 0;
+                }
             }
-            CloseShareConn();
+            finally
+            {
+                CloseShareConn();
+            }
             return result;
         }
 
@@ -128,14 +143,20 @@ namespace Brivivel.DeviceTokeService
         {
             bool result = false;
             OpenShareConn();
-            using (SQLiteCommand cmd = conn.CreateCommand())
+            try
             {
-                cmd.CommandText = "UPDATE DeviceToke SET Token = @Token WHERE UserId = @UserId";
-                cmd.Parameters.Add(new SQLiteParameter("@UserId", userId));
-                cmd.Parameters.Add(new SQLiteParameter("@Token", token));
-                result = cmd.ExecuteNonQuery() > 0;
+                using (SQLiteCommand cmd = conn.CreateCommand())
+                {
+                    cmd.CommandText = "UPDATE DeviceToke SET Token = @Token WHERE UserId = @UserId";
+                    cmd.Parameters.Add(new SQLiteParameter("@UserId", userId));
+                    cmd.Parameters.Add(new SQLiteParameter("@Token", token));
+                    result = cmd.ExecuteNonQuery() > 0;
+                }
             }
-            CloseShareConn();
+            finally
+            {
+                CloseShareConn();
+            }
             return result;
         }
 
@@ -143,12 +164,18 @@ namespace Brivivel.DeviceTokeService
         {
             bool result = false;
             OpenShareConn();
-            using (SQLiteCommand cmd = conn.CreateCommand())
+            try
             {
-                cmd.CommandText = "CREATE TABLE IF NOT EXISTS DeviceToke (UserId INTEGER,Token TEXT)";
-                result = cmd.ExecuteNonQuery() > 0;
+                using (SQLiteCommand cmd = conn.CreateCommand())
+                {
+                    cmd.CommandText = "CREATE TABLE IF NOT EXISTS DeviceToke (UserId INTEGER,Token TEXT)";
+                    result = cmd.ExecuteNonQuery() > 0;
+                }
             }
-            CloseShareConn();
+            finally
+            {
+                CloseShareConn();
+            }
             return result;
         }
 
