@@ -3,6 +3,7 @@ using NHibernate.Linq;
 using Brivivel.Database.Paging;
 using Brivivel.Utilities;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using NHibernate.Mapping.Attributes;
@@ -269,7 +270,7 @@ namespace Brivivel.Core.Components.Requests
         /// Cache of resolved view paths by request type; misses are not cached, so unknown types
         /// search the disk each time.
         /// </summary>
-        private static Dictionary<string, string> RequestViews = new Dictionary<string, string>();
+        private static ConcurrentDictionary<string, string> RequestViews = new ConcurrentDictionary<string, string>();
 
         public static string GetViewPath(RequestEntity requestEntity)
         {
@@ -283,7 +284,7 @@ namespace Brivivel.Core.Components.Requests
             view = string.Format("~/Views/Requests/{0}.cshtml", requestEntity.Type);
             if (File.Exists(WebUtility.GetPhysicalFilePath(view)))
             {
-                RequestViews.Add(key, view);
+                RequestViews.TryAdd(key, view);
                 return view;
             }
             string appsPath = WebUtility.GetPhysicalFilePath("~/Applications/");
@@ -295,7 +296,7 @@ namespace Brivivel.Core.Components.Requests
                 if (File.Exists(view))
                 {
                     view = "~/Applications/" + Path.GetFileName(appPath) + "/Views/Requests/" + requestEntity.Type + ".cshtml";
-                    RequestViews.Add(key, view);
+                    RequestViews.TryAdd(key, view);
                     return view;
                 }
             }
@@ -311,9 +312,8 @@ namespace Brivivel.Core.Components.Requests
             }
             view = WebUtility.GetPhysicalFilePath(view);
             var ViewContent = File.ReadAllText(view);
-            // The template cache name combines Id and Status, so a status change renders a fresh
-            // template entry.
-            string result = Razor.Parse<RequestEntity>(ViewContent, requestEntity, string.Format("{0}-{1}",requestEntity.Id,requestEntity.Status));
+            // The template is compiled once per view and rendered with each request.
+            string result = Razor.Parse<RequestEntity>(ViewContent, requestEntity, view);
             return result;
         }
     }
